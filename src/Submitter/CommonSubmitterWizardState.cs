@@ -1,0 +1,18 @@
+using SyveTix.MagMediaIntegration;
+using TORVORIO.Integration.Interfaces;
+
+namespace Syvetix.Submitter
+{
+    /// <summary>
+    /// Adds no members; all state comes from SubmitterWizardState.
+    /// </summary>
+    public class CommonSubmitterWizardState : Syvetix.StandAloneFiler.SubmitterWizardState
+    {
+        #region Constructors
+
+        public CommonSubmitterWizardState()
+        {
+        }
+        #endregion
+    }
+}
