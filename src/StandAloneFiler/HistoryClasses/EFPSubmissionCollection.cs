@@ -58,7 +58,7 @@ namespace Syvetix.StandAloneFiler.HistoryClasses
 
         public void AddANewSubmission(SubmissionInfo toAdd)
         {
-            allSubmissionsForThisBuild.Add(toAdd);
+            AllSubmissionsForThisBuild.Add(toAdd);
         }
 
         public static EFPSubmissionCollection DeserializeEFPSubmissionCollection(string historyDirectory)
