@@ -1,0 +1,20 @@
+using System.Windows.Forms;
+
+namespace Syvetix.GSUtils
+{
+	/// <summary>
+	/// Message boxes with an OK button.
+	/// </summary>
+	public static class VisualUtils
+	{
+		public static void ShowError(string message, string caption)
+		{
+			MessageBox.Show(message, caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+		}
+
+		public static void ShowInfo(string message, string caption)
+		{
+			MessageBox.Show(message, caption, MessageBoxButtons.OK, MessageBoxIcon.Information);
+		}
+	}
+}
