@@ -2,12 +2,8 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
-using Syvetix.GSClientSecureOps;
 using Syvetix.GSUtils;
-using Syvetix.GSUtils.Data;
 using Syvetix.GSUtils.IO;
-using Syvetix.GSUtils.Options;
-using Syvetix.GSUtils.ThemeStuff;
 using Syvetix.StandAloneFiler;
 using Syvetix.WizardControl;
 

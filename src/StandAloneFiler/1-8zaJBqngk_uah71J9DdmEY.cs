@@ -3,6 +3,7 @@ using System;
 namespace Syvetix.StandAloneFiler
 {
 	public delegate void TotalDelegate( string filename, string compname, string regkey );
+	public delegate void FilingInfoDelegate( int step, int total );
 	public delegate void SubmissionCompleteDelegate( bool success );
 
 	#region StatusCodes
@@ -16,6 +17,7 @@ namespace Syvetix.StandAloneFiler
 		Pending			=  1,	// Filing not complete
 		Complete		=  2,	// Filing was complete or accepted
 		CriticalError	=  3,	// Should kick off to agent
+		Warning			=  4,	// Filing built with warnings
 	}
 	#endregion
 

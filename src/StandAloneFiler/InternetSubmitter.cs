@@ -9,7 +9,6 @@ using System.Text;
 using System.Collections;
 using Syvetix.GSUtils;
 using Syvetix.InternetFilers;
-using Syvetix.InternetFilers.Modules;
 using Syvetix.InternetFilers.com.syvetix.www;
 using Syvetix.WizardControl;
 using Syvetix.WizardPages;
@@ -231,7 +230,7 @@ namespace Syvetix.StandAloneFiler
 
 					if( wizardState.FilingInfo.FromHistory && wizardState.FilingInfo.EditFile == string.Empty && wizardState.FilingInfo.SelectedEFileOption.Format.ToUpper().IndexOf( "AUTO" ) != -1 )
 					{
-						page = new WizardPages.CheckStatus( );
+						page = new Syvetix.WizardPages.CheckStatus( );
 					}
 					else if (formats.Count > 1)
 					{
@@ -262,17 +261,17 @@ namespace Syvetix.StandAloneFiler
 
 					if( wizardState.FilingInfo.RegistrationInfo.RegistrationKey == "TEST-REGISTRATION-KEY" )
 					{
-						page = new WizardPages.TestFile();
+						page = new Syvetix.WizardPages.TestFile();
 						break;
 					}
 
-					page = new WizardPages.SubmitFile();
+					page = new Syvetix.WizardPages.SubmitFile();
 					break;
 				}
 
 				case "TESTFILE":
 				{
-					page = new WizardPages.SubmitFile();
+					page = new Syvetix.WizardPages.SubmitFile();
 				}
 					break;
 				
@@ -294,7 +293,7 @@ namespace Syvetix.StandAloneFiler
 			{
 				if( wizardState.FilingInfo.FromHistory && wizardState.FilingInfo.EFileID != null && wizardState.FilingInfo.EFileID.Trim().Length != 0 )
 				{
-					page = new WizardPages.CheckStatus();
+					page = new Syvetix.WizardPages.CheckStatus();
 				}
 				else if( wizardState.FilingInfo.TaxType == "NewHire" )
 				{
@@ -349,7 +348,7 @@ namespace Syvetix.StandAloneFiler
 			}
 
 			// construct parameter XML path
-			Parameter[] parmArray	= WebAutomater.GetParameters( filePath );
+			Parameter[] parmArray	= WebAutomater.WebAutomater.GetParameters( filePath );
 			string sParameterXMLPath = isWiz.FilingInfo.OutputDirectory + "WebAutomater.xml"; 
 			ArrayList xmlParms		= new ArrayList();
 			if( File.Exists( sParameterXMLPath ) )

@@ -15,7 +15,7 @@ using Syvetix.Registration;
 using Syvetix.WizardControl;
 using Syvetix.GSUtils;
 using Syvetix.EFP.EFPCommon.EFPWebServiceSpace;
-using Syvetix.EFP.EFPCore;
+using static Syvetix.EFP.EFPCore;
 using Syvetix.EFP.EFPCommon;
 using System.Runtime.Serialization.Formatters.Binary;
 

@@ -28,8 +28,6 @@ namespace Syvetix.StandAloneFiler
 		public string returnName = "";
 		public string agencyName = "";
 
-		private FilingOption fo = new FilingOption();
-
 		public SubmitterWizardFactory(FilingInfo fi,RegistrationInfo ri) : base(new SubmitterWizardState())
 		{
 			this.submitters = new List<ISubmitter>();

@@ -1,5 +1,3 @@
-using SyveTix.MagMediaIntegration;
-using TORVORIO.Integration.Interfaces;
 
 namespace Syvetix.Submitter
 {

@@ -7,13 +7,7 @@ using Syvetix.InternetFilers.com.syvetix.www;
 using Syvetix.Registration;
 using Syvetix.StandAloneFiler;
 using Syvetix.StandAloneFiler.HistoryClasses;
-using SyveTix.MagMediaIntegration;
-using TORVORIO.Integration.Interfaces;
 using Newtonsoft.Json;
-using TORVORIO.Messaging.Objects;
-using TORVORIO.Messenger.Manager;
-using TORVORIO.Messaging.Objects.Requests;
-using TORVORIO.Messaging.Objects.Responses;
 using TFCCommon;
 using System.Security.Cryptography;
 

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Syvetix.GSUtils;
 using Syvetix.StandAloneFiler;
 using Syvetix.WizardControl;
-using Syvetix.UtilizedDataCollector;
 namespace Syvetix.WizardPages
 {
     public class ConfirmationAutomatic : Syvetix.WizardControl.WizardPage

@@ -13,7 +13,6 @@ using Syvetix.GSUtils;
 using Syvetix.StandAloneFiler;
 using Syvetix.StandAloneFiler.ICreators;
 using Syvetix.WizardControl;
-using Syvetix.UtilizedDataCollector;
 
 namespace Syvetix.WizardPages
 {

@@ -32,6 +32,7 @@ namespace Syvetix.WizardPages
 		private System.ComponentModel.IContainer components;
 
 		private Syvetix.InternetFilers.com.syvetix.www.GSService gs;
+		private Syvetix.InternetFilers.InternetExplorer ie;
 		private Syvetix.InternetFilers.com.syvetix.www.AutoSubURLinput SessionID;
 
 		public LoginInformation()

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Text.RegularExpressions;
 using Syvetix.WizardControl;
 using Syvetix.StandAloneFiler;
-using WebAutomator;
 
 namespace Syvetix.WizardPages
 {

@@ -7,10 +7,7 @@ using System.Collections.Generic;
 using Syvetix.StandAloneFiler;
 using GSClientSecurityCommon.GSSecureService;
 using Syvetix.GSUtils;
-using Syvetix.GSUtils.HttpUtils;
 using Syvetix.WizardControl;
-using Syvetix.SRDUtils;
-using TFCEmbedded;
 
 
 

@@ -9,10 +9,7 @@ using System.Text.RegularExpressions;
 using Syvetix.WizardControl;
 using Syvetix.StandAloneFiler;
 using GSClientSecurityCommon;
-using Syvetix.SRDUtils;
-using TFCEmbedded;
 using Syvetix.GSUtils;
-using ServiceStack.ServiceClient.Web;
 
 namespace Syvetix.Submitter.CommonPages
 {

@@ -188,7 +188,7 @@ namespace Syvetix.Submitter.FireSubmitter
             // route.
             if (state.FilingInfo.SelectedEFileOption.Format.ToUpper().IndexOf("AUTO") != -1)
             {
-                return new VerifyContactInfo();
+                return new Syvetix.Submitter.CommonPages.VerifyContactInfo();
             }
 
             return GetXtraInfoSubmitPage(true);
@@ -214,7 +214,7 @@ namespace Syvetix.Submitter.FireSubmitter
 
                     case "Ten99SubmissionOptions":
                         if (state.SelectedEFileOption.Format.ToUpper().Contains("AUTO"))
-                            return new VerifyContactInfo();
+                            return new Syvetix.Submitter.CommonPages.VerifyContactInfo();
                         else
                             return GetEFPEngineSubmitPage();
 

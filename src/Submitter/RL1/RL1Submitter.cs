@@ -1,7 +1,6 @@
 using System;
 using Syvetix.StandAloneFiler;
 using Syvetix.WizardControl;
-using RegistrationServiceModels;
 
 
 

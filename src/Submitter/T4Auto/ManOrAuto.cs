@@ -42,7 +42,7 @@ namespace Syvetix.Submitter.T4Auto
 			{
 				// radAuto starts disabled. A failed call leaves Enabled unchanged, which is false
 				// on first display, so manual filing is the fallback.
-				radAuto.Enabled = EFPCommon.EFPWebService.Client.ShouldUseCanadaAutoSubmitterForGSC();
+				radAuto.Enabled = Syvetix.EFP.EFPCommon.EFPWebService.Client.ShouldUseCanadaAutoSubmitterForGSC();
 			}
 			catch(Exception e)
 			{

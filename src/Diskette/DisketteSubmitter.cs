@@ -1,0 +1,56 @@
+using System;
+using System.Windows.Forms;
+using Syvetix.StandAloneFiler;
+using Syvetix.WizardControl;
+
+namespace Syvetix.Diskette
+{
+	/// <summary>
+	/// Submits a filing by saving it to a diskette or a recordable CD that is mailed to the
+	/// agency: SaveMedia, then the transmittal forms when the agency wants any.
+	/// </summary>
+	public class DisketteSubmitter : ISubmitter
+	{
+		private DisktetteSubmitterWizState wizardState = new DisktetteSubmitterWizState();
+
+		#region ISubmitter Members
+
+		public bool IsSupported(EFileOption efo)
+		{
+			if (efo == null || efo.Format == null)
+				return false;
+			string format = efo.Format.Trim().ToUpper();
+			return format == "DISKETTE" || format == "CD" || format == "TAPE";
+		}
+
+		public WizardPage GetNext(string id)
+		{
+			if (id == null || id.Trim() == string.Empty)
+			{
+				MessageBox.Show("Unable to display the next page of the Submission Wizard because a valid PageID was not specified.  The wizard will now exit.",
+					"Error Display Next Page",
+					MessageBoxButtons.OK,
+					MessageBoxIcon.Error);
+				return null;
+			}
+
+			switch (id.Trim().ToUpper())
+			{
+				case "VIEWFILINGINFO":
+					return new SaveMedia();
+				case "SAVEMEDIA":
+					if (wizardState.TransmittalFormInfos != null && wizardState.TransmittalFormInfos.Count > 0)
+						return new TransForm();
+					break;
+			}
+			return null;
+		}
+
+		public WizardState GetState()
+		{
+			return wizardState;
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Syvetix.WizardControl;
+
+namespace StandAloneFiler.Tests
+{
+    /// <summary>
+    /// Shows a wizard form and moves through it with the wizard control's own buttons, as a user
+    /// would. Dialogs that open meanwhile are answered with Answer (OK unless a test sets it),
+    /// and their texts are kept in Messages.
+    /// </summary>
+    internal sealed class WizardDriver : IDisposable
+    {
+        public readonly Form Form;
+        public readonly WizardControl Control;
+        public readonly List<string> Messages = new List<string>();
+        public DialogResult Answer = DialogResult.OK;
+        private readonly Timer closer = new Timer();
+
+        public WizardDriver(Form form)
+        {
+            Form = form;
+            Control = FindControl(form);
+            closer.Interval = 50;
+            closer.Tick += (s, e) => CloseDialogs();
+            closer.Start();
+            Form.Show();
+            Pump();
+        }
+
+        public WizardPage Page { get { return Control.CurrentPage; } }
+
+        public bool Closed { get { return Form.IsDisposed || !Form.Visible; } }
+
+        public void Next() { Control.ClickNextButton(); Pump(); }
+
+        public void Back() { Control.ClickBackButton(); Pump(); }
+
+        public void Cancel() { Control.ClickCancelButton(); Pump(); }
+
+        /// <summary>
+        /// Lets pending events, timers and delayed page actions run.
+        /// </summary>
+        public void Pump(int rounds = 20)
+        {
+            for (int i = 0; i < rounds; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
+        public T Find<T>(string name) where T : Control
+        {
+            return (T)Page.Controls.Find(name, true).First();
+        }
+
+        private void CloseDialogs()
+        {
+            foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (open == Form || !open.Modal)
+                    continue;
+                FieldInfo text = open.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                Messages.Add(text != null ? (string)text.GetValue(open) : open.Text);
+                open.DialogResult = Answer;
+                open.Close();
+            }
+        }
+
+        private static WizardControl FindControl(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is WizardControl)
+                    return (WizardControl)c;
+                WizardControl inner = FindControl(c);
+                if (inner != null)
+                    return inner;
+            }
+            return null;
+        }
+
+        public void Dispose()
+        {
+            closer.Stop();
+            closer.Dispose();
+            if (!Form.IsDisposed)
+                Form.Dispose();
+        }
+    }
+}
