@@ -1780,7 +1780,7 @@ namespace Syvetix.StandAloneFiler
 
 				td.Invoke(xfile, compname, regkey);
 
-				LoadDelPlain(xfile);
+				LoadXMLFile(xfile);
 			}
 			catch
 			{

@@ -1,9 +1,10 @@
 using System;
+using System.Drawing;
 using System.IO;
-using System.Security.Cryptography;
-using System.Text;
+using System.Reflection;
 using Syvetix.GSUtils;
 using Syvetix.GSUtils.IO;
+using Syvetix.StandAloneFiler;
 using Xunit;
 
 namespace StandAloneFiler.Tests
@@ -14,21 +15,15 @@ namespace StandAloneFiler.Tests
 		private const string Key = "ABCDEFGH12345678";
 
 		/// <summary>
-		/// The steps of Editor.Encrypt64 (Editor.cs): DES, key and IV from the first and next 8
-		/// ASCII characters of the key, default mode and padding.
+		/// Editor.Encrypt64 (Editor.cs), the Editor's own encryption of a merged file it saves.
 		/// </summary>
 		private static byte[] EditorEncrypt64(string fname, string skey)
 		{
-			byte[] b = File.ReadAllBytes(fname);
-			byte[] key = Encoding.ASCII.GetBytes(skey.Substring(0, 8));
-			byte[] iv = Encoding.ASCII.GetBytes(skey.Substring(8, 8));
-			DESCryptoServiceProvider des = new DESCryptoServiceProvider();
-			MemoryStream outS = new MemoryStream();
-			CryptoStream s = new CryptoStream(outS, des.CreateEncryptor(key, iv), CryptoStreamMode.Write);
-			s.Write(b, 0, b.Length);
-			s.Close();
-			des.Clear();
-			return outS.ToArray();
+			using (Editor editor = new Editor(fname, skey, "", null, Color.Empty, Color.Empty, SystemColors.Control, Color.Black))
+			{
+				MethodInfo encrypt64 = typeof(Editor).GetMethod("Encrypt64", BindingFlags.Instance | BindingFlags.NonPublic);
+				return (byte[])encrypt64.Invoke(editor, new object[] { fname, skey });
+			}
 		}
 
 		[Fact]

@@ -1,0 +1,289 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AxMSFlexGridLib;
+using Syvetix.GSUtils;
+using Syvetix.StandAloneFiler;
+using Xunit;
+
+namespace StandAloneFiler.Tests
+{
+	/// <summary>
+	/// The Advanced Mode Editor on samples/editor: merged.mgd is merged.xml (one employer, two
+	/// employees, a record count of 3) encrypted with the key the Editor saves with.
+	/// </summary>
+	public class EditorTests
+	{
+		private const string SaveKey = "FALLBACK_KEY_000";
+
+		[Fact]
+		public void AnEditedFieldIsSavedEncryptedWhenEditingIsDone()
+		{
+			string file = TestFolders.CopySample("editor") + "merged.mgd";
+			using (EditorWindow w = new EditorWindow(file, null))
+			{
+				TreeView tv = w.Find<TreeView>("tv");
+				Assert.Equal("MergedFiling", tv.Nodes[0].Text);
+				Assert.Equal(new[] { "Employee - Ann Able", "Employee - Bob Baker" },
+					tv.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+				w.ShowEmployees();
+				Assert.Equal("Wages", w.Grid.get_TextMatrix(0, 3));
+				Assert.Equal("2000", w.Totals.get_TextMatrix(1, 0));
+
+				w.Grid.Row = 2;
+				w.Grid.Col = 3;
+				w.Find<TextBox>("txtContents").Text = "950.00";
+				w.Click("Done Editing");
+				Assert.True(w.Editor.IsDisposed || !w.Editor.Visible);
+			}
+
+			Assert.NotEqual((byte)'<', File.ReadAllBytes(file)[0]);
+			string text = Decrypt(file);
+			Assert.Contains("<Wages Start=\"40\" Value=\"950.00\" />", text);
+			Assert.EndsWith("</MergedFiling>\n<!--0000000003-->", text);
+
+			using (EditorWindow w = new EditorWindow(file, null))
+			{
+				w.ShowEmployees();
+				Assert.Equal("950.00", w.Grid.get_TextMatrix(2, 3));
+				Assert.Equal("2150", w.Totals.get_TextMatrix(1, 0));
+				Assert.Empty(w.Messages);
+			}
+		}
+
+		[Fact]
+		public void DiscardChangesLeavesTheFileAsItWas()
+		{
+			string file = TestFolders.CopySample("editor") + "merged.mgd";
+			byte[] before = File.ReadAllBytes(file);
+			using (EditorWindow w = new EditorWindow(file, null))
+			{
+				w.ShowEmployees();
+				w.Find<TextBox>("txtContents").Text = "999999999";
+				w.Click("Discard Changes");
+			}
+
+			Assert.Equal(before, File.ReadAllBytes(file));
+		}
+
+		[Fact]
+		public void APlainMergedFileIsSavedPlain()
+		{
+			string file = TestFolders.CopySample("editor") + "merged.xml";
+			using (EditorWindow w = new EditorWindow(file, null))
+			{
+				w.ShowEmployees();
+				w.Find<TextBox>("txtContents").Text = "111000111";
+				w.Click("Done Editing");
+			}
+
+			string text = File.ReadAllText(file);
+			Assert.StartsWith("<MergedFiling", text);
+			Assert.Contains("<SSN Start=\"3\" Value=\"111000111\" />", text);
+			Assert.EndsWith("\n<!--0000000003-->", text);
+		}
+
+		[Fact]
+		public void SaveACopyWritesTheEditsEncryptedToTheChosenFile()
+		{
+			string file = TestFolders.CopySample("editor") + "merged.mgd";
+			byte[] before = File.ReadAllBytes(file);
+			string copy = Path.Combine(Path.GetDirectoryName(file), "copy.mgd");
+			using (EditorWindow w = new EditorWindow(file, null))
+			{
+				w.ShowEmployees();
+				w.Grid.Col = 2;
+				w.Find<TextBox>("txtContents").Text = "Ann Archer";
+				w.FileName = copy;
+				w.Click("Save a Copy");
+				Assert.Equal(before, File.ReadAllBytes(file));
+				w.Click("Discard Changes");
+			}
+
+			string text = Decrypt(copy);
+			Assert.Contains("<Name Start=\"12\" Value=\"Ann Archer\" />", text);
+			Assert.EndsWith("\n<!--0000000003-->", text);
+		}
+
+		[Fact]
+		public void RetotalSavesCallsTheDelegateAndReloadsTheFile()
+		{
+			string file = TestFolders.CopySample("editor") + "merged.mgd";
+			List<string> calls = new List<string>();
+			TotalDelegate td = (filename, compname, regkey) =>
+				calls.Add(filename + "|" + compname + "|" + regkey + "|" + Decrypt(filename).Contains("Value=\"700.00\""));
+			using (EditorWindow w = new EditorWindow(file, td))
+			{
+				w.ShowEmployees();
+				w.Grid.Row = 2;
+				w.Grid.Col = 3;
+				w.Find<TextBox>("txtContents").Text = "700.00";
+				w.Click("Retotal");
+
+				Assert.Equal(new[] { file + "|Example Payroll Bureau|SAMPLE-REGISTRATION-0001|True" }, calls);
+				Assert.Empty(w.Messages);
+				Assert.True(w.Editor.Visible);
+				w.ShowEmployees();
+				Assert.Equal("700.00", w.Grid.get_TextMatrix(2, 3));
+				w.Click("Discard Changes");
+			}
+		}
+
+		[Fact]
+		public void TypingInTheGridChangesTheFieldAndEnterRetotalsItsColumn()
+		{
+			string file = TestFolders.CopySample("editor") + "merged.mgd";
+			using (EditorWindow w = new EditorWindow(file, null))
+			{
+				w.ShowEmployees();
+				w.Grid.Row = 1;
+				w.Grid.Col = 4;
+				foreach (char c in "75")
+				{
+					Message typed = Message.Create(w.Grid.Handle, 0x102, (IntPtr)c, IntPtr.Zero);
+					w.Grid.WindowTarget.OnMessage(ref typed);
+				}
+				Message enter = Message.Create(w.Grid.Handle, 0x100, (IntPtr)(int)Keys.Return, IntPtr.Zero);
+				w.Grid.PreProcessMessage(ref enter);
+
+				Assert.Equal("75", w.Grid.get_TextMatrix(1, 4));
+				Assert.Equal(2, w.Grid.Row);
+				Assert.Equal("Withholding", w.Totals.get_TextMatrix(0, 1));
+				Assert.Equal("115", w.Totals.get_TextMatrix(1, 1));
+				w.Click("Done Editing");
+			}
+
+			Assert.Contains("<Withholding Start=\"51\" Value=\"75\" />", Decrypt(file));
+		}
+
+		[Fact]
+		public void ExportWritesTheGridRowsAsTabSeparatedLines()
+		{
+			string file = TestFolders.CopySample("editor") + "merged.mgd";
+			string export = Path.Combine(Path.GetDirectoryName(file), "employees.xls");
+			using (EditorWindow w = new EditorWindow(file, null))
+			{
+				w.ShowEmployees();
+				w.FileName = export;
+				w.Click("Export To Excel");
+
+				Assert.Contains(w.Messages, m => m.StartsWith("The data has been exported to the selected file, but Excel could not be launched."));
+				w.Click("Discard Changes");
+			}
+
+			Assert.Equal(new[] { "111223333\tAnn Able\t1200.00\t60.00", "444556666\tBob Baker\t800.00\t40.00" },
+				File.ReadAllLines(export));
+		}
+
+		private static string Decrypt(string file)
+		{
+			string plain = file + ".test";
+			Crypto.Decrypt64(file, SaveKey, plain);
+			return File.ReadAllText(plain);
+		}
+
+		/// <summary>
+		/// The Editor as intDLLCreator opens it (with the sample registration's key and company),
+		/// shown for the test to use its controls and menus. Message boxes are answered OK and their
+		/// texts kept; a file dialog is given FileName and saved.
+		/// </summary>
+		private sealed class EditorWindow : IDisposable
+		{
+			public readonly Editor Editor;
+			public readonly List<string> Messages = new List<string>();
+			public string FileName;
+			private readonly Timer answerer = new Timer();
+
+			public EditorWindow(string file, TotalDelegate td)
+			{
+				string data = TestFolders.NewDataDirectory();
+				Directory.CreateDirectory(data);
+				File.Copy(Path.Combine(TestFolders.RepositoryRoot(), "samples", "registration.xml"), Path.Combine(data, "registration.xml"));
+				var ri = Program.ReadRegistration();
+				Editor = new Editor(file, ri.RegistrationKey, ri.CompanyName, td ?? delegate { }, Color.LemonChiffon, Color.PowderBlue, Color.FromKnownColor(KnownColor.Control), Color.Black);
+				answerer.Interval = 50;
+				answerer.Tick += (s, e) => Answer();
+				answerer.Start();
+				Editor.Show();
+				Pump();
+			}
+
+			public AxMSFlexGrid Grid { get { return Find<AxMSFlexGrid>("grid2"); } }
+
+			public AxMSFlexGrid Totals { get { return Find<AxMSFlexGrid>("totals2"); } }
+
+			public T Find<T>(string name) where T : Control
+			{
+				return (T)Editor.Controls.Find(name, true).First();
+			}
+
+			/// <summary>
+			/// Selects the employer in the tree, which lists its employees in the grid.
+			/// </summary>
+			public void ShowEmployees()
+			{
+				TreeView tv = Find<TreeView>("tv");
+				tv.SelectedNode = tv.Nodes[0].Nodes[0];
+				Pump();
+			}
+
+			public void Click(string menuText)
+			{
+				Editor.Menu.MenuItems.Cast<MenuItem>().SelectMany(m => m.MenuItems.Cast<MenuItem>()).First(m => m.Text == menuText).PerformClick();
+				Pump();
+			}
+
+			private void Answer()
+			{
+				foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+				{
+					if (open == Editor || !open.Modal)
+						continue;
+					ComboBox name = Controls<ComboBox>(open).FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
+					if (name != null)
+					{
+						name.Text = FileName;
+						Controls<Button>(open).First(b => b.Text == "Save").PerformClick();
+						continue;
+					}
+					FieldInfo text = open.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+					Messages.Add(text != null ? (string)text.GetValue(open) : open.Text);
+					open.DialogResult = DialogResult.OK;
+					open.Close();
+				}
+			}
+
+			private static IEnumerable<T> Controls<T>(Control parent) where T : Control
+			{
+				foreach (Control c in parent.Controls)
+				{
+					if (c is T)
+						yield return (T)c;
+					foreach (T inner in Controls<T>(c))
+						yield return inner;
+				}
+			}
+
+			private static void Pump()
+			{
+				for (int i = 0; i < 20; i++)
+				{
+					Application.DoEvents();
+					System.Threading.Thread.Sleep(10);
+				}
+			}
+
+			public void Dispose()
+			{
+				answerer.Stop();
+				answerer.Dispose();
+				if (!Editor.IsDisposed)
+					Editor.Dispose();
+			}
+		}
+	}
+}
