@@ -181,7 +181,8 @@ namespace Syvetix.StandAloneFiler
 
 			string format = efo.Format.ToUpper().Trim();
 
-			if (format == "WEBSITE UPLOAD" || format == "EMAIL" || format == "EEO EMAIL" || format == "FTP") //94x1099
+			// GetNext marks an automatic option "AUTO", and a filing reopened from history comes back so.
+			if (format == "WEBSITE UPLOAD" || format == "EMAIL" || format == "EEO EMAIL" || format == "FTP" || format == "AUTO") //94x1099
 			{
 				return true;
 			}

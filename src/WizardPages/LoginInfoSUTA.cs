@@ -60,6 +60,12 @@ namespace Syvetix.WizardPages
 		{
 			InternetSubmitterWizardState state=(InternetSubmitterWizardState)(this.State);
 
+			// The page is shown again after Back and Next: its rows, with what was typed, stay.
+			if(paramControls!=null)
+			{
+				base.WizSetupPage (nd);
+				return;
+			}
 
 			//add inputs that we need from the user but we don't already have
 			paramControls=new ArrayList(state.waAllParms.Count);

@@ -282,6 +282,9 @@ namespace Syvetix.WizardPages
 			// A fresh table is needed each time because Reset fills it with prefilled values
 			// before the user's entries are added on leaving.
 			ws.NhInputValues=new Hashtable();
+			// The page is shown again after Back and Next, so its rows are filled afresh.
+			fieldsUsed=0;
+			join.Clear();
 			Reset();
 		}
 

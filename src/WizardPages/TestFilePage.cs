@@ -29,9 +29,9 @@ namespace Syvetix.WizardPages
 			this.ws = (InternetSubmitterWizardState)this.State;
 
 			if (this.ws.SendTest)
-				this.rbLive.Checked = true;
-			else
 				this.rbTest.Checked = true;
+			else
+				this.rbLive.Checked = true;
 		}
 
 		public override bool WizLeavingPage(NavigationDirection nd)

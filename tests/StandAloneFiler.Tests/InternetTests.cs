@@ -1,0 +1,306 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Syvetix.Registration;
+using Syvetix.StandAloneFiler;
+using Xunit;
+
+namespace StandAloneFiler.Tests
+{
+    /// <summary>
+    /// The internet submitter on built filings (samples/internet), started as Main starts a
+    /// filing it has built: new SubmitterWizard(fi, ri).
+    /// </summary>
+    public class InternetTests
+    {
+        private const string Automatic = "Website Upload - Automatic";
+
+        private static RegistrationInfo Registration()
+        {
+            string data = TestFolders.NewDataDirectory();
+            Directory.CreateDirectory(data);
+            File.Copy(Path.Combine(TestFolders.RepositoryRoot(), "samples", "registration.xml"), Path.Combine(data, "registration.xml"));
+            return Program.ReadRegistration();
+        }
+
+        private static EFileOption Option(string taxType, string jurisdiction, int specID, string format)
+        {
+            EFileOption option = new EFileOption();
+            option.JurisdictionAbbr = jurisdiction;
+            option.TaxType = taxType;
+            option.SubType = "";
+            option.SpecID = specID;
+            option.Format = format;
+            option.Description = format + " of the return.";
+            option.AgencyInfo = new AgencyInfo();
+            return option;
+        }
+
+        /// <summary>
+        /// A filing as the build leaves it: its output folder holds the e-file, totals and
+        /// messages of samples/internet, and its input XML is the sample's.
+        /// </summary>
+        private static FilingInfo BuiltFiling(RegistrationInfo ri, string taxType, string jurisdiction, params EFileOption[] options)
+        {
+            // FilingInfo.OutputDirectory is written with backslashes: under Mono only MONO_IOMAP=all
+            // makes it a folder that every reader finds.
+            Assert.True(Path.DirectorySeparatorChar == '\\' || Environment.GetEnvironmentVariable("MONO_IOMAP") == "all", "Run the tests with MONO_IOMAP=all, as .ci/run does.");
+            string sample = TestFolders.CopySample("internet");
+            FilingInfo fi = new FilingInfo();
+            fi.RegistrationInfo = ri;
+            fi.ActualCompanyName = ri.TheirCompanyName;
+            fi.SpecGroup = new SpecGroup(taxType, "", jurisdiction);
+            fi.SpecGroup.JurisdictionName = "Agency";
+            fi.SpecGroup.InternetOptions = options;
+            fi.EFileOptions = options;
+            fi.SelectedEFileOption = options[0];
+            fi.RepDate = new DateTime(2026, 12, 31);
+            fi.InputXML = sample + "input.xml";
+            fi.TransmittalFormInfos = new ArrayList();
+            Directory.CreateDirectory(fi.OutputDirectory);
+            foreach (string name in new[] { "Return.txt", "tot.tmp", "log.tmp" })
+                File.Copy(sample + name, fi.OutputDirectory + name, true);
+            fi.OutputFileName = fi.OutputDirectory + "Return.txt";
+            return fi;
+        }
+
+        private static FilingInfo W2Filing(RegistrationInfo ri)
+        {
+            return BuiltFiling(ri, "W2", "US", Option("W2", "US", 2, Automatic));
+        }
+
+        private static string SubmissionFolder(string id)
+        {
+            return Path.Combine(StandIn.StandInFolder.Root, "FilingService", "Submissions", id);
+        }
+
+        private static InternetSubmitterWizardState State(WizardDriver w)
+        {
+            return (InternetSubmitterWizardState)w.Page.State;
+        }
+
+        /// <summary>
+        /// Moves from the totals through the contact page to the confirmation.
+        /// </summary>
+        private static void FileAutomatically(WizardDriver w)
+        {
+            w.Next();
+            Assert.Equal("VerifyContactInfo", w.Page.Name);
+            w.Next();
+            Assert.Equal("SubmitFile", w.Page.Name);
+            w.Next();
+            Assert.Equal("ConfirmationAutomatic", w.Page.Name);
+        }
+
+        [Fact]
+        public void WebsiteUploadStoresTheEFileWithTheContactAndEndsOnTheConfirmation()
+        {
+            RegistrationInfo ri = Registration();
+            FilingInfo fi = W2Filing(ri);
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+            {
+                Assert.Equal("ViewFilingInfo", w.Page.Name);
+                w.Next();
+                Assert.Equal("VerifyContactInfo", w.Page.Name);
+                Assert.Equal("Pat Example", w.Find<TextBox>("tbName").Text);
+                w.Find<TextBox>("tbPhone").Text = "555-555-0199";
+                w.Next();
+                Assert.Equal("SubmitFile", w.Page.Name);
+                w.Next();
+                Assert.Equal("ConfirmationAutomatic", w.Page.Name);
+                Assert.Equal(fi.EFileID, w.Find<Label>("lbEFileID").Text);
+                Assert.Equal("pat@example.com", w.Find<Label>("lbEmail").Text);
+
+                string stored = SubmissionFolder(fi.EFileID);
+                XElement record = XElement.Load(Path.Combine(stored, "record.xml"));
+                Assert.Equal(File.ReadAllBytes(fi.OutputFileName), File.ReadAllBytes(Path.Combine(stored, (string)record.Element("FileName"))));
+                Assert.Equal("555-555-0199x12", (string)record.Element("ContactPhone"));
+                Assert.Equal("false", (string)record.Element("SendTest"));
+
+                w.Next();
+                Assert.True(w.Closed);
+                Assert.True(File.Exists(fi.OutputDirectory + "fi.dat"));
+            }
+        }
+
+        [Fact]
+        public void AFilingOpenedFromHistoryShowsTheStatusOfItsUpload()
+        {
+            RegistrationInfo ri = Registration();
+            FilingInfo fi = W2Filing(ri);
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+            {
+                FileAutomatically(w);
+                w.Next();
+            }
+
+            FilingInfo saved;
+            using (FileStream fs = File.OpenRead(fi.OutputDirectory + "fi.dat"))
+            {
+                saved = (FilingInfo)new BinaryFormatter().Deserialize(fs);
+            }
+            saved.FromHistory = true;
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(saved, ri)))
+            {
+                w.Next();
+                Assert.Equal("CheckStatus", w.Page.Name);
+                Assert.Equal(fi.EFileID, w.Find<Label>("lbEFileID").Text);
+                w.Find<Button>("bGo").PerformClick();
+                Assert.Equal("Pending", w.Find<Label>("lbStatus").Text);
+                w.Next();
+                Assert.True(w.Closed);
+            }
+        }
+
+        [Fact]
+        public void FilingTheSameReturnAgainAsksFirstAndNoStopsIt()
+        {
+            RegistrationInfo ri = Registration();
+            FilingInfo fi = W2Filing(ri);
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+            {
+                FileAutomatically(w);
+            }
+            string first = fi.EFileID;
+
+            FilingInfo again = W2Filing(ri);
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(again, ri)))
+            {
+                w.Next();
+                w.Next();
+                w.Answer = DialogResult.No;
+                w.Next();
+                Assert.Equal("SubmitFile", w.Page.Name);
+                Assert.Contains(w.Messages, m => m.Contains("has already been submitted"));
+            }
+            Assert.Null(again.EFileID);
+            Assert.Single(Directory.GetDirectories(Path.GetDirectoryName(SubmissionFolder(first))));
+        }
+
+        [Fact]
+        public void TheTestRegistrationKeyAsksTestOrLiveAndKeepsTheChoiceOnBack()
+        {
+            RegistrationInfo ri = Registration();
+            ri.RegistrationKey = "TEST-REGISTRATION-KEY";
+            FilingInfo fi = W2Filing(ri);
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+            {
+                w.Next();
+                w.Next();
+                Assert.Equal("TestFile", w.Page.Name);
+                w.Find<RadioButton>("rbTest").Checked = true;
+                w.Next();
+                Assert.Equal("SubmitFile", w.Page.Name);
+                w.Back();
+                Assert.Equal("TestFile", w.Page.Name);
+                Assert.True(w.Find<RadioButton>("rbTest").Checked);
+
+                w.Next();
+                w.Next();
+                Assert.Equal("ConfirmationAutomatic", w.Page.Name);
+                Assert.Equal("<Test Submission>", w.Find<Label>("lbEFileID").Text);
+                Assert.Equal("true", (string)XElement.Load(Path.Combine(SubmissionFolder(fi.EFileID), "record.xml")).Element("SendTest"));
+            }
+        }
+
+        [Fact]
+        public void SutaFilingAsksOneRowPerScriptParameterAndRefusesAnEmptyOne()
+        {
+            RegistrationInfo ri = Registration();
+            FilingInfo fi = BuiltFiling(ri, "Suta", "GA", Option("Suta", "GA", 501, Automatic));
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+            {
+                w.Next();
+                Assert.Equal("LoginInfoSUTA", w.Page.Name);
+                LoginParameter[] rows = w.Page.Controls.OfType<LoginParameter>().ToArray();
+                Assert.Equal(new[] { "@User", "@Password", "@AccountNumber" }, rows.Select(r => r.Parameter));
+                rows[0].Controls["tbValue"].Text = "employer1";
+                rows[1].Controls["tbValue"].Text = "secret";
+                w.Next();
+                Assert.Equal("LoginInfoSUTA", w.Page.Name);
+                Assert.Contains(w.Messages, m => m.Contains("You must fill in all information"));
+
+                rows[2].Controls["tbValue"].Text = "7654321";
+                w.Next();
+                Assert.Equal("VerifyContactInfo", w.Page.Name);
+                w.Back();
+                Assert.Equal(rows, w.Page.Controls.OfType<LoginParameter>().ToArray());
+                w.Next();
+                w.Next();
+                w.Next();
+                Assert.Equal("ConfirmationAutomatic", w.Page.Name);
+
+                Hashtable values = State(w).WebAutomaterParams;
+                Assert.Equal("employer1", values["@User"]);
+                Assert.Equal("7654321", values["@AccountNumber"]);
+                Assert.Equal(fi.OutputFileName, values["@Filename"]);
+                Assert.True(File.Exists(fi.OutputDirectory + "WebAutomaterScript.xml"));
+                Assert.NotNull(fi.EFileID);
+            }
+        }
+
+        [Fact]
+        public void NewHireLoginRowsStayTheSameAfterBackAndNext()
+        {
+            RegistrationInfo ri = Registration();
+            FilingInfo fi = BuiltFiling(ri, "NewHire", "KS", Option("NewHire", "KS", 601, Automatic));
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+            {
+                w.Next();
+                Assert.Equal("LoginInformation", w.Page.Name);
+                Assert.Equal("User ID", w.Find<Label>("lbField1").Text);
+                Assert.Equal("Password", w.Find<Label>("lbField2").Text);
+                Assert.False(w.Find<Label>("lbField3").Visible);
+                w.Find<TextBox>("tbField1").Text = "employer1";
+                w.Find<TextBox>("tbField2").Text = "secret";
+                w.Next();
+                Assert.Equal("VerifyContactInfo", w.Page.Name);
+                w.Back();
+
+                Assert.Equal("LoginInformation", w.Page.Name);
+                Assert.False(w.Find<RichTextBox>("rtbError").Visible);
+                Assert.True(w.Find<TextBox>("tbField2").Visible);
+                Assert.False(w.Find<Label>("lbField3").Visible);
+                w.Next();
+                w.Next();
+                w.Next();
+                Assert.Equal("ConfirmationAutomatic", w.Page.Name);
+                Assert.Equal(5, State(w).NhInputValues.Count);
+                Assert.Contains("secret", State(w).NhInputValues.Values.Cast<object>());
+            }
+        }
+
+        [Fact]
+        public void TwoFormatsOfferAChoiceAndTheManualOneEndsOnItsInstructions()
+        {
+            RegistrationInfo ri = Registration();
+            EFileOption manual = Option("W2", "US", 2, "Website Upload");
+            manual.Instructions1 = "Sign in to {display=\"Business Services Online\" url=\"https://www.ssa.gov/bso/\"}.";
+            manual.Instructions2 = "Upload the saved file.";
+            FilingInfo fi = BuiltFiling(ri, "W2", "US", Option("W2", "US", 2, Automatic), manual);
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+            {
+                w.Next();
+                Assert.Equal("FilingOption", w.Page.Name);
+                RadioButton[] choices = w.Page.Controls.OfType<RadioButton>().ToArray();
+                Assert.Equal(new[] { Automatic, "Website Upload" }, choices.Select(c => c.Text));
+                choices[1].Checked = true;
+                w.Next();
+                Assert.Equal("Instructions", w.Page.Name);
+                Assert.Same(manual, fi.SelectedEFileOption);
+                string text = w.Find<RichTextBox>("rtbInstruction").Text;
+                Assert.Contains("1) Sign in to Business Services Online", text);
+                Assert.Contains("2) Upload the saved file.", text);
+
+                w.Next();
+                Assert.Contains(w.Messages, m => m.Contains("without saving a copy"));
+                Assert.True(w.Closed);
+                Assert.Null(fi.EFileID);
+            }
+        }
+    }
+}
