@@ -7,7 +7,7 @@ namespace Syvetix.Diskette
 {
 	/// <summary>
 	/// Submits a filing by saving it to a diskette or a recordable CD that is mailed to the
-	/// agency: SaveMedia, then the transmittal forms when the agency wants any.
+	/// agency: SaveMedia, then TransForm when the agency wants transmittal forms.
 	/// </summary>
 	public class DisketteSubmitter : ISubmitter
 	{
@@ -15,6 +15,9 @@ namespace Syvetix.Diskette
 
 		#region ISubmitter Members
 
+		/// <summary>
+		/// The media formats, in any case: Diskette, CD and Tape.
+		/// </summary>
 		public bool IsSupported(EFileOption efo)
 		{
 			if (efo == null || efo.Format == null)
@@ -23,6 +26,10 @@ namespace Syvetix.Diskette
 			return format == "DISKETTE" || format == "CD" || format == "TAPE";
 		}
 
+		/// <summary>
+		/// ViewFilingInfo goes to SaveMedia; SaveMedia goes to TransForm when the filing has
+		/// transmittal forms. TransForm, and SaveMedia without forms, end the wizard.
+		/// </summary>
 		public WizardPage GetNext(string id)
 		{
 			if (id == null || id.Trim() == string.Empty)
@@ -39,7 +46,7 @@ namespace Syvetix.Diskette
 				case "VIEWFILINGINFO":
 					return new SaveMedia();
 				case "SAVEMEDIA":
-					if (wizardState.TransmittalFormInfos != null && wizardState.TransmittalFormInfos.Count > 0)
+					if (this.wizardState.TransmittalFormInfos != null && this.wizardState.TransmittalFormInfos.Count > 0)
 						return new TransForm();
 					break;
 			}
@@ -48,7 +55,7 @@ namespace Syvetix.Diskette
 
 		public WizardState GetState()
 		{
-			return wizardState;
+			return this.wizardState;
 		}
 
 		#endregion

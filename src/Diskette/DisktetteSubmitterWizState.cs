@@ -10,12 +10,30 @@ namespace Syvetix.Diskette
 	[Serializable]
 	public class DisktetteSubmitterWizState : CommonSubmitterWizardState
 	{
+		[NonSerialized]
+		private TransmittalScreen transmittalScreen;
+
 		/// <summary>
-		/// "Diskette", "CD" or "Tape": the format of the selected e-file option.
+		/// "Diskette", "CD" or "Tape", spelled as SaveMedia compares them, from the format of the
+		/// selected e-file option; null for any other format.
 		/// </summary>
 		public string MediaType
 		{
-			get { return this.SelectedEFileOption == null ? null : this.SelectedEFileOption.Format; }
+			get
+			{
+				if (this.SelectedEFileOption == null || this.SelectedEFileOption.Format == null)
+					return null;
+				switch (this.SelectedEFileOption.Format.Trim().ToUpper())
+				{
+					case "DISKETTE":
+						return "Diskette";
+					case "CD":
+						return "CD";
+					case "TAPE":
+						return "Tape";
+				}
+				return null;
+			}
 		}
 
 		/// <summary>
@@ -23,20 +41,20 @@ namespace Syvetix.Diskette
 		/// </summary>
 		public string MediaText { get; set; }
 
-		[NonSerialized]
-		private TransmittalScreen transmittalScreen;
-
 		/// <summary>
-		/// Built on first use from the transmittal form of the selected option's spec, merged
-		/// with the e-file.
+		/// Built on first use: the first transmittal form of the selected option's spec, merged
+		/// with the filing's input XML. Show it only when its HaveForm is true.
 		/// </summary>
 		public TransmittalScreen TransmittalScreen
 		{
 			get
 			{
-				if (transmittalScreen == null)
-					transmittalScreen = new TransmittalScreen(this.SelectedEFileOption.SpecID, this.FilePath);
-				return transmittalScreen;
+				if (this.transmittalScreen == null)
+				{
+					string inputXml = this.AtlasEFiling != null ? this.AtlasEFiling.InputXml : this.FilingInfo.InputXML;
+					this.transmittalScreen = new TransmittalScreen(this.SelectedEFileOption.SpecID, inputXml);
+				}
+				return this.transmittalScreen;
 			}
 		}
 	}

@@ -157,10 +157,10 @@ namespace Syvetix.Diskette
         {
             string fileName;
 
-            // OutputDirectory holds a full file path. For example, "C:\out\ef.dat" splits into
+            // FilePath is the e-file's full path. For example, "C:\out\ef.dat" splits into
             // "C:\out\" and "ef.dat".
-            string outPath = Path.GetDirectoryName(disketteSubmitterWizardState.OutputDirectory) + @"\";
-            fileName = Path.GetFileName(disketteSubmitterWizardState.OutputDirectory);
+            string outPath = Path.GetDirectoryName(disketteSubmitterWizardState.FilePath) + @"\";
+            fileName = Path.GetFileName(disketteSubmitterWizardState.FilePath);
 
             // Entries look like "A:\ Drive", giving "A:\". Its trailing backslash lets driveLetter
             // + fileName form "A:\ef.dat".

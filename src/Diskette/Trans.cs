@@ -35,10 +35,12 @@ namespace Syvetix.Diskette
 			//seperate the names and the titles.
 			if(tfi.Link!=null && tfi.Link.Trim()!=String.Empty)
 			{
-				// Link and LinkName pair by index after splitting on '~'. LinkName must have at
-				// least as many entries as Link.
+				// Link and LinkName pair by index after splitting on '~'. Names missing from
+				// LinkName (it is null on the output-folder path) are blank.
 				String[] urls = tfi.Link.Split("~".ToCharArray());
-				String[] names = tfi.LinkName.Split("~".ToCharArray());
+				String[] names = (tfi.LinkName ?? "").Split("~".ToCharArray());
+				if (names.Length < urls.Length)
+					Array.Resize(ref names, urls.Length);
 
 				linkSite.Text="";
 				linkSite.Links.Clear();
@@ -187,10 +189,13 @@ namespace Syvetix.Diskette
 			{
 				TransControl tc = new TransControl(disketteSubmitterWizardState.TransmittalFormInfos[i],disketteSubmitterWizardState.TransmittalScreen);
 				// The 144-pixel stride equals the TransControl height. For example, i=2 sits at
-				// y=296, and the AutoScroll panel scrolls past its 200-pixel height.
+				// y=296, and the AutoScroll panel scrolls past its 160-pixel height.
 				tc.Location = new Point(8,144*i+8);
 				pTransForms.Controls.Add(tc);
 			}
+			// The transmittal screen opens from linkGreen, named after its form, when a form was built.
+			litGreen.Visible = linkGreen.Visible = disketteSubmitterWizardState.TransmittalScreen.HaveForm;
+			linkGreen.Text = disketteSubmitterWizardState.TransmittalScreen.Text;
 			this.ResumeLayout();
 		}
 
@@ -245,7 +250,7 @@ namespace Syvetix.Diskette
 			// 
 			// litGreen
 			// 
-			this.litGreen.Location = new System.Drawing.Point(16, 168);
+			this.litGreen.Location = new System.Drawing.Point(16, 208);
 			this.litGreen.Name = "litGreen";
 			this.litGreen.Size = new System.Drawing.Size(408, 23);
 			this.litGreen.TabIndex = 5;
@@ -253,7 +258,7 @@ namespace Syvetix.Diskette
 			// 
 			// linkGreen
 			// 
-			this.linkGreen.Location = new System.Drawing.Point(16, 184);
+			this.linkGreen.Location = new System.Drawing.Point(16, 224);
 			this.linkGreen.Name = "linkGreen";
 			this.linkGreen.Size = new System.Drawing.Size(472, 23);
 			this.linkGreen.TabIndex = 6;
@@ -264,7 +269,7 @@ namespace Syvetix.Diskette
 			this.pTransForms.AutoScroll = true;
 			this.pTransForms.Location = new System.Drawing.Point(8, 40);
 			this.pTransForms.Name = "pTransForms";
-			this.pTransForms.Size = new System.Drawing.Size(488, 200);
+			this.pTransForms.Size = new System.Drawing.Size(488, 160);
 			this.pTransForms.TabIndex = 7;
 			// 
 			// TransForm

@@ -177,7 +177,7 @@ namespace Syvetix.Diskette
 
 		private void CreateForm()
 		{
-			string tmpfile = path + this.Text + ".gsf";
+			string tmpfile = Path.Combine(path, this.Text + ".gsf");
 
 			XmlTextReader xtr = new XmlTextReader(new MemoryStream(specbytes));
 
