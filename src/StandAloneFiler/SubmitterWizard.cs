@@ -223,6 +223,7 @@ namespace Syvetix.StandAloneFiler
                 {
                     EFileOption diskOption = new EFileOption();
                     diskOption.Format = "Diskette";
+                    diskOption.SpecID = eFile == null ? 0 : eFile.SpecID;
                     diskOption.JurisdictionAbbr = atlasEFiling.CrmJurisdiction;
                     diskOption.TaxType = atlasEFiling.CrmMagMediaType;
                     diskOption.SubType = atlasEFiling.CrmSubType;
@@ -237,6 +238,7 @@ namespace Syvetix.StandAloneFiler
 
                 EFileOption otherOption = new EFileOption();
                 otherOption.Format = "CD";
+                otherOption.SpecID = eFile == null ? 0 : eFile.SpecID;
                 otherOption.JurisdictionAbbr = atlasEFiling.CrmJurisdiction;
                 otherOption.TaxType = atlasEFiling.CrmMagMediaType;
                 otherOption.SubType = atlasEFiling.CrmSubType;
