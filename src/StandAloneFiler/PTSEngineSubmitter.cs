@@ -37,6 +37,8 @@ namespace Syvetix.StandAloneFiler
 			wizardState = new PTSEngineSubmitterWizardState();
 			wizardState.type				= type;
 			wizardState.jur					= jur;
+			wizardState.Type				= type;
+			wizardState.Jurisdiction		= jur;
 			wizardState.repDate				= repDate;
 			wizardState.RegistrationInfo	= registrationInfo;
 			wizardState.dataDir				= dataDir;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml.Serialization;
@@ -9,8 +10,10 @@ namespace Syvetix.StandAloneFiler
 {
 	/// <summary>
 	/// Starts the submission wizard on an EFP builder output folder:
-	/// StandAloneFiler.exe &lt;folder&gt;. The registration is read from registration.xml in the
-	/// data directory.
+	/// StandAloneFiler.exe &lt;folder&gt;, or straight on the PTS engine's instructions:
+	/// StandAloneFiler.exe --instructions &lt;type&gt; &lt;jur&gt; &lt;repDate&gt; &lt;dataDir&gt;
+	/// &lt;submissionType&gt; &lt;atlasID&gt; &lt;returnName&gt; &lt;agencyName&gt;. The registration is read
+	/// from registration.xml in the data directory.
 	/// </summary>
 	public static class Program
 	{
@@ -20,8 +23,7 @@ namespace Syvetix.StandAloneFiler
 			Application.EnableVisualStyles();
 			try
 			{
-				RegistrationInfo ri = ReadRegistration();
-				Application.Run(new SubmitterWizard(ri, args[0]));
+				Application.Run(CreateWizard(args, ReadRegistration()));
 				return 0;
 			}
 			catch (UserFriendlyException ex)
@@ -29,6 +31,16 @@ namespace Syvetix.StandAloneFiler
 				VisualUtils.ShowError(ex.Message, GeneralProperties.GlobalThemeInfo.ProductName);
 				return 1;
 			}
+		}
+
+		/// <summary>
+		/// The wizard Main runs for its arguments.
+		/// </summary>
+		public static SubmitterWizard CreateWizard(string[] args, RegistrationInfo ri)
+		{
+			if (args[0] == "--instructions")
+				return new SubmitterWizard(args[1], args[2], DateTime.Parse(args[3], CultureInfo.InvariantCulture), ri, args[4], args[5], int.Parse(args[6]), args[7], args[8]);
+			return new SubmitterWizard(ri, args[0]);
 		}
 
 		public static RegistrationInfo ReadRegistration()

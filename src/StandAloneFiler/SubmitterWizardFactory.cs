@@ -140,6 +140,8 @@ namespace Syvetix.StandAloneFiler
 				state.atlasEFileID = atlasID.ToString();
 				state.returnName = returnName;
 				state.agencyName = agencyName;
+				SetState(state);
+				this.submitterWizardState = state;
 				return (new InstructionsWithSubmit(state));
 			}
 			else

@@ -400,8 +400,9 @@ namespace Syvetix.WizardPages
 
 			// A copy is written to the data folder, replacing any earlier one.
 			File.WriteAllText(Path.Combine(ptsEngineSubmitterWizardState.dataDir, "SubmissionInstructions.html"), sb.ToString());
-			// Writes into the blank document loaded by the about:blank navigation above.
-			this.wbHtmlInstructions.Document.Write(sb.ToString());
+			// Writes into the blank document loaded by the about:blank navigation above. Mono's
+			// WebBrowser has none; there the page shows nothing and the file above is the copy to read.
+			this.wbHtmlInstructions.Document?.Write(sb.ToString());
 			this.wbHtmlInstructions.Visible = true;
 			this.wbHtmlInstructions.Navigating +=new WebBrowserNavigatingEventHandler(this.webBrowser_Navigating);
 			this.wbHtmlInstructions.BringToFront();

@@ -30,14 +30,35 @@ namespace Syvetix.WizardPages
 		public void InsertLink(string text, string hyperlink)
 		{
 			int start = this.SelectionStart;
-			this.SelectedText = text;
-			this.Select(start, text.Length);
-			this.SelectionColor = Color.Blue;
-			this.SelectionFont = new Font(this.Font, FontStyle.Underline);
-			this.Select(start + text.Length, 0);
-			this.SelectionColor = this.ForeColor;
-			this.SelectionFont = this.Font;
+			base.SelectedText = text;
+			this.Format(start, text.Length, Color.Blue, new Font(this.Font, FontStyle.Underline));
 			links.Add(new KeyValuePair<CharacterRange, string>(new CharacterRange(start, text.Length), text + "#" + hyperlink));
+		}
+
+		/// <summary>
+		/// Inserts plain text at the caret. Mono gives inserted text the look of the text before
+		/// it, so text written after a link is set back to the box's own colour and font.
+		/// </summary>
+		public override string SelectedText
+		{
+			get
+			{
+				return base.SelectedText;
+			}
+			set
+			{
+				int start = this.SelectionStart;
+				base.SelectedText = value;
+				this.Format(start, value.Length, this.ForeColor, this.Font);
+			}
+		}
+
+		private void Format(int start, int length, Color color, Font font)
+		{
+			this.Select(start, length);
+			this.SelectionColor = color;
+			this.SelectionFont = font;
+			this.Select(start + length, 0);
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)
