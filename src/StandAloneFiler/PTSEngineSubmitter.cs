@@ -98,6 +98,7 @@ namespace Syvetix.StandAloneFiler
                     }
                     return new Syvetix.Submitter.CommonPages.VerifyContactInfo();
                 case "SAVEEFILE":
+                case "SAVEEFILEWITHMANIFEST":
                     return new InstructionsWithSubmit(wizardState);
                 case "VERIFYCONTACTINFO":
                     return new GenericSubmit();

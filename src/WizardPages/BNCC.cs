@@ -15,6 +15,7 @@ using Syvetix.StandAloneFiler;
 using Syvetix.StandAloneFiler.BNCCUtils;
 using Syvetix.StandAloneFiler.WizardPages.MultiCompanySetup;
 using Syvetix.StandAloneFiler.WizardPages.MultiCompanySetup.MultiCompanySetupReading;
+using Syvetix.StandAloneFiler.WizardPages.MultiCompanySetup.MultiCompanySetupReading.Readers;
 using Syvetix.StandAloneFiler.WizardPages.MultiCompanySetup.MultiCompanySetupWriting;
 
 namespace Syvetix.WizardPages
@@ -154,6 +155,7 @@ namespace Syvetix.WizardPages
 			ws = (PTSEngineSubmitterWizardState)State;
 			lbError.Text = "";
 			panMultiCompanyNCC.Visible = false;
+			panMultiCompanyNCC.Controls.Clear();
 			WizButtonsEnableNext();
 
 			ConfigureMultiCompanySetupKit();
@@ -289,7 +291,7 @@ namespace Syvetix.WizardPages
 				Logger.WriteToLog(ex, "Error serializing the BNCs");
 			}
 
-			if (ws.AtlasEFiling != null && ws.AtlasEFiling.Type == "1095-C")
+			if (multiCompanySetupReader is Ten95MultiCompanyReader)
 			{
 				foreach (BNCInputControl control in panMultiCompanyNCC.Controls)
 				{
@@ -368,7 +370,7 @@ namespace Syvetix.WizardPages
 
 		private void StoreNCCs()
 		{
-			if (ws.AtlasEFiling != null && ws.AtlasEFiling.Type == "1095-C")
+			if (multiCompanySetupReader is Ten95MultiCompanyReader)
 			{
 				foreach (BNCInputControl control in panMultiCompanyNCC.Controls)
 				{

@@ -137,7 +137,7 @@ namespace Syvetix.WizardPages
 				catch (Exception ex)
 				{
 					Logger.WriteToLog(ex, "Error saving electronic file");
-					MessageBox.Show("Unable to save a copy of your electronic file.  Please manually copy the file " + submitterWizardState.FilingInfo.OutputFileName + " to the desired location.", "Error Saving File", MessageBoxButtons.OK, MessageBoxIcon.Error);
+					MessageBox.Show("Unable to save a copy of your electronic file.  Please manually copy the file " + sourceFilePath + " to the desired location.", "Error Saving File", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 			}
 		}

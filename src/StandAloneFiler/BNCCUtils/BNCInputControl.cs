@@ -24,6 +24,12 @@ namespace Syvetix.StandAloneFiler.BNCCUtils
             InitializeComponent();
 
             this.originalMatch = regexMatch;
+            // A US-DC pipe match ("|NAME|BUS|") holds only the name, which the code will replace.
+            if (this.originalMatch.ToString().EndsWith("|BUS|"))
+            {
+                this.lblCompanyName.Text = this.originalMatch.ToString().Replace("|BUS|", "").Replace("|", "");
+                return;
+            }
             // Populate out the data.
             this.lblCompanyName.Text = BNCCUtilities.GetInnerTextFromOriginalFullRegexMatch(BNCCUtilities.FilingType.Ten95C, BNCCUtilities.TagName.CompanyName, this.originalMatch.ToString());
             this.txtBNC.Text = BNCCUtilities.GetInnerTextFromOriginalFullRegexMatch(BNCCUtilities.FilingType.Ten95C, BNCCUtilities.TagName.BNCC, this.originalMatch.ToString()).Replace("&amp;", "&");

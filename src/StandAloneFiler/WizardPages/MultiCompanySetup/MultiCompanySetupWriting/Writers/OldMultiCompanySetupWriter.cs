@@ -61,7 +61,9 @@ namespace Syvetix.StandAloneFiler.WizardPages.MultiCompanySetup.MultiCompanySetu
                             string compareStr = "</irs:BusinessName>";
                             string replacementStr = "</irs:BusinessName> \r\n <irs:BusinessNameControlTxt>" + tb.Text + "</irs:BusinessNameControlTxt>";
 
-                            newXML = newXML.Replace(compareStr, replacementStr);
+                            // Only after this company's own name: the first closing tag that follows its name line.
+                            int at = newXML.IndexOf(compareStr, newXML.IndexOf("<irs:BusinessNameLine1>" + tb.Tag + "</irs:BusinessNameLine1>"));
+                            newXML = newXML.Remove(at, compareStr.Length).Insert(at, replacementStr);
                         }
                     }
                 }

@@ -8,7 +8,6 @@ namespace Syvetix.StandAloneFiler.WizardPages.MultiCompanySetup.MultiCompanySetu
     /// </summary>
     public abstract class Ten95MultiCompanySetupWriter : IMultiCompanySetupWriter
     {
-        private string reoccuringReplacementBNC { get; set; } = string.Empty;
         protected abstract string InjectNewValueIntoTheOriginalMatchKey(string originalEFileStringMatch, string newBNCC);
         /// <summary>
         /// Goes through the controls in the multiCompanyNCCPanel and writes the 
@@ -39,10 +38,9 @@ namespace Syvetix.StandAloneFiler.WizardPages.MultiCompanySetup.MultiCompanySetu
                 }
                 else
                 {
-                    string originalMatch = string.IsNullOrEmpty(reoccuringReplacementBNC) ? bnc.OriginalPassedInMatchString : reoccuringReplacementBNC;
+                    string originalMatch = bnc.OriginalPassedInMatchString;
                     string compareStr = InjectNewValueIntoTheOriginalMatchKey(originalMatch, bnc.BNCC);
 
-                    reoccuringReplacementBNC = compareStr;
                     newXML = newXML.Replace(originalMatch, compareStr);
                 }
             }
