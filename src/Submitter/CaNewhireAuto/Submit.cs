@@ -32,6 +32,7 @@ namespace Syvetix.Submitter.CaNewhireAuto
         public Submit()
 		{
 			InitializeComponent();
+			statusTimer.Tick += new EventHandler(statusTimer_Tick);
 		}
 
         protected override void Dispose(bool disposing)
@@ -361,7 +362,6 @@ namespace Syvetix.Submitter.CaNewhireAuto
                 statusTimer.Stop();
                 // 10000 ms means one status check every 10 seconds.
                 statusTimer.Interval = 10000;
-                statusTimer.Tick += new EventHandler(statusTimer_Tick);
                 statusTimer.Start();
                 
             }

@@ -50,6 +50,7 @@ namespace Syvetix.Submitter.CaSutaAuto
         {
             // This call is required by the Windows Form Designer.
             InitializeComponent();
+            statusTimer.Tick += new EventHandler(statusTimer_Tick);
         }
 
         /// <summary> 
@@ -388,7 +389,6 @@ namespace Syvetix.Submitter.CaSutaAuto
                 statusTimer.Stop();
                 // 10000 ms, so the status is polled every 10 seconds.
                 statusTimer.Interval = 10000;
-                statusTimer.Tick += new EventHandler(statusTimer_Tick);
                 statusTimer.Start();
             }
             catch (System.Net.WebException wex)

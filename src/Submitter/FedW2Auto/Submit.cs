@@ -62,6 +62,7 @@ namespace Syvetix.Submitter.FedW2Auto
 		{
 			// This call is required by the Windows.Forms Form Designer.
 			InitializeComponent();
+			statusTimer.Tick +=new EventHandler(statusTimer_Tick);
 
 		}
 
@@ -421,7 +422,6 @@ namespace Syvetix.Submitter.FedW2Auto
 					statusTimer.Stop();
 					// 10000 ms is one status check every 10 seconds.
 					statusTimer.Interval = 10000;
-					statusTimer.Tick +=new EventHandler(statusTimer_Tick);
 					statusTimer.Start();
 
 					

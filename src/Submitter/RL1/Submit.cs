@@ -42,6 +42,7 @@ namespace Syvetix.Submitter.RL1
 		public Submit()
 		{	
 			InitializeComponent();
+			statusTimer.Tick += new EventHandler(statusTimer_Tick);
 		}
 		/// <summary> 
 		/// Clean up any resources being used.
@@ -378,7 +379,6 @@ namespace Syvetix.Submitter.RL1
             statusTimer.Stop();
 			// 10000 ms, so status is checked every 10 seconds.
 			statusTimer.Interval = 10000;
-            statusTimer.Tick += new EventHandler(statusTimer_Tick);
             statusTimer.Start();
             return true;
         }

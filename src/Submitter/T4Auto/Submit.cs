@@ -47,6 +47,7 @@ namespace Syvetix.Submitter.T4Auto
 		public Submit()
 		{
 			InitializeComponent();			
+			statusTimer.Tick += new System.EventHandler(this.statusTimer_Tick);
 		}
 
 		protected override void Dispose( bool disposing )
@@ -392,7 +393,6 @@ namespace Syvetix.Submitter.T4Auto
 			statusTimer.Stop();
 			// The interval is in milliseconds: 10000 is 10 seconds.
 			statusTimer.Interval = 10000; //now check every 10 seconds
-			statusTimer.Tick += new System.EventHandler(this.statusTimer_Tick);
 			statusTimer.Start();
 
 			return true;

@@ -1,0 +1,303 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using System.Xml.Serialization;
+using Syvetix.EFP;
+using Syvetix.EFP.EFPCommon;
+using Syvetix.GSUtils;
+using Syvetix.Registration;
+using Syvetix.StandAloneFiler;
+using Syvetix.StandAloneFiler.HistoryClasses;
+using Xunit;
+
+namespace StandAloneFiler.Tests
+{
+    /// <summary>
+    /// The federal W-2, T4 and RL-1 submitters on built filings (samples/federal-canada), started
+    /// as Main starts a filing it has built: new SubmitterWizard(fi, ri).
+    /// </summary>
+    public class FederalCanadaTests
+    {
+        /// <summary>
+        /// The automatic Submit pages poll every 10 s; the stand-ins answer the second poll with
+        /// the final status, so a page completes in about 20 s.
+        /// </summary>
+        private static readonly TimeSpan PollWait = TimeSpan.FromSeconds(45);
+
+        private static RegistrationInfo Registration()
+        {
+            string data = TestFolders.NewDataDirectory();
+            Directory.CreateDirectory(data);
+            File.Copy(Path.Combine(TestFolders.RepositoryRoot(), "samples", "registration.xml"), Path.Combine(data, "registration.xml"));
+            return Program.ReadRegistration();
+        }
+
+        /// <summary>
+        /// A filing as the build leaves it: the e-file, totals and messages of the sample in its
+        /// output folder, the sample's input XML, and an automatic and a manual option.
+        /// </summary>
+        private static FilingInfo BuiltFiling(RegistrationInfo ri, string taxType, string jurisdiction, int specID, string efile)
+        {
+            Assert.True(Path.DirectorySeparatorChar == '\\' || Environment.GetEnvironmentVariable("MONO_IOMAP") == "all", "Run the tests with MONO_IOMAP=all, as .ci/run does.");
+            string sample = TestFolders.CopySample("federal-canada");
+            EFileOption[] options = { Option(taxType, jurisdiction, specID, "Automatic"), Option(taxType, jurisdiction, specID, "Manual") };
+            options[1].Instructions1 = "Sign in to the agency's site and upload the saved file.";
+            FilingInfo fi = new FilingInfo();
+            fi.RegistrationInfo = ri;
+            fi.ActualCompanyName = ri.TheirCompanyName;
+            fi.SpecGroup = new SpecGroup(taxType, "", jurisdiction);
+            fi.SpecGroup.JurisdictionName = "Agency";
+            fi.SpecGroup.InternetOptions = options;
+            fi.EFileOptions = options;
+            fi.SelectedEFileOption = options[0];
+            fi.RepDate = new DateTime(2026, 12, 31);
+            fi.InputXML = sample + "input.xml";
+            fi.TransmittalFormInfos = new ArrayList();
+            Directory.CreateDirectory(fi.OutputDirectory);
+            foreach (string name in new[] { efile, "tot.tmp", "log.tmp" })
+                File.Copy(sample + name, fi.OutputDirectory + name, true);
+            fi.OutputFileName = fi.OutputDirectory + efile;
+            return fi;
+        }
+
+        private static EFileOption Option(string taxType, string jurisdiction, int specID, string format)
+        {
+            EFileOption option = new EFileOption();
+            option.JurisdictionAbbr = jurisdiction;
+            option.TaxType = taxType;
+            option.SubType = "";
+            option.SpecID = specID;
+            option.Format = format;
+            option.Description = format + " filing of the return.";
+            option.AgencyInfo = new AgencyInfo();
+            return option;
+        }
+
+        /// <summary>
+        /// Lets the Submit page's status timer run until the page shows its completed panel, or
+        /// until the wait is over.
+        /// </summary>
+        private static bool PumpUntilCompleted(WizardDriver w)
+        {
+            Panel completed = w.Find<Panel>("panCompleted");
+            DateTime end = DateTime.Now + PollWait;
+            while (!completed.Visible && DateTime.Now < end)
+                w.Pump(10);
+            return completed.Visible;
+        }
+
+        private static string SubmissionFolder(string id)
+        {
+            return Path.Combine(StandIn.StandInFolder.Root, "FilingService", "Submissions", id);
+        }
+
+        /// <summary>
+        /// ViewFilingInfo, ManOrAuto (automatic), VerifyContactInfo, Submit.
+        /// </summary>
+        private static void GoToSubmit(WizardDriver w)
+        {
+            Assert.Equal("ViewFilingInfo", w.Page.Name);
+            w.Next();
+            Assert.Equal("ManOrAuto", w.Page.Name);
+            w.Next();
+            Assert.Equal("VerifyContactInfo", w.Page.Name);
+            w.Next();
+            Assert.Equal("Submit", w.Page.Name);
+        }
+
+        [Fact]
+        public void W2FilingIsUploadedAutomaticallyPolledUntilSubmittedAndReopensOnItsStatus()
+        {
+            RegistrationInfo ri = Registration();
+            FilingInfo fi = BuiltFiling(ri, "W2", "US", 1, "W2.txt");
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+            {
+                Assert.Equal("ViewFilingInfo", w.Page.Name);
+                w.Next();
+                Assert.Equal("ManOrAuto", w.Page.Name);
+                Assert.True(w.Find<RadioButton>("radAuto").Checked);
+                w.Next();
+                Assert.Equal("VerifyContactInfo", w.Page.Name);
+                Assert.Equal("Sam Example", w.Find<TextBox>("tbName").Text);
+                w.Next();
+                Assert.Equal("Submit", w.Page.Name);
+                Assert.NotNull(fi.EFileID);
+                Assert.True(w.Find<Button>("bCancel").Visible);
+
+                Assert.True(PumpUntilCompleted(w), "The W-2 submission did not reach Submitted.");
+                Assert.Equal("W2 Transmitted", w.Find<Label>("labTrans").Text);
+                Assert.False(w.Find<Button>("bCancel").Visible);
+
+                XElement record = XElement.Load(Path.Combine(SubmissionFolder(fi.EFileID), "record.xml"));
+                Assert.Equal("W2", (string)record.Element("TaxType"));
+                Assert.Equal("NEWAUTO", (string)record.Element("SubType"));
+                Assert.Equal("1001", (string)record.Element("CompanyID"));
+                Assert.Equal("sam@example.com", (string)record.Element("ContactEmail"));
+                Assert.Equal(2, (int)record.Element("StatusQueries"));
+                int trailing;
+                Assert.Equal(File.ReadAllBytes(fi.OutputFileName), Crypto.DecompressToBytes(Path.Combine(SubmissionFolder(fi.EFileID), (string)record.Element("FileName")), out trailing));
+
+                SubmissionInfo history = EFPSubmissionCollection.DeserializeEFPSubmissionCollection(fi.OutputDirectory).LastSubmission;
+                Assert.Equal(fi.EFileID, history.SubmissionID);
+                Assert.Equal(HistoryUtils.SubmissionMode.Auto, history.SubmissionMode);
+                string keys = File.ReadAllText(Path.Combine(StandIn.StandInFolder.Sub("KeyStore"), "TFCDataPasswordSecretKeyStore.xml"));
+                Assert.Contains("<SubmissionID>" + fi.EFileID.Replace("EFP", "") + "</SubmissionID>", keys);
+
+                Assert.Empty(w.Messages);
+                w.Next();
+                Assert.True(w.Closed);
+            }
+
+            FilingInfo saved;
+            using (FileStream fs = File.OpenRead(fi.OutputDirectory + "fi.dat"))
+            {
+                saved = (FilingInfo)new BinaryFormatter().Deserialize(fs);
+            }
+            saved.FromHistory = true;
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(saved, ri)))
+            {
+                w.Next();
+                Assert.Equal("Status", w.Page.Name);
+                w.Next();
+                Assert.True(w.Closed);
+            }
+        }
+
+        [Fact]
+        public void CancellingAW2BeforeItIsSubmittedAbortsItAndStopsThePolling()
+        {
+            RegistrationInfo ri = Registration();
+            FilingInfo fi = BuiltFiling(ri, "W2", "US", 356, "W2.txt");
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+            {
+                GoToSubmit(w);
+                w.Find<Button>("bCancel").PerformClick();
+                Assert.Equal("Your transmission has been cancelled.", w.Find<Label>("labTrans").Text);
+                XElement record = XElement.Load(Path.Combine(SubmissionFolder(fi.EFileID), "record.xml"));
+                Assert.NotEqual("", (string)record.Element("CancelledTime"));
+
+                // One status period later the page has asked nothing more and shows no error.
+                DateTime end = DateTime.Now.AddSeconds(12);
+                while (DateTime.Now < end)
+                    w.Pump(10);
+                record = XElement.Load(Path.Combine(SubmissionFolder(fi.EFileID), "record.xml"));
+                Assert.Equal(0, (int)record.Element("StatusQueries"));
+                Assert.False(w.Find<Panel>("panCompleted").Visible);
+                Assert.Empty(w.Messages);
+
+                w.Answer = DialogResult.Yes;
+                w.Next();
+                Assert.Contains(w.Messages, m => m.Contains("not yet transmitted"));
+                Assert.True(w.Closed);
+            }
+        }
+
+        [Fact]
+        public void T4FilingGoesToTheManualInstructionsWhileTheAutomaticSubmitterIsOff()
+        {
+            RegistrationInfo ri = Registration();
+            FilingInfo fi = BuiltFiling(ri, "T4", "CAN", 836, "T4.xml");
+            EFPWebService.CanadaAutoSubmitter = false;
+            try
+            {
+                using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+                {
+                    w.Next();
+                    Assert.Equal("ManOrAuto", w.Page.Name);
+                    Assert.False(w.Find<RadioButton>("radAuto").Enabled);
+                    Assert.True(w.Find<RadioButton>("radManual").Checked);
+                    Assert.Contains("not yet been activated", w.Find<Label>("labAuto").Text);
+                    w.Next();
+                    Assert.Equal("Instructions", w.Page.Name);
+                    Assert.Contains(w.Page.Controls.OfType<LinkLabel>(), k => k.Text == "Sign in to the agency's site and upload the saved file.");
+                    w.Next();
+                    Assert.True(w.Closed);
+                }
+            }
+            finally
+            {
+                EFPWebService.CanadaAutoSubmitter = null;
+            }
+            Assert.False(Directory.Exists(Path.Combine(StandIn.StandInFolder.Root, "EFP", "Submissions")));
+        }
+
+        [Fact]
+        public void T4FilingIsBuiltAndSubmittedThroughTheEngineWhenTheServiceAllowsIt()
+        {
+            RegistrationInfo ri = Registration();
+            FilingInfo fi = BuiltFiling(ri, "T4", "CAN", 837, "T4.xml");
+            EFPWebService.CanadaAutoSubmitter = true;
+            try
+            {
+                using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+                {
+                    w.Next();
+                    Assert.Equal("ManOrAuto", w.Page.Name);
+                    Assert.True(w.Find<RadioButton>("radAuto").Enabled);
+                    w.Find<RadioButton>("radAuto").Checked = true;
+                    Assert.True(w.Find<TextBox>("tbxWebAccessCode").Visible);
+                    w.Find<TextBox>("tbxWebAccessAccountNumber").Text = "123456789RP0001";
+                    w.Find<TextBox>("tbxWebAccessCode").Text = "AB12CD";
+                    w.Next();
+                    Assert.Equal("VerifyContactInfo", w.Page.Name);
+                    w.Next();
+                    Assert.Equal("Submit", w.Page.Name);
+                    Assert.True(PumpUntilCompleted(w), "The T4 submission did not reach Done.");
+                    Assert.Equal("T4 Transmitted", w.Find<Label>("labTrans").Text);
+                    Assert.Empty(w.Messages);
+
+                    string id = ((Syvetix.Submitter.T4Auto.T4AutoState)w.Page.State).submissionID;
+                    string folder = Path.Combine(StandIn.StandInFolder.Root, "EFP", "Submissions", id);
+                    XElement submission = XElement.Load(Path.Combine(folder, "Submission.xml"));
+                    Assert.Equal("3001", (string)submission.Attribute("AtlasID"));
+                    Assert.Equal("ProductionSubmission", (string)submission.Attribute("SubmissionType"));
+                    Assert.Equal("123456789", (string)submission.Attribute("TheirCompanyID"));
+                    EFPCore.BuildResult build;
+                    using (FileStream fs = File.OpenRead(Path.Combine(folder, "BuildResult.xml")))
+                    {
+                        build = (EFPCore.BuildResult)new XmlSerializer(typeof(EFPCore.BuildResult)).Deserialize(fs);
+                    }
+                    Func<string, object> parameter = name => build.SubmissionParameters.Single(p => p.Name == name).Value;
+                    Assert.Equal("2", parameter("RecordCount"));
+                    Assert.Equal("123456789RP0001", parameter("WebAccessAccountNumber"));
+                    Assert.Equal("AB12CD", parameter("WebAccessCode"));
+                    w.Next();
+                    Assert.True(w.Closed);
+                }
+            }
+            finally
+            {
+                EFPWebService.CanadaAutoSubmitter = null;
+            }
+        }
+
+        [Fact]
+        public void RL1FilingCanOnlyGoManualEvenWhenTheServiceAllowsAutomatic()
+        {
+            RegistrationInfo ri = Registration();
+            FilingInfo fi = BuiltFiling(ri, "RL1", "QC", 58, "RL1.xml");
+            EFPWebService.CanadaAutoSubmitter = true;
+            try
+            {
+                using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+                {
+                    w.Next();
+                    Assert.Equal("ManOrAuto", w.Page.Name);
+                    Assert.False(w.Find<RadioButton>("radAuto").Enabled);
+                    Assert.True(w.Find<RadioButton>("radManual").Checked);
+                    w.Next();
+                    Assert.Equal("Instructions", w.Page.Name);
+                    Assert.Contains(w.Page.Controls.OfType<LinkLabel>(), k => k.Text == "Sign in to the agency's site and upload the saved file.");
+                }
+            }
+            finally
+            {
+                EFPWebService.CanadaAutoSubmitter = null;
+            }
+        }
+    }
+}
