@@ -109,7 +109,7 @@ namespace Syvetix.Submitter
 			catch(Exception ex)
 			{
 				Logger.WriteToLog(ex,"Determining last submission date.");
-				if (MessageBox.Show(string.Format("Syvetix was unable to determine if you have already submitted your {0}{1} return for {2}.  If you are sure you have not already submitted, please click Yes to continue.  Otherwise, click No.  If you need to submit a correction file to a previously submitted return, please contact {3}.",
+				if (MessageBox.Show(string.Format("Syvetix was unable to determine if you have already submitted your {1} return for {2}.  If you are sure you have not already submitted, please click Yes to continue.  Otherwise, click No.  If you need to submit a correction file to a previously submitted return, please contact {3}.",
 					                fi.TaxType,stype,ri.CompanyName,GeneralProperties.GlobalThemeInfo.SupportName),
 					                "Error Retrieving Last Submitted Date",
 					                MessageBoxButtons.YesNo,MessageBoxIcon.Information) == DialogResult.No) return false;
@@ -150,7 +150,7 @@ namespace Syvetix.Submitter
 			catch (Exception ex)
 			{
 				Logger.WriteToLog(ex, "Determining last submission date.");
-				if (MessageBox.Show(string.Format("Syvetix was unable to determine if you have already submitted your {0}{1} return for {2}.  If you are sure you have not already submitted, please click Yes to continue.  Otherwise, click No.  If you need to submit a correction file to a previously submitted return, please contact {3}.",
+				if (MessageBox.Show(string.Format("Syvetix was unable to determine if you have already submitted your {1} return for {2}.  If you are sure you have not already submitted, please click Yes to continue.  Otherwise, click No.  If you need to submit a correction file to a previously submitted return, please contact {3}.",
 									fi.CrmMagMediaType, stype, ri.CompanyName, GeneralProperties.GlobalThemeInfo.SupportName),
 									"Error Retrieving Last Submitted Date",
 									MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.No) return false;

@@ -595,6 +595,7 @@ namespace Syvetix.Submitter.CommonPages
             this.bCancel.TabIndex = 33;
             this.bCancel.Text = "Cancel Submission";
             this.bCancel.Visible = false;
+            this.bCancel.Click += new System.EventHandler(this.bCancel_Click);
             // 
             // panTransmit
             // 

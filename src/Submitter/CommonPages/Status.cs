@@ -58,7 +58,7 @@ namespace Syvetix.Submitter.CommonPages
 				Syvetix.Submitter.CommonSubmitterWizardState ws = (Syvetix.Submitter.CommonSubmitterWizardState)State;
 				string[] keys;
 				string[] values;
-				bool b = GSSubmitterUtils.GSService.GetGenericEFileStatus(out keys, out values,ws.FilingInfo.EFileID);
+				bool b = GSSubmitterUtils.GSService.GetGenericEFileStatus(out keys, out values,ws.AtlasEFiling != null ? ws.AtlasEFiling.SubmissionID : ws.FilingInfo.EFileID);
 				// No status available. The panel stays hidden because the designer sets it
 				// invisible.
 				if (!b)
@@ -77,7 +77,7 @@ namespace Syvetix.Submitter.CommonPages
 
 				// Every key read below must be present. A missing one throws and falls to the
 				// catch.
-				labWhat.Text = string.Format("Status for {0} submission for '{1}' made at {2} EST.", ws.FilingInfo.SubType,  hash["CompanyName"].ToString(),hash["TransmittedTime"].ToString());
+				labWhat.Text = string.Format("Status for {0} submission for '{1}' made at {2} EST.", ws.CrmSubType,  hash["CompanyName"].ToString(),hash["TransmittedTime"].ToString());
 				labStatus.Text = hash["Status"].ToString();
 				labEFileID.Text = hash["EFileID"].ToString();
 				labSubmitted.Text = hash["TransmittedTime"].ToString()+ " EST";

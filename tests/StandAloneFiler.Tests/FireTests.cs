@@ -1,0 +1,224 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Syvetix.Registration;
+using Syvetix.StandAloneFiler;
+using Xunit;
+
+namespace StandAloneFiler.Tests
+{
+    /// <summary>
+    /// IRS FIRE 1099 filings started as Main starts them, on a copy of samples/fire-1099.
+    /// </summary>
+    public class FireTests
+    {
+        private const string ProviderTcc = "P7Q2Z";
+
+        private readonly RegistrationInfo ri;
+        private readonly string folder;
+        private readonly string eFile;
+        private readonly string savedCopy;
+
+        public FireTests()
+        {
+            string data = TestFolders.NewDataDirectory();
+            File.Copy(Path.Combine(TestFolders.RepositoryRoot(), "samples", "registration.xml"), Path.Combine(data, "registration.xml"));
+            ri = Program.ReadRegistration();
+
+            folder = TestFolders.CopySample("fire-1099");
+            eFile = folder + "1099-MISC_US_2026.txt";
+            savedCopy = Path.Combine(TestFolders.NewTemp(), "1099MISC 2026 EFile.dat");
+            // The EFP builder names the input XML by its full path.
+            string atlas = folder + "AtlasEFiling.xml";
+            File.WriteAllText(atlas, File.ReadAllText(atlas).Replace(">Input.xml<", ">" + folder + "Input.xml<"));
+
+            // The provider's TCC that the filing service hands out.
+            string serviceData = Path.Combine(StandIn.StandInFolder.Sub("FilingService"), "Data");
+            Directory.CreateDirectory(serviceData);
+            File.WriteAllText(Path.Combine(serviceData, "FireTCC.xml"),
+                "<FireTCCs><TCC TaxType=\"1099\" Location=\"16\" Length=\"5\" Value=\"" + ProviderTcc + "\" /></FireTCCs>");
+        }
+
+        [Fact]
+        public void AutomaticEFileUploadsTheReturnWithTheTccAndKeepsItsID()
+        {
+            string id = SubmitAutomatically();
+
+            Assert.StartsWith("EFP", id);
+            Assert.Equal(ProviderTcc, FirstLine(File.ReadAllBytes(eFile)).Substring(15, 5));
+            Assert.Equal(File.ReadAllBytes(eFile), File.ReadAllBytes(savedCopy));
+            string stored = Path.Combine(StandIn.StandInFolder.Root, "FilingService", "Submissions", id);
+            Assert.Equal(File.ReadAllBytes(eFile), Decompress(File.ReadAllBytes(Path.Combine(stored, "return.gz"))));
+            XElement record = XElement.Load(Path.Combine(stored, "record.xml"));
+            Assert.Equal("MISC NEWAUTO", (string)record.Element("SubType"));
+            Assert.Equal("555-555-0100x12", (string)record.Element("ContactPhone"));
+        }
+
+        [Fact]
+        public void ManualFilingWritesTheUsersOwnTccIntoTheTRecord()
+        {
+            using (var d = Start())
+            {
+                d.Next();
+                d.Find<RadioButton>("rbManualSubmit").Checked = true;
+                d.Find<TextBox>("txtTCC").Text = " 12abc ";
+                // Under Mono InstructionsWithSubmit's WebBrowser has no document to write its
+                // instructions into, so that page's own setup may throw once it is shown.
+                Exception ex = Record.Exception(() => SaveAs(d, () => d.Next()));
+                Assert.True(ex == null || ex.TargetSite.DeclaringType.Name == "InstructionsWithSubmit", Convert.ToString(ex));
+
+                Assert.Equal("InstructionsWithSubmit", d.Page.Name);
+                Assert.Equal("12ABC", FirstLine(File.ReadAllBytes(eFile)).Substring(15, 5));
+                Assert.True(File.Exists(savedCopy));
+            }
+        }
+
+        [Fact]
+        public void AFourCharacterTccAndAnEmptyPhoneAreRefused()
+        {
+            using (var d = Start())
+            {
+                d.Next();
+                d.Find<RadioButton>("rbManualSubmit").Checked = true;
+                d.Find<TextBox>("txtTCC").Text = "12AB";
+                d.Next();
+                Assert.Equal("Ten99SubmissionOptions", d.Page.Name);
+                Assert.True(d.Find<Label>("lblTCCError").Visible);
+                Assert.Equal("     ", FirstLine(File.ReadAllBytes(eFile)).Substring(15, 5));
+
+                d.Find<RadioButton>("rbAutoSubmit").Checked = true;
+                SaveAs(d, () => d.Next());
+                d.Find<TextBox>("tbPhone").Text = "";
+                d.Next();
+                Assert.Equal("VerifyContactInfo", d.Page.Name);
+                Assert.Contains("phone number is a required field", d.Find<Label>("lbError").Text);
+                Assert.False(Directory.Exists(Path.Combine(StandIn.StandInFolder.Root, "FilingService", "Submissions")));
+            }
+        }
+
+        [Fact]
+        public void ASecondStartOnASubmittedFolderShowsItsStatus()
+        {
+            string id = SubmitAutomatically();
+
+            using (var d = Start())
+            {
+                d.Next();
+                Assert.Equal("Status", d.Page.Name);
+                Assert.Equal(id, d.Find<Label>("labEFileID").Text);
+                Assert.Equal("Pending", d.Find<Label>("labStatus").Text);
+            }
+        }
+
+        [Fact]
+        public void CancelTakesBackAnUploadWhoseHistoryCouldNotBeWritten()
+        {
+            // A folder in the history file's place makes the page fail after the upload.
+            Directory.CreateDirectory(folder + "EFPSubmissionCollection.xml");
+            using (var d = Start())
+            {
+                d.Next();
+                SaveAs(d, () => d.Next());
+                d.Next();
+                string id = ReadSubmissionID();
+                Assert.NotNull(id);
+
+                Button cancel = d.Find<Button>("bCancel");
+                Assert.True(cancel.Visible);
+                cancel.PerformClick();
+                d.Pump();
+
+                Assert.Equal("Your transmission has been cancelled.", d.Find<Label>("labTrans").Text);
+                XElement record = XElement.Load(Path.Combine(StandIn.StandInFolder.Root, "FilingService", "Submissions", id, "record.xml"));
+                Assert.NotEqual("", (string)record.Element("CancelledTime"));
+            }
+        }
+
+        /// <summary>
+        /// Goes through the automatic e-file and gives the submission ID kept in AtlasEFiling.xml.
+        /// </summary>
+        private string SubmitAutomatically()
+        {
+            using (var d = Start())
+            {
+                d.Next();
+                Assert.Equal("Ten99SubmissionOptions", d.Page.Name);
+                SaveAs(d, () => d.Next());
+                Assert.Equal("VerifyContactInfo", d.Page.Name);
+                Assert.Equal("pat@example.com", d.Find<TextBox>("tbEmail").Text);
+                d.Next();
+                Assert.Equal("GenericSubmit", d.Page.Name);
+                Assert.True(d.Find<Panel>("panCompleted").Visible);
+                Assert.Empty(d.Messages);
+            }
+            return ReadSubmissionID();
+        }
+
+        private WizardDriver Start()
+        {
+            return new WizardDriver(new SubmitterWizard(ri, folder));
+        }
+
+        private string ReadSubmissionID()
+        {
+            return (string)XElement.Load(folder + "AtlasEFiling.xml").Element("SubmissionID");
+        }
+
+        /// <summary>
+        /// Runs step while the save dialog it opens is answered with savedCopy. Mono's file
+        /// dialog counts any close but its own Save button as Cancel, so the driver's answer
+        /// cannot save: its dialog closer is paused meanwhile.
+        /// </summary>
+        private void SaveAs(WizardDriver d, Action step)
+        {
+            var closer = (Timer)typeof(WizardDriver).GetField("closer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(d);
+            closer.Stop();
+            var saver = new Timer { Interval = 20 };
+            saver.Tick += (s, e) =>
+            {
+                foreach (Form open in Application.OpenForms)
+                {
+                    if (!open.Modal || open.AcceptButton == null)
+                        continue;
+                    foreach (Control c in open.Controls)
+                    {
+                        if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown)
+                            c.Text = savedCopy;
+                    }
+                    ((Button)open.AcceptButton).PerformClick();
+                    return;
+                }
+            };
+            saver.Start();
+            try
+            {
+                step();
+            }
+            finally
+            {
+                saver.Dispose();
+                closer.Start();
+            }
+        }
+
+        private static string FirstLine(byte[] file)
+        {
+            return new StringReader(System.Text.Encoding.ASCII.GetString(file)).ReadLine();
+        }
+
+        private static byte[] Decompress(byte[] gz)
+        {
+            using (var output = new MemoryStream())
+            {
+                using (var gzip = new GZipStream(new MemoryStream(gz), CompressionMode.Decompress))
+                {
+                    gzip.CopyTo(output);
+                }
+                return output.ToArray();
+            }
+        }
+    }
+}
