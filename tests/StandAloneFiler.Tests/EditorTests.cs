@@ -194,9 +194,7 @@ namespace StandAloneFiler.Tests
 		private sealed class EditorWindow : IDisposable
 		{
 			public readonly Editor Editor;
-			public readonly List<string> Messages = new List<string>();
-			public string FileName;
-			private readonly Timer answerer = new Timer();
+			private readonly WizardDriver driver;
 
 			public EditorWindow(string file, TotalDelegate td)
 			{
@@ -205,11 +203,7 @@ namespace StandAloneFiler.Tests
 				File.Copy(Path.Combine(TestFolders.RepositoryRoot(), "samples", "registration.xml"), Path.Combine(data, "registration.xml"));
 				var ri = Program.ReadRegistration();
 				Editor = new Editor(file, ri.RegistrationKey, ri.CompanyName, td ?? delegate { }, Color.LemonChiffon, Color.PowderBlue, Color.FromKnownColor(KnownColor.Control), Color.Black);
-				answerer.Interval = 50;
-				answerer.Tick += (s, e) => Answer();
-				answerer.Start();
-				Editor.Show();
-				Pump();
+				driver = new WizardDriver(Editor);
 			}
 
 			public AxMSFlexGrid Grid { get { return Find<AxMSFlexGrid>("grid2"); } }
@@ -237,52 +231,18 @@ namespace StandAloneFiler.Tests
 				Pump();
 			}
 
-			private void Answer()
-			{
-				foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
-				{
-					if (open == Editor || !open.Modal)
-						continue;
-					ComboBox name = Controls<ComboBox>(open).FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
-					if (name != null)
-					{
-						name.Text = FileName;
-						Controls<Button>(open).First(b => b.Text == "Save").PerformClick();
-						continue;
-					}
-					FieldInfo text = open.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-					Messages.Add(text != null ? (string)text.GetValue(open) : open.Text);
-					open.DialogResult = DialogResult.OK;
-					open.Close();
-				}
-			}
+			public List<string> Messages { get { return driver.Messages; } }
 
-			private static IEnumerable<T> Controls<T>(Control parent) where T : Control
-			{
-				foreach (Control c in parent.Controls)
-				{
-					if (c is T)
-						yield return (T)c;
-					foreach (T inner in Controls<T>(c))
-						yield return inner;
-				}
-			}
+			public string FileName { set { driver.FileName = value; } }
 
-			private static void Pump()
+			private void Pump()
 			{
-				for (int i = 0; i < 20; i++)
-				{
-					Application.DoEvents();
-					System.Threading.Thread.Sleep(10);
-				}
+				driver.Pump();
 			}
 
 			public void Dispose()
 			{
-				answerer.Stop();
-				answerer.Dispose();
-				if (!Editor.IsDisposed)
-					Editor.Dispose();
+				driver.Dispose();
 			}
 		}
 	}

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.IO.Compression;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Syvetix.Registration;
@@ -65,10 +64,7 @@ namespace StandAloneFiler.Tests
                 d.Next();
                 d.Find<RadioButton>("rbManualSubmit").Checked = true;
                 d.Find<TextBox>("txtTCC").Text = " 12abc ";
-                // Under Mono InstructionsWithSubmit's WebBrowser has no document to write its
-                // instructions into, so that page's own setup may throw once it is shown.
-                Exception ex = Record.Exception(() => SaveAs(d, () => d.Next()));
-                Assert.True(ex == null || ex.TargetSite.DeclaringType.Name == "InstructionsWithSubmit", Convert.ToString(ex));
+                SaveAs(d);
 
                 Assert.Equal("InstructionsWithSubmit", d.Page.Name);
                 Assert.Equal("12ABC", FirstLine(File.ReadAllBytes(eFile)).Substring(15, 5));
@@ -90,7 +86,7 @@ namespace StandAloneFiler.Tests
                 Assert.Equal("     ", FirstLine(File.ReadAllBytes(eFile)).Substring(15, 5));
 
                 d.Find<RadioButton>("rbAutoSubmit").Checked = true;
-                SaveAs(d, () => d.Next());
+                SaveAs(d);
                 d.Find<TextBox>("tbPhone").Text = "";
                 d.Next();
                 Assert.Equal("VerifyContactInfo", d.Page.Name);
@@ -121,7 +117,7 @@ namespace StandAloneFiler.Tests
             using (var d = Start())
             {
                 d.Next();
-                SaveAs(d, () => d.Next());
+                SaveAs(d);
                 d.Next();
                 string id = ReadSubmissionID();
                 Assert.NotNull(id);
@@ -146,7 +142,7 @@ namespace StandAloneFiler.Tests
             {
                 d.Next();
                 Assert.Equal("Ten99SubmissionOptions", d.Page.Name);
-                SaveAs(d, () => d.Next());
+                SaveAs(d);
                 Assert.Equal("VerifyContactInfo", d.Page.Name);
                 Assert.Equal("pat@example.com", d.Find<TextBox>("tbEmail").Text);
                 d.Next();
@@ -168,40 +164,13 @@ namespace StandAloneFiler.Tests
         }
 
         /// <summary>
-        /// Runs step while the save dialog it opens is answered with savedCopy. Mono's file
-        /// dialog counts any close but its own Save button as Cancel, so the driver's answer
-        /// cannot save: its dialog closer is paused meanwhile.
+        /// Next, with the save dialog it opens answered with savedCopy.
         /// </summary>
-        private void SaveAs(WizardDriver d, Action step)
+        private void SaveAs(WizardDriver d)
         {
-            var closer = (Timer)typeof(WizardDriver).GetField("closer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(d);
-            closer.Stop();
-            var saver = new Timer { Interval = 20 };
-            saver.Tick += (s, e) =>
-            {
-                foreach (Form open in Application.OpenForms)
-                {
-                    if (!open.Modal || open.AcceptButton == null)
-                        continue;
-                    foreach (Control c in open.Controls)
-                    {
-                        if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown)
-                            c.Text = savedCopy;
-                    }
-                    ((Button)open.AcceptButton).PerformClick();
-                    return;
-                }
-            };
-            saver.Start();
-            try
-            {
-                step();
-            }
-            finally
-            {
-                saver.Dispose();
-                closer.Start();
-            }
+            d.FileName = savedCopy;
+            d.Next();
+            d.FileName = null;
         }
 
         private static string FirstLine(byte[] file)

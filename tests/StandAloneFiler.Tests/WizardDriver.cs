@@ -10,7 +10,7 @@ namespace StandAloneFiler.Tests
     /// <summary>
     /// Shows a wizard form and moves through it with the wizard control's own buttons, as a user
     /// would. Dialogs that open meanwhile are answered with Answer (OK unless a test sets it),
-    /// and their texts are kept in Messages.
+    /// and their texts are kept in Messages; a file dialog is given FileName and accepted.
     /// </summary>
     internal sealed class WizardDriver : IDisposable
     {
@@ -18,6 +18,7 @@ namespace StandAloneFiler.Tests
         public readonly WizardControl Control;
         public readonly List<string> Messages = new List<string>();
         public DialogResult Answer = DialogResult.OK;
+        public string FileName;
         private readonly Timer closer = new Timer();
 
         public WizardDriver(Form form)
@@ -64,11 +65,32 @@ namespace StandAloneFiler.Tests
             {
                 if (open == Form || !open.Modal)
                     continue;
+                ComboBox name = FileNameBox(open);
+                if (name != null && FileName != null)
+                {
+                    // Mono's file dialog counts any close but its own accept button as Cancel.
+                    name.Text = FileName;
+                    ((Button)open.AcceptButton).PerformClick();
+                    continue;
+                }
                 FieldInfo text = open.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
                 Messages.Add(text != null ? (string)text.GetValue(open) : open.Text);
                 open.DialogResult = Answer;
                 open.Close();
             }
+        }
+
+        private static ComboBox FileNameBox(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown)
+                    return (ComboBox)c;
+                ComboBox inner = FileNameBox(c);
+                if (inner != null)
+                    return inner;
+            }
+            return null;
         }
 
         private static WizardControl FindControl(Control parent)
