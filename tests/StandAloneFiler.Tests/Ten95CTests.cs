@@ -63,15 +63,6 @@ namespace StandAloneFiler.Tests
                 .Select(b => b.Element("BusinessNameLine1Txt").Value + "=" + ((XElement)b.NextNode).Value).ToArray();
         }
 
-        /// <summary>
-        /// The page that Next would show from here. (Showing InstructionsWithSubmit writes into
-        /// its WebBrowser's document, which Mono's WebBrowser doesn't have.)
-        /// </summary>
-        private static object NextPage(WizardDriver d)
-        {
-            return d.Control.WizardFactory.GetNext(d.Page.Name);
-        }
-
         private static string EFile(string folder)
         {
             return File.ReadAllText(Directory.GetFiles(folder, "1095C_*").Single());
@@ -120,11 +111,15 @@ namespace StandAloneFiler.Tests
                 d.Next();
 
                 Assert.IsType<SaveEFile>(d.Page);
+                d.FileName = Path.Combine(TestFolders.NewTemp(), "copy.txt");
+                d.ClickLink("lkSave");
                 string efile = EFile(folder);
+                Assert.Equal(efile, File.ReadAllText(d.FileName));
                 Assert.Contains("|" + Northwind + "|NORT|BUS|", efile);
                 Assert.Contains("|" + Harbor + "|HARB|BUS|", efile);
 
-                Assert.IsType<InstructionsWithSubmit>(NextPage(d));
+                d.Next();
+                Assert.IsType<InstructionsWithSubmit>(d.Page);
             }
         }
 
@@ -229,7 +224,8 @@ namespace StandAloneFiler.Tests
                 Assert.Matches(Northwind + @"</irs:BusinessNameLine1>\s*</irs:BusinessName>\s*<irs:BusinessNameControlTxt>NORT</irs:BusinessNameControlTxt>\s*<EmployerEIN>", efile);
                 Assert.Matches(Harbor + @"</irs:BusinessNameLine1>\s*</irs:BusinessName>\s*<irs:BusinessNameControlTxt>HARB</irs:BusinessNameControlTxt>\s*<EmployerEIN>", efile);
 
-                Assert.IsType<InstructionsWithSubmit>(NextPage(d));
+                d.Next();
+                Assert.IsType<InstructionsWithSubmit>(d.Page);
             }
         }
 

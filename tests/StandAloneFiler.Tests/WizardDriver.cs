@@ -43,6 +43,17 @@ namespace StandAloneFiler.Tests
         public void Cancel() { Control.ClickCancelButton(); Pump(); }
 
         /// <summary>
+        /// Clicks the first link of the page's link label, as a user's click does.
+        /// </summary>
+        public void ClickLink(string name)
+        {
+            LinkLabel link = Find<LinkLabel>(name);
+            typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+            Pump();
+        }
+
+        /// <summary>
         /// Lets pending events, timers and delayed page actions run.
         /// </summary>
         public void Pump(int rounds = 20)
