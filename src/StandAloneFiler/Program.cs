@@ -24,7 +24,9 @@ namespace Syvetix.StandAloneFiler
 				Application.Run(new SubmitterWizard(ri, args[0]));
 				return 0;
 			}
-			catch (UserFriendlyException ex)
+			// The program's own errors: UserFriendlyException, and the plain Exception that the
+			// wizard throws for a folder without AtlasEFiling.xml or BuildResult.xml.
+			catch (Exception ex) when (ex is UserFriendlyException || ex.GetType() == typeof(Exception))
 			{
 				VisualUtils.ShowError(ex.Message, GeneralProperties.GlobalThemeInfo.ProductName);
 				return 1;

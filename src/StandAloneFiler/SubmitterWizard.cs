@@ -213,10 +213,12 @@ namespace Syvetix.StandAloneFiler
             List<TransmittalFormInfo> transmittals = new List<TransmittalFormInfo>();
 
             string mediaLabelFile = Path.Combine(outputDirectory, "MediaLabel.txt");
-            if (atlasEFiling.DefaultSubmissionMethod == "SNAILMAIL")
+            // A mailed filing with no media entry (none for its ID, or a Wireless one) takes the
+            // non-mail path below.
+            MediaFilingSubmissionInfo mfsi = atlasEFiling.DefaultSubmissionMethod != "SNAILMAIL" ? null : SubmitterWizard.EFPMediaFilingSubmissionInfo.Where(m => m.AtlasEFilingID == atlasEFiling.AtlasID && atlasEFiling.SubmissionType != SubmissionType.Wireless).FirstOrDefault();
+            if (mfsi != null)
             {
 
-                MediaFilingSubmissionInfo mfsi = SubmitterWizard.EFPMediaFilingSubmissionInfo.Where(m => m.AtlasEFilingID == atlasEFiling.AtlasID && atlasEFiling.SubmissionType != SubmissionType.Wireless).FirstOrDefault();
                 // The diskette option, when offered, is added before the CD option. The CD option
                 // is always added for mailed returns.
                 if (mfsi.RequiredFileMedia == "CD or Diskette")

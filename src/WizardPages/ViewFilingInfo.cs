@@ -456,7 +456,7 @@ namespace Syvetix.WizardPages
 			{
 				Logger.WriteToLog(ex, "Error printing report");
 				MessageBox.Show(
-					"Unable to print the report.  Please manually open the file " + ie.Url.AbsolutePath.ToString() + " and print it using the default application which opened the file.",
+					"Unable to print the report.  Please manually open the file " + (isError ? submitterWizardState.ErrorsHtmlFilePath : submitterWizardState.TotalsHtmlFilePath) + " and print it using the default application which opened the file.",
 					"Error Printing",
 					MessageBoxButtons.OK,
 					MessageBoxIcon.Error);
@@ -488,7 +488,7 @@ namespace Syvetix.WizardPages
 				{
 					Logger.WriteToLog(ex, "Error saving electronic file");
 					MessageBox.Show(
-						"Unable to save a copy of your electronic file.  Please manually copy the file " + submitterWizardState.FilingInfo.OutputFileName + " to the desired location.",
+						"Unable to save a copy of your electronic file.  Please manually copy the file " + submitterWizardState.FilePath + " to the desired location.",
 						"Error Saving File",
 						MessageBoxButtons.OK,
 						MessageBoxIcon.Error);
