@@ -26,7 +26,9 @@ namespace Syvetix.StandAloneFiler
 				Application.Run(CreateWizard(args, ReadRegistration()));
 				return 0;
 			}
-			catch (UserFriendlyException ex)
+			// The program's own errors: UserFriendlyException, and the plain Exception that the
+			// wizard throws for a folder without AtlasEFiling.xml or BuildResult.xml.
+			catch (Exception ex) when (ex is UserFriendlyException || ex.GetType() == typeof(Exception))
 			{
 				VisualUtils.ShowError(ex.Message, GeneralProperties.GlobalThemeInfo.ProductName);
 				return 1;
