@@ -198,9 +198,7 @@ namespace StandAloneFiler.Tests
 
 			public EditorWindow(string file, TotalDelegate td)
 			{
-				string data = TestFolders.NewDataDirectory();
-				Directory.CreateDirectory(data);
-				File.Copy(Path.Combine(TestFolders.RepositoryRoot(), "samples", "registration.xml"), Path.Combine(data, "registration.xml"));
+				TestFolders.NewDataDirectory();
 				var ri = Program.ReadRegistration();
 				Editor = new Editor(file, ri.RegistrationKey, ri.CompanyName, td ?? delegate { }, Color.LemonChiffon, Color.PowderBlue, Color.FromKnownColor(KnownColor.Control), Color.Black);
 				driver = new WizardDriver(Editor);

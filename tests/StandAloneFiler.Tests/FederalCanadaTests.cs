@@ -30,51 +30,18 @@ namespace StandAloneFiler.Tests
 
         private static RegistrationInfo Registration()
         {
-            string data = TestFolders.NewDataDirectory();
-            Directory.CreateDirectory(data);
-            File.Copy(Path.Combine(TestFolders.RepositoryRoot(), "samples", "registration.xml"), Path.Combine(data, "registration.xml"));
+            TestFolders.NewDataDirectory();
             return Program.ReadRegistration();
         }
 
         /// <summary>
-        /// A filing as the build leaves it: the e-file, totals and messages of the sample in its
-        /// output folder, the sample's input XML, and an automatic and a manual option.
+        /// A filing as the build leaves it, with an automatic and a manual option.
         /// </summary>
         private static FilingInfo BuiltFiling(RegistrationInfo ri, string taxType, string jurisdiction, int specID, string efile)
         {
-            Assert.True(Path.DirectorySeparatorChar == '\\' || Environment.GetEnvironmentVariable("MONO_IOMAP") == "all", "Run the tests with MONO_IOMAP=all, as .ci/run does.");
-            string sample = TestFolders.CopySample("federal-canada");
-            EFileOption[] options = { Option(taxType, jurisdiction, specID, "Automatic"), Option(taxType, jurisdiction, specID, "Manual") };
-            options[1].Instructions1 = "Sign in to the agency's site and upload the saved file.";
-            FilingInfo fi = new FilingInfo();
-            fi.RegistrationInfo = ri;
-            fi.ActualCompanyName = ri.TheirCompanyName;
-            fi.SpecGroup = new SpecGroup(taxType, "", jurisdiction);
-            fi.SpecGroup.JurisdictionName = "Agency";
-            fi.SpecGroup.InternetOptions = options;
-            fi.EFileOptions = options;
-            fi.SelectedEFileOption = options[0];
-            fi.RepDate = new DateTime(2026, 12, 31);
-            fi.InputXML = sample + "input.xml";
-            fi.TransmittalFormInfos = new ArrayList();
-            Directory.CreateDirectory(fi.OutputDirectory);
-            foreach (string name in new[] { efile, "tot.tmp", "log.tmp" })
-                File.Copy(sample + name, fi.OutputDirectory + name, true);
-            fi.OutputFileName = fi.OutputDirectory + efile;
-            return fi;
-        }
-
-        private static EFileOption Option(string taxType, string jurisdiction, int specID, string format)
-        {
-            EFileOption option = new EFileOption();
-            option.JurisdictionAbbr = jurisdiction;
-            option.TaxType = taxType;
-            option.SubType = "";
-            option.SpecID = specID;
-            option.Format = format;
-            option.Description = format + " filing of the return.";
-            option.AgencyInfo = new AgencyInfo();
-            return option;
+            EFileOption manual = BuiltFilings.Option(taxType, jurisdiction, specID, "Manual");
+            manual.Instructions1 = "Sign in to the agency's site and upload the saved file.";
+            return BuiltFilings.Make(ri, "federal-canada", efile, taxType, jurisdiction, BuiltFilings.Option(taxType, jurisdiction, specID, "Automatic"), manual);
         }
 
         /// <summary>
@@ -88,11 +55,6 @@ namespace StandAloneFiler.Tests
             while (!completed.Visible && DateTime.Now < end)
                 w.Pump(10);
             return completed.Visible;
-        }
-
-        private static string SubmissionFolder(string id)
-        {
-            return Path.Combine(StandIn.StandInFolder.Root, "FilingService", "Submissions", id);
         }
 
         /// <summary>
@@ -132,14 +94,14 @@ namespace StandAloneFiler.Tests
                 Assert.Equal("W2 Transmitted", w.Find<Label>("labTrans").Text);
                 Assert.False(w.Find<Button>("bCancel").Visible);
 
-                XElement record = XElement.Load(Path.Combine(SubmissionFolder(fi.EFileID), "record.xml"));
+                XElement record = XElement.Load(Path.Combine(BuiltFilings.SubmissionFolder(fi.EFileID), "record.xml"));
                 Assert.Equal("W2", (string)record.Element("TaxType"));
                 Assert.Equal("NEWAUTO", (string)record.Element("SubType"));
                 Assert.Equal("1001", (string)record.Element("CompanyID"));
                 Assert.Equal("sam@example.com", (string)record.Element("ContactEmail"));
                 Assert.Equal(2, (int)record.Element("StatusQueries"));
                 int trailing;
-                Assert.Equal(File.ReadAllBytes(fi.OutputFileName), Crypto.DecompressToBytes(Path.Combine(SubmissionFolder(fi.EFileID), (string)record.Element("FileName")), out trailing));
+                Assert.Equal(File.ReadAllBytes(fi.OutputFileName), Crypto.DecompressToBytes(Path.Combine(BuiltFilings.SubmissionFolder(fi.EFileID), (string)record.Element("FileName")), out trailing));
 
                 SubmissionInfo history = EFPSubmissionCollection.DeserializeEFPSubmissionCollection(fi.OutputDirectory).LastSubmission;
                 Assert.Equal(fi.EFileID, history.SubmissionID);
@@ -177,14 +139,14 @@ namespace StandAloneFiler.Tests
                 GoToSubmit(w);
                 w.Find<Button>("bCancel").PerformClick();
                 Assert.Equal("Your transmission has been cancelled.", w.Find<Label>("labTrans").Text);
-                XElement record = XElement.Load(Path.Combine(SubmissionFolder(fi.EFileID), "record.xml"));
+                XElement record = XElement.Load(Path.Combine(BuiltFilings.SubmissionFolder(fi.EFileID), "record.xml"));
                 Assert.NotEqual("", (string)record.Element("CancelledTime"));
 
                 // One status period later the page has asked nothing more and shows no error.
                 DateTime end = DateTime.Now.AddSeconds(12);
                 while (DateTime.Now < end)
                     w.Pump(10);
-                record = XElement.Load(Path.Combine(SubmissionFolder(fi.EFileID), "record.xml"));
+                record = XElement.Load(Path.Combine(BuiltFilings.SubmissionFolder(fi.EFileID), "record.xml"));
                 Assert.Equal(0, (int)record.Element("StatusQueries"));
                 Assert.False(w.Find<Panel>("panCompleted").Visible);
                 Assert.Empty(w.Messages);

@@ -23,8 +23,7 @@ namespace StandAloneFiler.Tests
 
         public FireTests()
         {
-            string data = TestFolders.NewDataDirectory();
-            File.Copy(Path.Combine(TestFolders.RepositoryRoot(), "samples", "registration.xml"), Path.Combine(data, "registration.xml"));
+            TestFolders.NewDataDirectory();
             ri = Program.ReadRegistration();
 
             folder = TestFolders.CopySample("fire-1099");

@@ -21,61 +21,13 @@ namespace StandAloneFiler.Tests
 
         private static RegistrationInfo Registration()
         {
-            string data = TestFolders.NewDataDirectory();
-            Directory.CreateDirectory(data);
-            File.Copy(Path.Combine(TestFolders.RepositoryRoot(), "samples", "registration.xml"), Path.Combine(data, "registration.xml"));
+            TestFolders.NewDataDirectory();
             return Program.ReadRegistration();
-        }
-
-        private static EFileOption Option(string taxType, string jurisdiction, int specID, string format)
-        {
-            EFileOption option = new EFileOption();
-            option.JurisdictionAbbr = jurisdiction;
-            option.TaxType = taxType;
-            option.SubType = "";
-            option.SpecID = specID;
-            option.Format = format;
-            option.Description = format + " of the return.";
-            option.AgencyInfo = new AgencyInfo();
-            return option;
-        }
-
-        /// <summary>
-        /// A filing as the build leaves it: its output folder holds the e-file, totals and
-        /// messages of samples/internet, and its input XML is the sample's.
-        /// </summary>
-        private static FilingInfo BuiltFiling(RegistrationInfo ri, string taxType, string jurisdiction, params EFileOption[] options)
-        {
-            // FilingInfo.OutputDirectory is written with backslashes: under Mono only MONO_IOMAP=all
-            // makes it a folder that every reader finds.
-            Assert.True(Path.DirectorySeparatorChar == '\\' || Environment.GetEnvironmentVariable("MONO_IOMAP") == "all", "Run the tests with MONO_IOMAP=all, as .ci/run does.");
-            string sample = TestFolders.CopySample("internet");
-            FilingInfo fi = new FilingInfo();
-            fi.RegistrationInfo = ri;
-            fi.ActualCompanyName = ri.TheirCompanyName;
-            fi.SpecGroup = new SpecGroup(taxType, "", jurisdiction);
-            fi.SpecGroup.JurisdictionName = "Agency";
-            fi.SpecGroup.InternetOptions = options;
-            fi.EFileOptions = options;
-            fi.SelectedEFileOption = options[0];
-            fi.RepDate = new DateTime(2026, 12, 31);
-            fi.InputXML = sample + "input.xml";
-            fi.TransmittalFormInfos = new ArrayList();
-            Directory.CreateDirectory(fi.OutputDirectory);
-            foreach (string name in new[] { "Return.txt", "tot.tmp", "log.tmp" })
-                File.Copy(sample + name, fi.OutputDirectory + name, true);
-            fi.OutputFileName = fi.OutputDirectory + "Return.txt";
-            return fi;
         }
 
         private static FilingInfo W2Filing(RegistrationInfo ri)
         {
-            return BuiltFiling(ri, "W2", "US", Option("W2", "US", 2, Automatic));
-        }
-
-        private static string SubmissionFolder(string id)
-        {
-            return Path.Combine(StandIn.StandInFolder.Root, "FilingService", "Submissions", id);
+            return BuiltFilings.Make(ri, "internet", "Return.txt", "W2", "US", BuiltFilings.Option("W2", "US", 2, Automatic));
         }
 
         private static InternetSubmitterWizardState State(WizardDriver w)
@@ -115,7 +67,7 @@ namespace StandAloneFiler.Tests
                 Assert.Equal(fi.EFileID, w.Find<Label>("lbEFileID").Text);
                 Assert.Equal("pat@example.com", w.Find<Label>("lbEmail").Text);
 
-                string stored = SubmissionFolder(fi.EFileID);
+                string stored = BuiltFilings.SubmissionFolder(fi.EFileID);
                 XElement record = XElement.Load(Path.Combine(stored, "record.xml"));
                 Assert.Equal(File.ReadAllBytes(fi.OutputFileName), File.ReadAllBytes(Path.Combine(stored, (string)record.Element("FileName"))));
                 Assert.Equal("555-555-0199x12", (string)record.Element("ContactPhone"));
@@ -178,7 +130,7 @@ namespace StandAloneFiler.Tests
                 Assert.Contains(w.Messages, m => m.Contains("has already been submitted"));
             }
             Assert.Null(again.EFileID);
-            Assert.Single(Directory.GetDirectories(Path.GetDirectoryName(SubmissionFolder(first))));
+            Assert.Single(Directory.GetDirectories(Path.GetDirectoryName(BuiltFilings.SubmissionFolder(first))));
         }
 
         [Fact]
@@ -203,7 +155,7 @@ namespace StandAloneFiler.Tests
                 w.Next();
                 Assert.Equal("ConfirmationAutomatic", w.Page.Name);
                 Assert.Equal("<Test Submission>", w.Find<Label>("lbEFileID").Text);
-                Assert.Equal("true", (string)XElement.Load(Path.Combine(SubmissionFolder(fi.EFileID), "record.xml")).Element("SendTest"));
+                Assert.Equal("true", (string)XElement.Load(Path.Combine(BuiltFilings.SubmissionFolder(fi.EFileID), "record.xml")).Element("SendTest"));
             }
         }
 
@@ -211,7 +163,7 @@ namespace StandAloneFiler.Tests
         public void SutaFilingAsksOneRowPerScriptParameterAndRefusesAnEmptyOne()
         {
             RegistrationInfo ri = Registration();
-            FilingInfo fi = BuiltFiling(ri, "Suta", "GA", Option("Suta", "GA", 501, Automatic));
+            FilingInfo fi = BuiltFilings.Make(ri, "internet", "Return.txt", "Suta", "GA", BuiltFilings.Option("Suta", "GA", 501, Automatic));
             using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
             {
                 w.Next();
@@ -247,7 +199,7 @@ namespace StandAloneFiler.Tests
         public void NewHireLoginRowsStayTheSameAfterBackAndNext()
         {
             RegistrationInfo ri = Registration();
-            FilingInfo fi = BuiltFiling(ri, "NewHire", "KS", Option("NewHire", "KS", 601, Automatic));
+            FilingInfo fi = BuiltFilings.Make(ri, "internet", "Return.txt", "NewHire", "KS", BuiltFilings.Option("NewHire", "KS", 601, Automatic));
             using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
             {
                 w.Next();
@@ -278,10 +230,10 @@ namespace StandAloneFiler.Tests
         public void TwoFormatsOfferAChoiceAndTheManualOneEndsOnItsInstructions()
         {
             RegistrationInfo ri = Registration();
-            EFileOption manual = Option("W2", "US", 2, "Website Upload");
+            EFileOption manual = BuiltFilings.Option("W2", "US", 2, "Website Upload");
             manual.Instructions1 = "Sign in to {display=\"Business Services Online\" url=\"https://www.ssa.gov/bso/\"}.";
             manual.Instructions2 = "Upload the saved file.";
-            FilingInfo fi = BuiltFiling(ri, "W2", "US", Option("W2", "US", 2, Automatic), manual);
+            FilingInfo fi = BuiltFilings.Make(ri, "internet", "Return.txt", "W2", "US", BuiltFilings.Option("W2", "US", 2, Automatic), manual);
             using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
             {
                 w.Next();

@@ -20,9 +20,7 @@ namespace StandAloneFiler.Tests
     {
         private static SubmitterWizard StartWizard(string folder)
         {
-            string data = TestFolders.NewDataDirectory();
-            Directory.CreateDirectory(data);
-            File.Copy(Path.Combine(TestFolders.RepositoryRoot(), "samples", "registration.xml"), Path.Combine(data, "registration.xml"));
+            TestFolders.NewDataDirectory();
             return new SubmitterWizard(Program.ReadRegistration(), folder);
         }
 

@@ -18,9 +18,7 @@ namespace StandAloneFiler.Tests
 
         private static Syvetix.Registration.RegistrationInfo Registration()
         {
-            string data = TestFolders.NewDataDirectory();
-            Directory.CreateDirectory(data);
-            File.Copy(Path.Combine(TestFolders.RepositoryRoot(), "samples", "registration.xml"), Path.Combine(data, "registration.xml"));
+            TestFolders.NewDataDirectory();
             return Program.ReadRegistration();
         }
 

@@ -155,7 +155,7 @@ namespace StandAloneFiler.Tests
                 Assert.Equal(1, Program.Main(new[] { Path.Combine(empty, "missing") }));
                 Assert.Equal(1, Program.Main(new[] { noBuild }));
                 Assert.Throws<InvalidOperationException>(() => Program.Main(new[] { broken }));
-                TestFolders.NewDataDirectory();
+                File.Delete(Path.Combine(TestFolders.NewDataDirectory(), "registration.xml"));
                 Assert.Equal(1, Program.Main(new[] { noBuild }));
 
                 Assert.Equal(3, d.Messages.Count);
@@ -184,9 +184,7 @@ namespace StandAloneFiler.Tests
         /// </summary>
         private static string NewStart(string sample)
         {
-            string data = TestFolders.NewDataDirectory();
-            Directory.CreateDirectory(data);
-            File.Copy(Path.Combine(TestFolders.RepositoryRoot(), "samples", "registration.xml"), Path.Combine(data, "registration.xml"));
+            TestFolders.NewDataDirectory();
             return TestFolders.CopySample(sample);
         }
 

@@ -33,9 +33,6 @@ namespace StandAloneFiler.Tests
             if (fresh)
             {
                 TestFolders.NewDataDirectory();
-                Directory.CreateDirectory(GeneralProperties.GSCDataDirectory);
-                File.Copy(Path.Combine(TestFolders.RepositoryRoot(), "samples", "registration.xml"),
-                    Path.Combine(GeneralProperties.GSCDataDirectory, "registration.xml"));
             }
             folder = TestFolders.CopySample(sample);
             if (change != null)

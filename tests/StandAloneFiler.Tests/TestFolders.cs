@@ -21,13 +21,15 @@ namespace StandAloneFiler.Tests
         }
 
         /// <summary>
-        /// Points the data directory and the stand-ins' folder at new temporary folders.
+        /// Points the data directory and the stand-ins' folder at new temporary folders; the data
+        /// directory holds the sample registration, as README's start puts it there.
         /// </summary>
         public static string NewDataDirectory()
         {
             string dir = NewTemp();
             GeneralProperties.GSCDataDirectory = Path.Combine(dir, "data");
             StandIn.StandInFolder.Root = Path.Combine(dir, "standin");
+            File.Copy(Path.Combine(RepositoryRoot(), "samples", "registration.xml"), Path.Combine(GeneralProperties.GSCDataDirectory, "registration.xml"));
             return GeneralProperties.GSCDataDirectory;
         }
 
