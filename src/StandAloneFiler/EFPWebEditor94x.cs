@@ -23,11 +23,11 @@ namespace Syvetix.StandAloneFiler
             this.editURL = url;
             if (this.Size.Height > screenbounds.Height)
             {
-                Size = new System.Drawing.Size((int)(Math.Round(screenbounds.Height * (decimal).75)), this.Size.Width);
+                Size = new System.Drawing.Size(this.Size.Width, (int)(Math.Round(screenbounds.Height * (decimal).75)));
             }
             if (this.Size.Width > screenbounds.Width)
             {
-                Size = new System.Drawing.Size(this.Size.Height, (int)(Math.Round(screenbounds.Width * (decimal).75)));
+                Size = new System.Drawing.Size((int)(Math.Round(screenbounds.Width * (decimal).75)), this.Size.Height);
             }
 
             this.wbEditor.Navigate(this.editURL);

@@ -424,7 +424,7 @@ namespace Syvetix.Submitter.S94x
 			// passed to validation and submission.
 			try
 			{
-				CRMContactID = GSSubmitterUtils.GSService.GetCRMContactID(ks, ws.FilingInfo.ContactInfo.Name, ws.FilingInfo.ContactInfo.Email, ws.FilingInfo.ContactInfo.Phone, ws.FilingInfo.RegistrationInfo.ParentCompanyID);
+				CRMContactID = GSSubmitterUtils.GSService.GetCRMContactID(ks, ws.FilingInfo.ContactInfo.Name, ws.FilingInfo.ContactInfo.Email, ws.FilingInfo.ContactInfo.Phone, ws.RegistrationInfo.ParentCompanyID);
 			}
 			catch (System.ServiceModel.FaultException fex)
 			{
@@ -474,7 +474,7 @@ namespace Syvetix.Submitter.S94x
 			WizButtonsEnableFinish();
 
 			Logger.WriteToLog("User has submitted to the IRS.");
-			SubmitterUtils.StoreEFileSubmissionCollection(ws.FilePath, Syvetix.StandAloneFiler.HistoryClasses.HistoryUtils.SubmissionMode.Auto, ws.FilingInfo.EFileID);
+			SubmitterUtils.StoreEFileSubmissionCollection(ws.OutputDirectory, Syvetix.StandAloneFiler.HistoryClasses.HistoryUtils.SubmissionMode.Auto, ws.FilingInfo.EFileID);
 
 			bCancel.Visible = false;
 
