@@ -682,13 +682,11 @@ namespace Syvetix.StandAloneFiler
 					{
 						case "TIN":
 						case "EIN": // not quite sure of the actual length, update as necessary
-							// String.Insert returns a new string and the result here is discarded,
-							// so val stays unformatted.
-							val.Insert(2, "-");
+							val = val.Insert(2, "-");
 							break;
 						case "SSN": // should always show masked
 						default: // unknown length
-							val.Insert(3, "-").Insert(7, "-");
+							val = val.Insert(3, "-").Insert(6, "-");
 							break;
 					}
 				}

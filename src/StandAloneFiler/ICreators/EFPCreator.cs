@@ -319,9 +319,8 @@ namespace Syvetix.StandAloneFiler.ICreators
                             whichID += string.Format("~Company[CompanyName:{0} ,]", e.FriendlyWho);
                         }
                         wr.WriteLine(whichID);
-                        // Placeholder {1} is never used, so DataColumn is not written. The line
-                        // and position in the next line are always 0.
-                        wr.WriteLine("{0}~  ~ {2} ", e.Severity.ToString(), e.DataColumn, e.Message);
+                        // The line and position in the next line are always 0.
+                        wr.WriteLine("{0}~{1}~ {2} ", e.Severity.ToString(), e.DataColumn, e.Message);
                         wr.WriteLine("You can find this issue in the electronic media file at line number: {0}, position: {1}", 0, 0);
                     }
                 }
