@@ -48,7 +48,7 @@ namespace StandAloneFiler.Tests
                 Assert.Equal(dir + "1099-MISC_US_2026.txt", fi.OutputFileName);
                 foreach (string file in new[] { fi.OutputFileName, dir + "log.tmp", dir + "tot.tmp", dir + "totals.html", dir + "XtraInfo.xml", dir + "fi.dat" })
                     Assert.True(File.Exists(file), file);
-                Assert.Equal(3, File.ReadAllLines(fi.OutputFileName).Length - 4);
+                Assert.Equal(3, Array.FindAll(File.ReadAllLines(fi.OutputFileName), l => l.StartsWith("EMP|")).Length);
                 Assert.Equal(3, fi.TotalEmployees);
                 Assert.Equal(0, fi.ErrorCount);
                 Assert.Contains("Warning~Wages~", File.ReadAllText(dir + "log.tmp"));
