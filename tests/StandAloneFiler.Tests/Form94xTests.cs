@@ -56,11 +56,14 @@ namespace StandAloneFiler.Tests
             return fi;
         }
 
-        private static FilingInfo Built941(RegistrationInfo ri)
+        /// <summary>
+        /// The wizard of samples/form-941 as the --build start gives it, with the filing it built.
+        /// </summary>
+        private static WizardDriver Built941(RegistrationInfo ri, out FilingInfo fi)
         {
-            FilingInfo fi = Filing(ri, "941", new DateTime(2026, 12, 31));
-            new FileBuilder(fi).Build(null);
-            return fi;
+            WizardDriver w = new WizardDriver(Program.BuildFiling(TestFolders.CopySample("form-941") + "filing.xml", ri));
+            fi = ((SubmitterWizardState)w.Control.WizardFactory.GetState()).FilingInfo;
+            return w;
         }
 
         private static string[] Snapshots()
@@ -69,28 +72,22 @@ namespace StandAloneFiler.Tests
             return Directory.Exists(dir) ? Directory.GetDirectories(dir) : new string[0];
         }
 
-        private static string SubmissionFolder(string id)
-        {
-            return Path.Combine(StandIn.StandInFolder.Root, "FilingService", "Submissions", id);
-        }
-
         [Fact]
         public void Built941IsSubmittedFromItsSnapshotAfterTheNameControlAndContact()
         {
             RegistrationInfo ri = Registration();
-            FilingInfo fi = Built941(ri);
-
-            string snapshot = Assert.Single(Snapshots());
-            XElement stored = XElement.Load(Path.Combine(snapshot, "record.xml"));
-            Assert.Equal("1001", (string)stored.Element("CompanyID"));
-            Assert.Equal("123456789", (string)stored.Element("Ein"));
-            Assert.Equal(new DateTime(2026, 12, 31), (DateTime)stored.Element("ReportingDate"));
-            Assert.Equal(File.ReadAllBytes(fi.InputXML), File.ReadAllBytes(Path.Combine(snapshot, "snapshot.xml")));
-            Assert.False(File.Exists(fi.OutputFile));
-            Assert.Equal(0, fi.ErrorCount);
-
-            using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+            FilingInfo fi;
+            using (WizardDriver w = Built941(ri, out fi))
             {
+                string snapshot = Assert.Single(Snapshots());
+                XElement stored = XElement.Load(Path.Combine(snapshot, "record.xml"));
+                Assert.Equal("1001", (string)stored.Element("CompanyID"));
+                Assert.Equal("123456789", (string)stored.Element("Ein"));
+                Assert.Equal(new DateTime(2026, 12, 31), (DateTime)stored.Element("ReportingDate"));
+                Assert.Equal(File.ReadAllBytes(fi.InputXML), File.ReadAllBytes(Path.Combine(snapshot, "snapshot.xml")));
+                Assert.False(File.Exists(fi.OutputFile));
+                Assert.Equal(0, fi.ErrorCount);
+
                 Assert.Equal("ViewFilingInfo", w.Page.Name);
                 w.Next();
                 Assert.Equal("NCC", w.Page.Name);
@@ -112,10 +109,10 @@ namespace StandAloneFiler.Tests
                 Assert.Equal("File Transmitted", w.Find<Label>("labTrans").Text);
 
                 Assert.StartsWith("FGS", fi.EFileID);
-                XElement record = XElement.Load(Path.Combine(SubmissionFolder(fi.EFileID), "record.xml"));
+                XElement record = XElement.Load(Path.Combine(BuiltFilings.SubmissionFolder(fi.EFileID), "record.xml"));
                 Assert.Equal(Path.GetFileName(snapshot), (string)record.Element("SnapshotID"));
                 Assert.Equal("941", (string)record.Element("SubType"));
-                Assert.Equal(File.ReadAllBytes(fi.InputXML), File.ReadAllBytes(Path.Combine(SubmissionFolder(fi.EFileID), (string)record.Element("FileName"))));
+                Assert.Equal(File.ReadAllBytes(fi.InputXML), File.ReadAllBytes(Path.Combine(BuiltFilings.SubmissionFolder(fi.EFileID), (string)record.Element("FileName"))));
                 Assert.Equal(fi.EFileID, EFPSubmissionCollection.DeserializeEFPSubmissionCollection(fi.OutputDirectory).LastSubmission.SubmissionID);
             }
         }
@@ -124,8 +121,8 @@ namespace StandAloneFiler.Tests
         public void ContactEmailOfARefusedDomainStopsTheSubmissionWithTheServicesMessage()
         {
             RegistrationInfo ri = Registration();
-            FilingInfo fi = Built941(ri);
-            using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+            FilingInfo fi;
+            using (WizardDriver w = Built941(ri, out fi))
             {
                 w.Next();
                 w.Find<TextBox>("tbNCC").Text = "EXAM";
