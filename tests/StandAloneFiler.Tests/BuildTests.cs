@@ -18,12 +18,6 @@ namespace StandAloneFiler.Tests
     /// </summary>
     public class BuildTests
     {
-        private static RegistrationInfo Registration()
-        {
-            TestFolders.NewDataDirectory();
-            return Program.ReadRegistration();
-        }
-
         private static FilingInfo Filing(WizardDriver driver)
         {
             return ((SubmitterWizardState)driver.Control.WizardFactory.GetState()).FilingInfo;
@@ -37,7 +31,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void BuildOf1099LeavesItsFilesAndFireSubmitterTakesIt()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             string sample = TestFolders.CopySample("build-1099");
 
             using (WizardDriver driver = new WizardDriver(Program.BuildFiling(sample + "filing.xml", ri)))
@@ -64,7 +58,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void MissingRequiredValueGivesMessagesAndNoNext()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             string sample = TestFolders.CopySample("build-1099");
             XDocument input = XDocument.Load(sample + "input.xml");
             input.Root.Element("FormSet").Element("Company").Element("Employee").Element("LastName").Remove();
@@ -87,7 +81,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void ReopenedFilingIsTheSavedOneAndShowsItsStatus()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             string sample = TestFolders.CopySample("build-1099");
             string fiDat;
             string eFileID;
@@ -165,7 +159,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void FilingForTheMagMediaEngineEndsInTheLicenceRefusal()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             string sample = TestFolders.CopySample("build-state");
 
             UserFriendlyException error = Assert.Throws<UserFriendlyException>(() => Program.BuildFiling(sample + "filing.xml", ri));

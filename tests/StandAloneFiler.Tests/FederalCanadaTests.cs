@@ -28,12 +28,6 @@ namespace StandAloneFiler.Tests
         /// </summary>
         private static readonly TimeSpan PollWait = TimeSpan.FromSeconds(45);
 
-        private static RegistrationInfo Registration()
-        {
-            TestFolders.NewDataDirectory();
-            return Program.ReadRegistration();
-        }
-
         /// <summary>
         /// A filing as the build leaves it, with an automatic and a manual option.
         /// </summary>
@@ -74,7 +68,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void W2FilingIsUploadedAutomaticallyPolledUntilSubmittedAndReopensOnItsStatus()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             FilingInfo fi = BuiltFiling(ri, "W2", "US", 1, "W2.txt");
             using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
             {
@@ -132,7 +126,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void CancellingAW2BeforeItIsSubmittedAbortsItAndStopsThePolling()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             FilingInfo fi = BuiltFiling(ri, "W2", "US", 356, "W2.txt");
             using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
             {
@@ -161,7 +155,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void T4FilingGoesToTheManualInstructionsWhileTheAutomaticSubmitterIsOff()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             FilingInfo fi = BuiltFiling(ri, "T4", "CAN", 836, "T4.xml");
             EFPWebService.CanadaAutoSubmitter = false;
             try
@@ -190,7 +184,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void T4FilingIsBuiltAndSubmittedThroughTheEngineWhenTheServiceAllowsIt()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             FilingInfo fi = BuiltFiling(ri, "T4", "CAN", 837, "T4.xml");
             EFPWebService.CanadaAutoSubmitter = true;
             try
@@ -240,7 +234,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void RL1FilingCanOnlyGoManualEvenWhenTheServiceAllowsAutomatic()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             FilingInfo fi = BuiltFiling(ri, "RL1", "QC", 58, "RL1.xml");
             EFPWebService.CanadaAutoSubmitter = true;
             try

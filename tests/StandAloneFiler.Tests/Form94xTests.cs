@@ -21,12 +21,6 @@ namespace StandAloneFiler.Tests
     /// </summary>
     public class Form94xTests
     {
-        private static RegistrationInfo Registration()
-        {
-            TestFolders.NewDataDirectory();
-            return Program.ReadRegistration();
-        }
-
         /// <summary>
         /// A 94x filing set up to be built from the sample's input XML.
         /// </summary>
@@ -75,7 +69,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void Built941IsSubmittedFromItsSnapshotAfterTheNameControlAndContact()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             FilingInfo fi;
             using (WizardDriver w = Built941(ri, out fi))
             {
@@ -120,7 +114,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void ContactEmailOfARefusedDomainStopsTheSubmissionWithTheServicesMessage()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             FilingInfo fi;
             using (WizardDriver w = Built941(ri, out fi))
             {
@@ -143,7 +137,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void Only940sBefore2011AreLeftToThe94xBuilderAndTheRestBecomeSnapshots()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             FilingInfo old940 = Filing(ri, "940", new DateTime(2010, 12, 31));
             new FileBuilder(old940).Build(null);
             Assert.Empty(Snapshots());
@@ -158,7 +152,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void AdvancedModeOpensTheWebEditorOnTheSnapshotAndAsksBeforeClosingIt()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             FilingInfo fi = Filing(ri, "941", new DateTime(2026, 12, 31));
             fi.AdvancedMode = true;
             List<string> seen = new List<string>();

@@ -19,12 +19,6 @@ namespace StandAloneFiler.Tests
     {
         private const string Automatic = "Website Upload - Automatic";
 
-        private static RegistrationInfo Registration()
-        {
-            TestFolders.NewDataDirectory();
-            return Program.ReadRegistration();
-        }
-
         private static FilingInfo W2Filing(RegistrationInfo ri)
         {
             return BuiltFilings.Make(ri, "internet", "Return.txt", "W2", "US", BuiltFilings.Option("W2", "US", 2, Automatic));
@@ -51,7 +45,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void WebsiteUploadStoresTheEFileWithTheContactAndEndsOnTheConfirmation()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             FilingInfo fi = W2Filing(ri);
             using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
             {
@@ -82,7 +76,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void AFilingOpenedFromHistoryShowsTheStatusOfItsUpload()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             FilingInfo fi = W2Filing(ri);
             using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
             {
@@ -111,7 +105,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void FilingTheSameReturnAgainAsksFirstAndNoStopsIt()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             FilingInfo fi = W2Filing(ri);
             using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
             {
@@ -136,7 +130,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void TheTestRegistrationKeyAsksTestOrLiveAndKeepsTheChoiceOnBack()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             ri.RegistrationKey = "TEST-REGISTRATION-KEY";
             FilingInfo fi = W2Filing(ri);
             using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
@@ -162,7 +156,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void SutaFilingAsksOneRowPerScriptParameterAndRefusesAnEmptyOne()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             FilingInfo fi = BuiltFilings.Make(ri, "internet", "Return.txt", "Suta", "GA", BuiltFilings.Option("Suta", "GA", 501, Automatic));
             using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
             {
@@ -198,7 +192,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void NewHireLoginRowsStayTheSameAfterBackAndNext()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             FilingInfo fi = BuiltFilings.Make(ri, "internet", "Return.txt", "NewHire", "KS", BuiltFilings.Option("NewHire", "KS", 601, Automatic));
             using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
             {
@@ -229,7 +223,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void TwoFormatsOfferAChoiceAndTheManualOneEndsOnItsInstructions()
         {
-            RegistrationInfo ri = Registration();
+            RegistrationInfo ri = TestFolders.NewRegistration();
             EFileOption manual = BuiltFilings.Option("W2", "US", 2, "Website Upload");
             manual.Instructions1 = "Sign in to {display=\"Business Services Online\" url=\"https://www.ssa.gov/bso/\"}.";
             manual.Instructions2 = "Upload the saved file.";

@@ -16,12 +16,6 @@ namespace StandAloneFiler.Tests
     {
         private const string Headline = "You can submit your Ohio Annual Withholding using the Ohio Department of Taxation website.";
 
-        private static Syvetix.Registration.RegistrationInfo Registration()
-        {
-            TestFolders.NewDataDirectory();
-            return Program.ReadRegistration();
-        }
-
         private static string[] InstructionsArgs(string dataDir, string submissionType = "Filing")
         {
             return new[] { "--instructions", "Annual Withholding", "US-OH", "2026-12-31", dataDir, submissionType, "1360", "IT-3", "Ohio Department of Taxation" };
@@ -41,7 +35,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void PtsFolderGoesFromTotalsToInstructionsAndRecordsTheFiling()
         {
-            var ri = Registration();
+            var ri = TestFolders.NewRegistration();
             string folder = TestFolders.CopySample("pts-filing");
             SubmitterWizard wizard = Program.CreateWizard(new[] { folder }, ri);
             using (var driver = new WizardDriver(wizard))
@@ -60,7 +54,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void InstructionsStartShowsTheInstructionsAndRecordsTheFiling()
         {
-            var ri = Registration();
+            var ri = TestFolders.NewRegistration();
             string dataDir = TestFolders.NewTemp();
             SubmitterWizard wizard = Program.CreateWizard(InstructionsArgs(dataDir), ri);
             using (var driver = new WizardDriver(wizard))
@@ -81,7 +75,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void UncheckedBoxFinishesWithoutCompletingOrRecording()
         {
-            var ri = Registration();
+            var ri = TestFolders.NewRegistration();
             string dataDir = TestFolders.NewTemp();
             string settings = Path.Combine(Application.StartupPath, "deadlinesettings.xml");
             File.WriteAllText(settings, "<appSettings><add key=\"LastModeUsed\" value=\"NewCalendar\" /></appSettings>");
@@ -109,7 +103,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void FirstRowMarkedExactlyTrueIsThePrimaryBuiltFile()
         {
-            var ri = Registration();
+            var ri = TestFolders.NewRegistration();
             string dataDir = TestFolders.NewTemp();
             File.WriteAllText(Path.Combine(dataDir, "BuiltFiles.txt"),
                 "FileName\tFileType\tSubType\tSpecID\tIsPrimary\r\n" +
@@ -127,7 +121,7 @@ namespace StandAloneFiler.Tests
         [Fact]
         public void MissingInstructionsAreReportedAndTheHeadlineStillShows()
         {
-            var ri = Registration();
+            var ri = TestFolders.NewRegistration();
             string dataDir = TestFolders.NewTemp();
             using (var driver = new WizardDriver(Program.CreateWizard(InstructionsArgs(dataDir, "Wireless"), ri)))
             {

@@ -34,6 +34,15 @@ namespace StandAloneFiler.Tests
         }
 
         /// <summary>
+        /// A new data directory, and the registration that Main reads from it.
+        /// </summary>
+        public static Syvetix.Registration.RegistrationInfo NewRegistration()
+        {
+            NewDataDirectory();
+            return Syvetix.StandAloneFiler.Program.ReadRegistration();
+        }
+
+        /// <summary>
         /// Copies a folder of samples/ to a new temporary folder and gives its path with a
         /// trailing separator, as the program's output folders have.
         /// </summary>
