@@ -229,6 +229,10 @@ namespace Syvetix.WizardPages
 				{
 					lbError.Text = result.ErrorText;
 				}
+				if (result.ErrorCount != 0)
+				{
+					return false;
+				}
 
 				using (var writer = new StreamWriter(ws.FilePath))
 				{

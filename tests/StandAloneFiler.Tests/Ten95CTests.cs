@@ -85,16 +85,26 @@ namespace StandAloneFiler.Tests
                 Assert.Contains(d.Messages, m => m.Contains("verified your employees' SSNs"));
             }
 
-            string id = XDocument.Load(Path.Combine(folder, "AtlasEFiling.xml")).Root.Element("SubmissionID").Value;
-            string stored = Path.Combine(StandIn.StandInFolder.Sub("FilingService"), "Submissions", id);
+            string stored = Path.Combine(StandIn.StandInFolder.Sub("FilingService"), "Submissions", SubmissionID(folder));
             Assert.Equal("EFP0000100001", XDocument.Load(Path.Combine(stored, "record.xml")).Root.Element("OriginalSubmissionID").Value);
+            Assert.Equal(new[] { Northwind + "=NORT", Harbor + "=HARB" }, NamesAndCodes(UploadedReturn(folder)));
+            string log = File.ReadAllText(Path.Combine(StandIn.StandInFolder.Sub("Registration"), "ProductActionLog.log"));
+            Assert.Contains("SSNv1095CUserVerified", log);
+        }
+
+        private static string SubmissionID(string folder)
+        {
+            return XDocument.Load(Path.Combine(folder, "AtlasEFiling.xml")).Root.Element("SubmissionID").Value;
+        }
+
+        private static string UploadedReturn(string folder)
+        {
+            string stored = Path.Combine(StandIn.StandInFolder.Sub("FilingService"), "Submissions", SubmissionID(folder));
             using (GZipStream gz = new GZipStream(File.OpenRead(Path.Combine(stored, "return.gz")), CompressionMode.Decompress))
             using (StreamReader reader = new StreamReader(gz))
             {
-                Assert.Equal(new[] { Northwind + "=NORT", Harbor + "=HARB" }, NamesAndCodes(reader.ReadToEnd()));
+                return reader.ReadToEnd();
             }
-            string log = File.ReadAllText(Path.Combine(StandIn.StandInFolder.Sub("Registration"), "ProductActionLog.log"));
-            Assert.Contains("SSNv1095CUserVerified", log);
         }
 
         [Fact]
@@ -146,7 +156,47 @@ namespace StandAloneFiler.Tests
                 TextBox box = Row(d, Harbor).Controls.OfType<TextBox>().Single();
                 TypeKeys(box, "harbo");
                 Assert.Equal("HARB", box.Text);
+
+                d.Next();
+                Assert.IsType<VerifyContactInfo>(d.Page);
+                d.Next();
+                Assert.IsType<GenericSubmit>(d.Page);
             }
+
+            string uploaded = UploadedReturn(folder);
+            Assert.Equal(new[] { Northwind + "=NORT", Harbor + "=HARB" }, NamesAndCodes(uploaded));
+            Assert.Equal(2, XDocument.Parse(uploaded).Descendants("BusinessNameControlTxt").Count());
+        }
+
+        [Fact]
+        public void DcRefusedNextLeavesTheFileAndBackShowsEachCompanyWithItsOneCode()
+        {
+            string folder, original;
+            using (WizardDriver d = Start("1095c-dc", out folder))
+            {
+                original = EFile(folder);
+                d.Next();
+                Row(d, Northwind).BNCC = "ROCK";
+                d.Next();
+                Assert.IsType<BNCC>(d.Page);
+                Assert.Contains(Harbor, d.Find<Label>("lbError").Text);
+                Assert.Equal(original, EFile(folder));
+
+                Row(d, Northwind).BNCC = "RCKB";
+                Row(d, Harbor).BNCC = "HARB";
+                d.Next();
+                Assert.IsType<SaveEFile>(d.Page);
+                d.Back();
+
+                Assert.Equal("RCKB", Row(d, Northwind).BNCC);
+                Assert.Equal("HARB", Row(d, Harbor).BNCC);
+                Row(d, Harbor).BNCC = "HSL";
+                d.Next();
+                Assert.IsType<SaveEFile>(d.Page);
+            }
+
+            // The name field stays; the code field after it holds the last code typed.
+            Assert.Equal(original.Replace("|" + Northwind + "|BUS|", "|RCKB|BUS|").Replace("|" + Harbor + "|BUS|", "|HSL|BUS|"), EFile(folder));
         }
 
         [Fact]

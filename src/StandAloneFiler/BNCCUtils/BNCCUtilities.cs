@@ -29,9 +29,10 @@ namespace Syvetix.StandAloneFiler.BNCCUtils
             switch (ft)
             {
                 case FilingType.Ten95C:
-                    // Matches a pipe-delimited run of spaces and letters followed by |BUS|. The
-                    // range A-z also takes in the few ASCII symbols between Z and a.
-                    return @"(\|[ A-z]*\|BUS\|)";
+                    // Matches a pipe-delimited run of spaces and letters (the name), then the code
+                    // field (the name again until a code is written) and |BUS|. The range A-z also
+                    // takes in the few ASCII symbols between Z and a.
+                    return @"(\|[ A-z]*\|[^|\r\n]*\|BUS\|)";
 
 
                 default:
@@ -87,8 +88,8 @@ namespace Syvetix.StandAloneFiler.BNCCUtils
             string openTag = "|",
                 closeTag = "|BUS|";
 
-            // Strips the delimiters to recover the old value, e.g. "|ACME|BUS|" gives "ACME".
-            string originalBusinessNameControlValue = originalEFileStringMatch.Replace(closeTag, "").Replace(openTag, "");
+            // The old value is the field before |BUS|, e.g. "|ACME INC|ACME|BUS|" gives "ACME".
+            string originalBusinessNameControlValue = originalEFileStringMatch.Split('|')[2];
 
             string newWholeBNCCPart = openTag + newBNCC.Replace("&", "&amp;") + closeTag;
             string oldWholeBNCCPart = openTag + originalBusinessNameControlValue + closeTag;

@@ -24,10 +24,12 @@ namespace Syvetix.StandAloneFiler.BNCCUtils
             InitializeComponent();
 
             this.originalMatch = regexMatch;
-            // A US-DC pipe match ("|NAME|BUS|") holds only the name, which the code will replace.
+            // A US-DC pipe match ("|NAME|CODE|BUS|") holds the name, then the code or, before one is written, the name.
             if (this.originalMatch.ToString().EndsWith("|BUS|"))
             {
-                this.lblCompanyName.Text = this.originalMatch.ToString().Replace("|BUS|", "").Replace("|", "");
+                string[] fields = this.originalMatch.ToString().Split('|');
+                this.lblCompanyName.Text = fields[1];
+                this.txtBNC.Text = fields[2] == fields[1] ? "" : fields[2].Replace("&amp;", "&");
                 return;
             }
             // Populate out the data.
