@@ -43,9 +43,12 @@ namespace Syvetix.EFP
         /// record per company and employee, with control totals), the detail table (tab-separated, one row
         /// per employee), the totals of employees, wages and tax withheld per company ("[Name] Total Wages")
         /// and overall ("Total Wages", OverallWages), and the submission parameters CompanyName, EIN,
-        /// TaxYear, PeriodBegin, PeriodEnd, RecordCount, AtlasID and FileName.
+        /// TaxYear, PeriodBegin, PeriodEnd, RecordCount, AtlasID and FileName. The period ends on the
+        /// reporting date and begins on the first day of its quarter (a Quarterly filing) or year.
+        /// An IRS FIRE information return (US 1099, 1098, 1042-S, 8027) starts with the transmitter's
+        /// T record: tax year, TIN, the TCC (characters 16-20, left blank) and name.
         /// </summary>
-        public static BuildResult BuildForSelfSubmit(IDataProvider data, SubmissionType submissionType, int atlasID, DateTime periodStart, DateTime periodEnd, SourceWorkspaceType source)
+        public static BuildResult BuildForSelfSubmit(IDataProvider data, SubmissionType submissionType, int atlasID, DateTime today, DateTime reportingDate, SourceWorkspaceType source)
         {
             XmlDataProvider xml = (XmlDataProvider)data;
             BuildResult result = new BuildResult();
@@ -54,14 +57,19 @@ namespace Syvetix.EFP
                 return result;
 
             EFPData.Filing filing = EFPData.Load().Find(atlasID);
+            DateTime periodStart = filing.SubTypeSpecifier == "Quarterly" ? new DateTime(reportingDate.Year, (reportingDate.Month - 1) / 3 * 3 + 1, 1) : new DateTime(reportingDate.Year, 1, 1);
+            List<XElement> companies = xml.Companies.ToList();
+            XElement firstCompany = companies.FirstOrDefault();
             StringBuilder efile = new StringBuilder();
             StringBuilder detail = new StringBuilder();
-            efile.AppendLine(string.Join("|", "HDR", atlasID, filing.Jurisdiction, filing.Type, periodStart.ToString("yyyyMMdd"), periodEnd.ToString("yyyyMMdd"), submissionType));
+            if (filing.Jurisdiction == "US" && Regex.IsMatch(filing.Type, "^(1099|1098|1042|8027)"))
+                efile.AppendLine("T" + reportingDate.Year + " " + Digits(XmlDataProvider.Field(firstCompany, "EIN")).PadRight(9) + new string(' ', 14) + XmlDataProvider.Field(firstCompany, "Name"));
+            else
+                efile.AppendLine(string.Join("|", "HDR", atlasID, filing.Jurisdiction, filing.Type, periodStart.ToString("yyyyMMdd"), reportingDate.ToString("yyyyMMdd"), submissionType));
             detail.AppendLine("CompanyID\tCompanyName\tEIN\tEmployeeID\tSSN\tLastName\tFirstName\tWages\tTaxWithheld");
 
             int employees = 0;
             decimal wages = 0, withheld = 0;
-            List<XElement> companies = xml.Companies.ToList();
             foreach (XElement company in companies)
             {
                 string id = XmlDataProvider.Field(company, "ID") ?? string.Empty;
@@ -101,16 +109,15 @@ namespace Syvetix.EFP
             result.Totals.Add(MoneyTotal("Total Wages", string.Empty, wages, TotalType.OverallWages));
             result.Totals.Add(MoneyTotal("Total Tax Withheld", string.Empty, withheld, TotalType.None));
 
-            string fileName = Regex.Replace(string.Format("{0}_{1}_{2}.txt", filing.Type, filing.Jurisdiction, periodEnd.Year), @"[^\w.-]", "_");
+            string fileName = Regex.Replace(string.Format("{0}_{1}_{2}.txt", filing.Type, filing.Jurisdiction, reportingDate.Year), @"[^\w.-]", "_");
             result.Files.Add(new EFile() { FileName = fileName, FileType = "EFile", SubType = filing.Type, SpecID = atlasID, IsPrimary = true, FileBytes = Encoding.ASCII.GetBytes(efile.ToString()) });
             result.Files.Add(new EFile() { FileName = "Detail.xls", FileType = "DetailFile", SubType = filing.Type, SpecID = atlasID, IsPrimary = false, FileBytes = Encoding.ASCII.GetBytes(detail.ToString()) });
 
-            XElement firstCompany = companies.FirstOrDefault();
             result.SubmissionParameters.Add(new SubmissionParameter("CompanyName", firstCompany == null ? null : XmlDataProvider.Field(firstCompany, "Name")));
             result.SubmissionParameters.Add(new SubmissionParameter("EIN", firstCompany == null ? null : XmlDataProvider.Field(firstCompany, "EIN")));
-            result.SubmissionParameters.Add(new SubmissionParameter("TaxYear", periodEnd.Year.ToString(CultureInfo.InvariantCulture)));
+            result.SubmissionParameters.Add(new SubmissionParameter("TaxYear", reportingDate.Year.ToString(CultureInfo.InvariantCulture)));
             result.SubmissionParameters.Add(new SubmissionParameter("PeriodBegin", periodStart.ToString("yyyy-MM-dd")));
-            result.SubmissionParameters.Add(new SubmissionParameter("PeriodEnd", periodEnd.ToString("yyyy-MM-dd")));
+            result.SubmissionParameters.Add(new SubmissionParameter("PeriodEnd", reportingDate.ToString("yyyy-MM-dd")));
             result.SubmissionParameters.Add(new SubmissionParameter("RecordCount", employees.ToString(CultureInfo.InvariantCulture)));
             result.SubmissionParameters.Add(new SubmissionParameter("AtlasID", atlasID.ToString(CultureInfo.InvariantCulture)));
             result.SubmissionParameters.Add(new SubmissionParameter("FileName", fileName));

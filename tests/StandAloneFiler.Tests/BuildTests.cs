@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.IO.Compression;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -29,10 +30,13 @@ namespace StandAloneFiler.Tests
         }
 
         [Fact]
-        public void BuildOf1099LeavesItsFilesAndFireSubmitterTakesIt()
+        public void BuildOf1099LeavesItsFilesAndFireSubmitterUploadsItsTRecordWithTheTcc()
         {
             RegistrationInfo ri = TestFolders.NewRegistration();
             string sample = TestFolders.CopySample("build-1099");
+            string serviceData = Path.Combine(StandIn.StandInFolder.Sub("FilingService"), "Data");
+            Directory.CreateDirectory(serviceData);
+            File.WriteAllText(Path.Combine(serviceData, "FireTCC.xml"), "<FireTCCs><TCC TaxType=\"1099\" Location=\"16\" Length=\"5\" Value=\"P7Q2Z\" /></FireTCCs>");
 
             using (WizardDriver driver = new WizardDriver(Program.BuildFiling(sample + "filing.xml", ri)))
             {
@@ -52,6 +56,17 @@ namespace StandAloneFiler.Tests
                 driver.Next();
                 Assert.Equal("Ten99SubmissionOptions", driver.Page.Name);
                 Assert.Empty(driver.Messages);
+
+                driver.Find<RadioButton>("rbAutoSubmit").Checked = true;
+                driver.FileName = Path.Combine(TestFolders.NewTemp(), "copy.dat");
+                driver.Next();
+                Assert.Equal("GenericSubmit", driver.Page.Name);
+
+                string stored = Path.Combine(StandIn.StandInFolder.Root, "FilingService", "Submissions", fi.EFileID, "return.gz");
+                using (StreamReader reader = new StreamReader(new GZipStream(File.OpenRead(stored), CompressionMode.Decompress)))
+                {
+                    Assert.Equal("T2026 123456789P7Q2Z         Example Widgets Inc", reader.ReadLine());
+                }
             }
         }
 

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using Syvetix.Registration;
 using Syvetix.StandAloneFiler;
+using Syvetix.StandAloneFiler.HistoryClasses;
 using Xunit;
 
 namespace StandAloneFiler.Tests
@@ -68,7 +69,11 @@ namespace StandAloneFiler.Tests
                 Assert.Equal("InstructionsWithSubmit", d.Page.Name);
                 Assert.Equal("12ABC", FirstLine(File.ReadAllBytes(eFile)).Substring(15, 5));
                 Assert.True(File.Exists(savedCopy));
+
+                d.Next();
+                Assert.True(d.Closed);
             }
+            Assert.Equal(HistoryUtils.SubmissionMode.Manual, EFPSubmissionCollection.DeserializeEFPSubmissionCollection(folder).LastSubmission.SubmissionMode);
         }
 
         [Fact]

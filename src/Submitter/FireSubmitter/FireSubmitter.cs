@@ -140,6 +140,7 @@ namespace Syvetix.Submitter.FireSubmitter
                 FilingInfo = state.FilingInfo,
                 AtlasEFiling = state.AtlasEFiling,
                 RegistrationInfo = state.RegistrationInfo,
+                FromStandAloneFiler = state.FromStandAloneFiler,
                 dataDir = state.OutputDirectory
             };
 
@@ -165,6 +166,7 @@ namespace Syvetix.Submitter.FireSubmitter
             {
                 FilingInfo = state.FilingInfo,
                 RegistrationInfo = state.RegistrationInfo,
+                FromStandAloneFiler = state.FromStandAloneFiler,
                 dataDir = state.FilingInfo.OutputDirectory
             };
 
