@@ -42,6 +42,9 @@ namespace Syvetix.StandAloneFiler
 		/// </summary>
 		public static SubmitterWizard CreateWizard(string[] args, RegistrationInfo ri)
 		{
+			int needed = args.Length == 0 ? 1 : args[0] == "--instructions" ? 9 : args[0] == "--build" ? 2 : 1;
+			if (args.Length < needed)
+				throw new UserFriendlyException("Start the program in one of these ways:\n  StandAloneFiler.exe <output folder>\n  StandAloneFiler.exe --instructions <type> <jurisdiction> <reporting date> <data folder> <submission type> <Atlas ID> <return name> <agency name>\n  StandAloneFiler.exe --build <filing.xml>\n  StandAloneFiler.exe <fi.dat>");
 			if (args[0] == "--instructions")
 				return new SubmitterWizard(args[1], args[2], DateTime.Parse(args[3], CultureInfo.InvariantCulture), ri, args[4], args[5], int.Parse(args[6]), args[7], args[8]);
 			if (args[0] == "--build")

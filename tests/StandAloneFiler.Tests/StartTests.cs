@@ -155,13 +155,17 @@ namespace StandAloneFiler.Tests
                 Assert.Equal(1, Program.Main(new[] { Path.Combine(empty, "missing") }));
                 Assert.Equal(1, Program.Main(new[] { noBuild }));
                 Assert.Throws<InvalidOperationException>(() => Program.Main(new[] { broken }));
+                Assert.Equal(1, Program.Main(new string[0]));
+                Assert.Equal(1, Program.Main(new[] { "--instructions", "Annual Withholding", "US-OH" }));
                 File.Delete(Path.Combine(TestFolders.NewDataDirectory(), "registration.xml"));
                 Assert.Equal(1, Program.Main(new[] { noBuild }));
 
-                Assert.Equal(3, d.Messages.Count);
+                Assert.Equal(5, d.Messages.Count);
                 Assert.Contains("AtlasEFiling.xml", d.Messages[0]);
                 Assert.Contains("BuildResult.xml", d.Messages[1]);
-                Assert.StartsWith("There is no registration file", d.Messages[2]);
+                Assert.Contains("StandAloneFiler.exe --instructions <type>", d.Messages[2]);
+                Assert.Equal(d.Messages[2], d.Messages[3]);
+                Assert.StartsWith("There is no registration file", d.Messages[4]);
             }
         }
 
