@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.IO;
-using System.IO.Compression;
+using System.Text;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -34,9 +34,7 @@ namespace StandAloneFiler.Tests
         {
             RegistrationInfo ri = TestFolders.NewRegistration();
             string sample = TestFolders.CopySample("build-1099");
-            string serviceData = Path.Combine(StandIn.StandInFolder.Sub("FilingService"), "Data");
-            Directory.CreateDirectory(serviceData);
-            File.WriteAllText(Path.Combine(serviceData, "FireTCC.xml"), "<FireTCCs><TCC TaxType=\"1099\" Location=\"16\" Length=\"5\" Value=\"P7Q2Z\" /></FireTCCs>");
+            FireTests.ServeProviderTcc();
 
             using (WizardDriver driver = new WizardDriver(Program.BuildFiling(sample + "filing.xml", ri)))
             {
@@ -62,11 +60,9 @@ namespace StandAloneFiler.Tests
                 driver.Next();
                 Assert.Equal("GenericSubmit", driver.Page.Name);
 
-                string stored = Path.Combine(StandIn.StandInFolder.Root, "FilingService", "Submissions", fi.EFileID, "return.gz");
-                using (StreamReader reader = new StreamReader(new GZipStream(File.OpenRead(stored), CompressionMode.Decompress)))
-                {
-                    Assert.Equal("T2026 123456789P7Q2Z         Example Widgets Inc", reader.ReadLine());
-                }
+                int length;
+                byte[] uploaded = Crypto.DecompressToBytes(Path.Combine(BuiltFilings.SubmissionFolder(fi.EFileID), "return.gz"), out length);
+                Assert.Equal("T2026 123456789" + FireTests.ProviderTcc + "         Example Widgets Inc", new StringReader(Encoding.ASCII.GetString(uploaded)).ReadLine());
             }
         }
 

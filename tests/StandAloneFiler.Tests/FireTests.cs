@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using System.IO.Compression;
 using System.Windows.Forms;
 using System.Xml.Linq;
+using Syvetix.GSUtils;
 using Syvetix.Registration;
 using Syvetix.StandAloneFiler;
 using Syvetix.StandAloneFiler.HistoryClasses;
@@ -15,7 +15,7 @@ namespace StandAloneFiler.Tests
     /// </summary>
     public class FireTests
     {
-        private const string ProviderTcc = "P7Q2Z";
+        internal const string ProviderTcc = "P7Q2Z";
 
         private readonly RegistrationInfo ri;
         private readonly string folder;
@@ -34,7 +34,14 @@ namespace StandAloneFiler.Tests
             string atlas = folder + "AtlasEFiling.xml";
             File.WriteAllText(atlas, File.ReadAllText(atlas).Replace(">Input.xml<", ">" + folder + "Input.xml<"));
 
-            // The provider's TCC that the filing service hands out.
+            ServeProviderTcc();
+        }
+
+        /// <summary>
+        /// Gives the filing service the provider's TCC that it hands out, ProviderTcc.
+        /// </summary>
+        internal static void ServeProviderTcc()
+        {
             string serviceData = Path.Combine(StandIn.StandInFolder.Sub("FilingService"), "Data");
             Directory.CreateDirectory(serviceData);
             File.WriteAllText(Path.Combine(serviceData, "FireTCC.xml"),
@@ -49,8 +56,9 @@ namespace StandAloneFiler.Tests
             Assert.StartsWith("EFP", id);
             Assert.Equal(ProviderTcc, FirstLine(File.ReadAllBytes(eFile)).Substring(15, 5));
             Assert.Equal(File.ReadAllBytes(eFile), File.ReadAllBytes(savedCopy));
-            string stored = Path.Combine(StandIn.StandInFolder.Root, "FilingService", "Submissions", id);
-            Assert.Equal(File.ReadAllBytes(eFile), Decompress(File.ReadAllBytes(Path.Combine(stored, "return.gz"))));
+            string stored = BuiltFilings.SubmissionFolder(id);
+            int length;
+            Assert.Equal(File.ReadAllBytes(eFile), Crypto.DecompressToBytes(Path.Combine(stored, "return.gz"), out length));
             XElement record = XElement.Load(Path.Combine(stored, "record.xml"));
             Assert.Equal("MISC NEWAUTO", (string)record.Element("SubType"));
             Assert.Equal("555-555-0100x12", (string)record.Element("ContactPhone"));
@@ -180,18 +188,6 @@ namespace StandAloneFiler.Tests
         private static string FirstLine(byte[] file)
         {
             return new StringReader(System.Text.Encoding.ASCII.GetString(file)).ReadLine();
-        }
-
-        private static byte[] Decompress(byte[] gz)
-        {
-            using (var output = new MemoryStream())
-            {
-                using (var gzip = new GZipStream(new MemoryStream(gz), CompressionMode.Decompress))
-                {
-                    gzip.CopyTo(output);
-                }
-                return output.ToArray();
-            }
         }
     }
 }

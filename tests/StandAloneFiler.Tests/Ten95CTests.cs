@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Syvetix.GSUtils;
@@ -85,7 +85,7 @@ namespace StandAloneFiler.Tests
                 Assert.Contains(d.Messages, m => m.Contains("verified your employees' SSNs"));
             }
 
-            string stored = Path.Combine(StandIn.StandInFolder.Sub("FilingService"), "Submissions", SubmissionID(folder));
+            string stored = BuiltFilings.SubmissionFolder(SubmissionID(folder));
             Assert.Equal("EFP0000100001", XDocument.Load(Path.Combine(stored, "record.xml")).Root.Element("OriginalSubmissionID").Value);
             Assert.Equal(new[] { Northwind + "=NORT", Harbor + "=HARB" }, NamesAndCodes(UploadedReturn(folder)));
             string log = File.ReadAllText(Path.Combine(StandIn.StandInFolder.Sub("Registration"), "ProductActionLog.log"));
@@ -99,12 +99,8 @@ namespace StandAloneFiler.Tests
 
         private static string UploadedReturn(string folder)
         {
-            string stored = Path.Combine(StandIn.StandInFolder.Sub("FilingService"), "Submissions", SubmissionID(folder));
-            using (GZipStream gz = new GZipStream(File.OpenRead(Path.Combine(stored, "return.gz")), CompressionMode.Decompress))
-            using (StreamReader reader = new StreamReader(gz))
-            {
-                return reader.ReadToEnd();
-            }
+            int length;
+            return Encoding.UTF8.GetString(Crypto.DecompressToBytes(Path.Combine(BuiltFilings.SubmissionFolder(SubmissionID(folder)), "return.gz"), out length));
         }
 
         [Fact]
