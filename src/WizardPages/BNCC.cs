@@ -317,7 +317,7 @@ namespace Syvetix.WizardPages
 						{
 							if (key != ws.RegistrationInfo.TheirID)
 							{
-								if (NCCs[key].ContainsKey(extendedPlaceHolderShortName))
+								if (string.IsNullOrEmpty(control.BNCC) && NCCs[key].ContainsKey(extendedPlaceHolderShortName))
 								{
 									control.BNCC = NCCs[key][extendedPlaceHolderShortName];
 									break;

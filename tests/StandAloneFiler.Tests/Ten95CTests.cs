@@ -291,5 +291,32 @@ namespace StandAloneFiler.Tests
 
             Assert.Equal(new[] { Northwind + "=A&B", Harbor + "=HARB" }, NamesAndCodes(written));
         }
+
+        [Fact]
+        public void AnotherAccountsStoredCodeFillsOnlyAnEmptyRow()
+        {
+            string folder;
+            using (WizardDriver d = Start("1095c-us", out folder))
+            {
+                d.Next();
+                FillCodes(d);
+                d.Next();
+            }
+
+            // Another account opens a filing whose e-file already has Northwind's code.
+            string registration = Path.Combine(GeneralProperties.GSCDataDirectory, "registration.xml");
+            File.WriteAllText(registration, File.ReadAllText(registration).Replace("<TheirID>123456789<", "<TheirID>555000111<"));
+            Action<string> northwindCoded = dir =>
+            {
+                string efile = Directory.GetFiles(dir, "1095C_*").Single();
+                File.WriteAllText(efile, File.ReadAllText(efile).Replace("</BusinessName>\n      <EmployerEIN>123456789<", "</BusinessName>\n      <BusinessNameControlTxt>NWID</BusinessNameControlTxt>\n      <EmployerEIN>123456789<"));
+            };
+            using (WizardDriver d = Start("1095c-us", out folder, fresh: false, change: northwindCoded))
+            {
+                d.Next();
+                Assert.Equal("NWID", Row(d, Northwind).BNCC);
+                Assert.Equal("HARB", Row(d, Harbor).BNCC);
+            }
+        }
     }
 }
