@@ -61,6 +61,8 @@ namespace Syvetix.WizardPages
         public override void WizSetupPage(Syvetix.WizardControl.NavigationDirection nd)
         {
             ws = (Syvetix.StandAloneFiler.InternetSubmitterWizardState) this.State;
+            // The page is shown again after Back: its choices are built afresh.
+            this.Controls.Clear();
             int offset = 10;
             int posY = 10;
 

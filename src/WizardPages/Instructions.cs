@@ -222,7 +222,7 @@ namespace Syvetix.WizardPages
             for (int i = 0; i < instructionLinks.Count; i++)
             {
                 DisplayLink dl = instructionLinks[i];
-                instructionLinkIndexStart.Add(instruction.IndexOf(dl.RawDisplayText));
+                instructionLinkIndexStart.Add(instruction.IndexOf(dl.RawDisplayText, i == 0 ? 0 : instructionLinkIndexStart[i - 1] + instructionLinks[i - 1].RawDisplayText.Length));
             }
 
             this.rtbInstruction.SelectedText = string.Format("{0}) ", instructionCount.ToString());
@@ -253,7 +253,7 @@ namespace Syvetix.WizardPages
                     {
                         DisplayLink prevDLink = instructionLinks[i - 1];
                         int indxStartPrevLink = instructionLinkIndexStart[i-1];
-                        int pos = indxStartPrevLink + prevDLink.RawDisplayText.Length + 1;
+                        int pos = Math.Min(indxStartPrevLink + prevDLink.RawDisplayText.Length + 1, startIndx);
                         this.rtbInstruction.SelectedText = instruction.Substring(pos, startIndx-pos);
                         this.rtbInstruction.InsertLink(dLink.DisplayText, dLink.URL);
                         this.rtbInstruction.SelectedText = " ";

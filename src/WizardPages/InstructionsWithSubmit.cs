@@ -355,7 +355,7 @@ namespace Syvetix.WizardPages
 				str = string.Format("<P><b>You can submit your {0} {1} {3} to the {2} agency following the instructions below.</b></P>", tj.JurisdictionName, ptsEngineSubmitterWizardState.type, ptsEngineSubmitterWizardState.agencyName, GetReturnOrPaymentString(ptsEngineSubmitterWizardState.submissiontype)) + submitInstructions;
 			}	
 			// For this notice only the headline is shown and the fetched instructions are dropped.
-			if (submitInstructions.Contains("1095-C is not currently being accepted"))
+			if (submitInstructions != null && submitInstructions.Contains("1095-C is not currently being accepted"))
 			{
 				str = string.Format("<P><b>The {0} {1} is not currently being accepted by the {2} website.</b></P>", tj.JurisdictionName, ptsEngineSubmitterWizardState.type, ptsEngineSubmitterWizardState.agencyName);
 			}  

@@ -248,5 +248,43 @@ namespace StandAloneFiler.Tests
                 Assert.Null(fi.EFileID);
             }
         }
+
+        [Fact]
+        public void BackToTheFormatChoiceShowsEachFormatOnceWithTheChosenOneChecked()
+        {
+            RegistrationInfo ri = TestFolders.NewRegistration();
+            FilingInfo fi = BuiltFilings.Make(ri, "internet", "Return.txt", "W2", "US", BuiltFilings.Option("W2", "US", 2, Automatic), BuiltFilings.Option("W2", "US", 2, "Website Upload"));
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+            {
+                w.Next();
+                w.Page.Controls.OfType<RadioButton>().Last().Checked = true;
+                w.Next();
+                Assert.Equal("Instructions", w.Page.Name);
+                w.Back();
+
+                Assert.Equal("FilingOption", w.Page.Name);
+                RadioButton[] choices = w.Page.Controls.OfType<RadioButton>().ToArray();
+                Assert.Equal(new[] { Automatic, "Website Upload" }, choices.Select(c => c.Text));
+                Assert.Equal(new[] { false, true }, choices.Select(c => c.Checked));
+            }
+        }
+
+        [Fact]
+        public void AdjacentAndRepeatedLinksAreEachShownInTheirInstruction()
+        {
+            RegistrationInfo ri = TestFolders.NewRegistration();
+            EFileOption manual = BuiltFilings.Option("W2", "US", 2, "Website Upload");
+            manual.Instructions1 = "{display=\"BSO\" url=\"https://www.ssa.gov/bso/\"}{display=\"Help\" url=\"https://www.ssa.gov/help/\"}";
+            manual.Instructions2 = "Open {display=\"BSO\" url=\"https://www.ssa.gov/bso/\"} or {display=\"BSO\" url=\"https://www.ssa.gov/bso/\"} again.";
+            FilingInfo fi = BuiltFilings.Make(ri, "internet", "Return.txt", "W2", "US", manual);
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+            {
+                w.Next();
+                Assert.Equal("Instructions", w.Page.Name);
+                string text = w.Find<RichTextBox>("rtbInstruction").Text;
+                Assert.Contains("1) BSO Help", text);
+                Assert.Contains("2) Open BSO or BSO again.", text);
+            }
+        }
     }
 }
