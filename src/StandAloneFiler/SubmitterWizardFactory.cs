@@ -259,6 +259,7 @@ namespace Syvetix.StandAloneFiler
 						state.SubmissionType = this.submitterWizardState.SubmissionType;
 						state.Jurisdiction = this.submitterWizardState.Jurisdiction;
 						state.Type = this.submitterWizardState.Type;
+						state.HasSpec = this.submitterWizardState.HasSpec;
 						state.ReportingPeriodBeginDate = this.submitterWizardState.ReportingPeriodBeginDate;
 						state.ReportingPeriodEndDate = this.submitterWizardState.ReportingPeriodEndDate;
 						state.FromStandAloneFiler = true;

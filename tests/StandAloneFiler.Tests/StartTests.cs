@@ -219,5 +219,18 @@ namespace StandAloneFiler.Tests
             typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
         }
+
+        [Fact]
+        public void TheSubmittersStateKeepsTheFilingsSpecification()
+        {
+            string folder = NewStart("media-cd");
+            using (WizardDriver d = new WizardDriver(new SubmitterWizard(Program.ReadRegistration(), folder)))
+            {
+                Assert.True(State(d).HasSpec);
+                d.Next();
+                Assert.Equal("SaveMedia", d.Page.Name);
+                Assert.True(State(d).HasSpec);
+            }
+        }
     }
 }
