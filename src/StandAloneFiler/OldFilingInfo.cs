@@ -85,13 +85,17 @@ namespace Syvetix.StandAloneFiler
 				if (outpath != null)
 				{
 					// Repeated Replace collapses any run of backslashes, including one left by a
-					// part that ends in a backslash, down to a single backslash.
+					// part that ends in a backslash, down to a single backslash; a network share's
+					// leading double backslash is put back.
+					bool share = outpath.StartsWith("\\\\");
 					int i = outpath.IndexOf("\\\\");
 					while (i != -1)
 					{
 						outpath = outpath.Replace("\\\\", "\\");
 						i = outpath.IndexOf("\\\\");
 					}
+					if (share)
+						outpath = "\\" + outpath;
 					// Removes a dot just before a separator, so a folder part ending in "." does
 					// not leave a trailing period in the folder name.
 					outpath = outpath.Replace(".\\", "\\");
@@ -600,7 +604,10 @@ namespace Syvetix.StandAloneFiler
 					// Null is returned when there are no errors, even if warnings exist, so no
 					// report is produced for warnings alone.
 					if (Errors == null || Errors.Messages == null || Errors.Messages.Count == 0)
+					{
+						xtw.Close();
 						return null;
+					}
 
 					xtw.WriteStartElement("a");
 					xtw.WriteAttributeString("name", "top");

@@ -190,12 +190,17 @@ namespace Syvetix.StandAloneFiler
                 {
                     // Collapses any run of backslashes to one so paths compare consistently; the
                     // loop repeats because one Replace pass leaves "\\" behind for an odd run such
-                    // as "\\\".
+                    // as "\\\". A network share's leading "\\" is put back.
+                    bool share = dir.StartsWith(@"\\");
                     int pos = dir.IndexOf(@"\\");
                     while (pos != -1)
                     {
                         dir = dir.Replace(@"\\", @"\");
                         pos = dir.IndexOf(@"\\");
+                    }
+                    if (share)
+                    {
+                        dir = @"\" + dir;
                     }
 
                     // Drops the dot in ".\" sequences, so a folder name ending in a period loses
@@ -610,7 +615,7 @@ td { padding: 2px 5px; }
                         case "TIN": break;
                         case "EIN": val = val.Insert(2, "-"); break;
                         case "SSN":
-                            val = val.Insert(3, "-").Insert(7, "-");
+                            val = val.Insert(3, "-").Insert(6, "-");
                             break;
                     }
                 }
@@ -675,11 +680,15 @@ li { margin-left: -25px; }
                 else
                 {
                     // Rebuilds Errors and Warnings from log.tmp, and no report is produced when
-                    // there are no errors, even if warnings exist. That early return leaves the
-                    // writer open.
+                    // there are no errors, even if warnings exist. That early return closes the
+                    // writer first.
                     ReadLogFile(this.OutputDirectory + "log.tmp");
                     // Do write html file
-                    if (this.Errors == null || this.Errors.Messages == null || this.Errors.Messages.Count == 0) return null;
+                    if (this.Errors == null || this.Errors.Messages == null || this.Errors.Messages.Count == 0)
+                    {
+                        xtw.Close();
+                        return null;
+                    }
 
                     xtw.WriteStartElement("a");
                     xtw.WriteAttributeString("name", "top");

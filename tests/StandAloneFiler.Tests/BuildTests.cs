@@ -178,5 +178,41 @@ namespace StandAloneFiler.Tests
             Assert.Equal("An error occurred building your electronic file.", error.Message);
             Assert.IsType<LicenseException>(error.InnerException);
         }
+
+        [Fact]
+        public void OlderShapesCloseTheirMessagesReportWhenTheLogHasOnlyWarnings()
+        {
+            TestFolders.NewDataDirectory();
+            SpecGroup group = new SpecGroup("1099", "MISC", "US");
+            OldFilingInfo old = new OldFilingInfo { SpecGroup = group };
+            OlderFilingInfo older = new OlderFilingInfo { SpecGroup = group };
+            foreach (var shape in new[] { Tuple.Create(old.OutputDirectory, (Func<string>)old.GetMessagesFile), Tuple.Create(older.OutputDirectory, (Func<string>)older.GetMessagesFile) })
+            {
+                Directory.CreateDirectory(shape.Item1);
+                File.WriteAllLines(shape.Item1 + "log.tmp", new[] { "~Company[EIN:123456789 ,]", "Warning~Zip~ The zip code is short. ", "" });
+
+                Assert.Null(shape.Item2());
+
+                using (File.Open(shape.Item1 + "messages.html", FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                {
+                }
+            }
+        }
+
+        [Fact]
+        public void OlderShapesKeepTheNetworkShareOfTheDataDirectory()
+        {
+            SpecGroup group = new SpecGroup("1099", "MISC", "US");
+            GeneralProperties.GSCDataDirectory = @"\\server\share\data";
+            try
+            {
+                Assert.StartsWith(@"\\server\share\data\US - ", new OldFilingInfo { SpecGroup = group }.OutputDirectory);
+                Assert.StartsWith(@"\\server\share\data\US - ", new OlderFilingInfo { SpecGroup = group }.OutputDirectory);
+            }
+            finally
+            {
+                TestFolders.NewDataDirectory();
+            }
+        }
     }
 }
