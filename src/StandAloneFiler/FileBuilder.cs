@@ -493,7 +493,7 @@ namespace Syvetix.StandAloneFiler
 							File.Exists(Environment.SystemDirectory+@"\msflxgrd.ocx") ? Environment.SystemDirectory : null;
 						if (psi.WorkingDirectory==null)
 							throw new Exception("Unable to register the file msflxgrd.ocx.  The file could not be found.");
-						Process.Start(psi);
+						Process.Start(psi).WaitForExit();
 					}
 					catch (Exception err)
 					{
@@ -505,6 +505,10 @@ namespace Syvetix.StandAloneFiler
 					//if we got this far, try again
 					try
 					{
+						if (editor==null)
+							editor=new Editor(infile, this.FilingInfo.RegistrationInfo.RegistrationKey, this.FilingInfo.RegistrationInfo.CompanyName,
+								new TotalDelegate(this.retotalDelegate), System.Drawing.Color.LemonChiffon, System.Drawing.Color.PowderBlue, 
+								System.Drawing.SystemColors.Control, System.Drawing.Color.Black);
 						editor.ShowDialog();
 					}
 					catch (Exception error2)
@@ -513,6 +517,11 @@ namespace Syvetix.StandAloneFiler
 						Logger.WriteToLog(error2, "Error using the Advanced Mode Editor after registering OCX.");
 						throw new Exception("An error occurred while using the Advanced Mode Editor.", error2);
 					}
+				}
+				else
+				{
+					Logger.WriteToLog(error, "Error using the Advanced Mode Editor.");
+					throw new Exception("An error occurred while using the Advanced Mode Editor.", error);
 				}
 			}
 			catch (Exception error)

@@ -218,9 +218,8 @@ namespace Syvetix.StandAloneFiler.ICreators
                         {
                             throw new Exception("Unable to register the file msflxgrd.ocx.  The file could not be found.");
                         }
-                        // Process.Start does not wait for regsvr32, so the retry can run before
-                        // registration has finished.
-                        Process.Start(startinfo);
+                        // Waits for regsvr32, so the retry runs once registration has finished.
+                        Process.Start(startinfo).WaitForExit();
                     }
                     catch(Exception exe)
                     {
@@ -230,6 +229,10 @@ namespace Syvetix.StandAloneFiler.ICreators
 
                     try
                     {
+                        if (edit == null)
+                        {
+                            edit = new Editor(mergedFile, fiToBuild.RegistrationInfo.RegistrationKey, fiToBuild.RegistrationInfo.CompanyName, new TotalDelegate(retotalDelegate), Color.LemonChiffon, Color.PowderBlue, Color.FromKnownColor(KnownColor.Control), Color.Black);
+                        }
                         edit.ShowDialog();
                     }
                     catch (Exception ee)
@@ -237,6 +240,11 @@ namespace Syvetix.StandAloneFiler.ICreators
                         Logger.WriteToLog(ee, "Error using the Advanced Mode Editor after registering OCX.");
                         throw new Exception("An error occurred while using the Advanced Mode Editor.", ee);
                     }
+                }
+                else
+                {
+                    Logger.WriteToLog(e, "Error using the Advanced Mode Editor.");
+                    throw new Exception("An error occurred while using the Advanced Mode Editor.", e);
                 }
             }
             catch (Exception e)
