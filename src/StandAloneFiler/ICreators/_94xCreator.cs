@@ -77,12 +77,12 @@ namespace Syvetix.StandAloneFiler.ICreators
             {
                 try
                 {
-                    // The status is set to Complete before the build runs, so it stays Complete
-                    // even if the build then throws.
-                    this.FilingInfo.Status = FilingStatus.Complete;
                     Logger.WriteToLog("Attempting to build 94x file.");
                     
                     outputFile = Builder94x.BuildFromGSF(outputgsf, this.FilingInfo.OutputDirectory, (this.FilingInfo.SubType.Trim() == "940") ? Type94x._940 : Type94x._941, false);                    
+                    // The status is set to Complete only once the build has returned, so a build
+                    // that throws leaves it as it was.
+                    this.FilingInfo.Status = FilingStatus.Complete;
                 }
                 catch(System.Exception e)
                 {
