@@ -47,7 +47,7 @@ namespace GSC.Messaging.Objects.Nine4x
             AddColumns("Company941ScheduleB", typeof(int), "Month", "Day");
             AddColumns("Company941ScheduleB", typeof(decimal), "DailyTaxLiability");
 
-            AddTable("Company941ScheduleR", typeof(string), "CompID", "EIN");
+            AddTable("Company941ScheduleR", typeof(string), "CompanyID", "CompID", "EIN");
             AddColumns("Company941ScheduleR", typeof(int), "ClientTotalEmployees");
             AddColumns("Company941ScheduleR", typeof(decimal),
                 "TotalWages", "TotalWithheld", "TotalSSMCTaxes", "TotalAEIPayments", "TotalPayments", "TotalLiability",

@@ -6,9 +6,11 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
+using GSC.Messaging.Objects.Nine4x;
 using Syvetix.Registration;
 using Syvetix.StandAloneFiler;
 using Syvetix.StandAloneFiler.HistoryClasses;
+using Syvetix.StandAloneFiler.ICreators.EFP94xSnapshotCreators;
 using Syvetix.Submitter.S94x;
 using Xunit;
 
@@ -186,6 +188,25 @@ namespace StandAloneFiler.Tests
             }
             Assert.Equal(new[] { "Advanced Editor", "Any unsaved edits will be lost. Are you sure you wish to exit?" }, seen);
             Assert.Single(Snapshots());
+        }
+
+        [Fact]
+        public void EachCompanysSnapshotHoldsOnlyItsOwnScheduleRClients()
+        {
+            TestFolders.NewDataDirectory();
+            MagDataSet mds = new MagDataSet();
+            foreach (string company in new[] { "C1", "C2" })
+            {
+                mds.CompanyInfoTable.Rows.Add(company);
+                mds.Company941.Rows.Add(company);
+                mds.Company941ScheduleR.Rows.Add(company, "Client of " + company);
+            }
+
+            int id = new Form94xAPISnapshotCreator(mds).CreateSnapshot(1, "");
+
+            XDocument posted = XDocument.Load(Path.Combine(StandIn.StandInFolder.Root, "FilingService", "Snapshots", id.ToString(), "snapshot.xml"));
+            Assert.Equal(new[] { "C1=Client of C1", "C2=Client of C2" }, posted.Root.Elements().Select(c => c.Element("CompanyInfo").Element("CompanyID").Value
+                + "=" + string.Join(",", c.Element("DataScheduleR").Elements().Select(r => r.Element("ClientCompanyID").Value))));
         }
     }
 }

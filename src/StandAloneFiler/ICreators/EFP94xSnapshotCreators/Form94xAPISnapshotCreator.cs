@@ -105,9 +105,8 @@ namespace Syvetix.StandAloneFiler.ICreators.EFP94xSnapshotCreators
                     Form941ScheduleBInfo form941ScheduleBInfo = GetScheduleBInfo(scheduleBrows);
 
                     var scheduleRInfo3 = new List<Form941ScheduleRInfo>();
-                    // Every ScheduleR row in the table is added to each company's collection. The
-                    // rows are not filtered by CompanyID.
-                    foreach (DataRow ScheduleRrow in mds.Company941ScheduleR.Rows)
+                    // Only the company's own ScheduleR rows, by CompanyID, go into its collection.
+                    foreach (DataRow ScheduleRrow in mds.Company941ScheduleR.Select($"CompanyID = '{escapedCompanyID}'"))
                     {
                         var formScheduleR = Get941ScheduleRInfo(ScheduleRrow);
                         scheduleRInfo3.Add(formScheduleR);
