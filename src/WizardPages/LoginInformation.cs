@@ -98,6 +98,7 @@ namespace Syvetix.WizardPages
 			this.llbInstructions.TabIndex = 26;
 			this.llbInstructions.TabStop = true;
 			this.llbInstructions.Text = "linkLabel1";
+			this.llbInstructions.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel_LinkClicked);
 			// 
 			// lbField4
 			// 
@@ -306,8 +307,10 @@ namespace Syvetix.WizardPages
 					return false;
 				}
 				// join maps the row back to its web service input, so the user's values are keyed
-				// the same way as the prefilled ones.
-				ws.NhInputValues[join[ui]]=ui.Value;
+				// the same way as the prefilled ones. A password row is sent as GetInputValue
+				// gives it.
+				Syvetix.InternetFilers.com.syvetix.www.AutoSubURLinput input=(Syvetix.InternetFilers.com.syvetix.www.AutoSubURLinput)join[ui];
+				ws.NhInputValues[input]=input.inputType.ToUpper()=="LOGINPW"?GetInputValue(input,ui):ui.Value;
 			}
 
 
@@ -388,6 +391,7 @@ namespace Syvetix.WizardPages
 			catch (ApplicationException appEx)
 			{
 				Logger.WriteToLog(appEx,"The user didn't fill in some information on the plugin page.");
+				SetError(appEx.Message);
 			}
 			catch (SystemException se)
 			{
@@ -545,6 +549,7 @@ namespace Syvetix.WizardPages
 				{
 					c.Visible=false;		//turn all controls off
 				}
+				WizButtonsDisableNext();	//the page can't be filled in
 			}
 			rtbError.Visible=true;	//turn error message on
 		}

@@ -193,7 +193,7 @@ namespace StandAloneFiler.Tests
         public void NewHireLoginRowsStayTheSameAfterBackAndNext()
         {
             RegistrationInfo ri = TestFolders.NewRegistration();
-            FilingInfo fi = BuiltFilings.Make(ri, "internet", "Return.txt", "NewHire", "KS", BuiltFilings.Option("NewHire", "KS", 601, Automatic));
+            FilingInfo fi = NewHireFiling(ri);
             using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
             {
                 w.Next();
@@ -215,8 +215,10 @@ namespace StandAloneFiler.Tests
                 w.Next();
                 w.Next();
                 Assert.Equal("ConfirmationAutomatic", w.Page.Name);
-                Assert.Equal(5, State(w).NhInputValues.Count);
-                Assert.Contains("secret", State(w).NhInputValues.Values.Cast<object>());
+                Hashtable values = State(w).NhInputValues;
+                Assert.Equal(5, values.Count);
+                // The portal takes the password inverted, as GetInputValue gives it.
+                Assert.Equal("terces", values[values.Keys.Cast<Syvetix.InternetFilers.com.syvetix.www.AutoSubURLinput>().Single(i => i.inputName == "password")]);
             }
         }
 
@@ -246,6 +248,39 @@ namespace StandAloneFiler.Tests
                 Assert.Contains(w.Messages, m => m.Contains("without saving a copy"));
                 Assert.True(w.Closed);
                 Assert.Null(fi.EFileID);
+            }
+        }
+
+        private static FilingInfo NewHireFiling(RegistrationInfo ri)
+        {
+            return BuiltFilings.Make(ri, "internet", "Return.txt", "NewHire", "KS", BuiltFilings.Option("NewHire", "KS", 601, Automatic));
+        }
+
+        [Fact]
+        public void TheNewHireRegistrationLinkIsFollowed()
+        {
+            RegistrationInfo ri = TestFolders.NewRegistration();
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(NewHireFiling(ri), ri)))
+            {
+                w.Next();
+                w.ClickLink("llbInstructions");
+                Assert.True(w.Find<LinkLabel>("llbInstructions").Links[0].Visited);
+            }
+        }
+
+        [Fact]
+        public void AnExtractWithoutACompanyNameStopsTheNewHireLoginPage()
+        {
+            RegistrationInfo ri = TestFolders.NewRegistration();
+            FilingInfo fi = NewHireFiling(ri);
+            File.WriteAllText(fi.InputXML, File.ReadAllText(fi.InputXML).Replace("<CompanyName Value=\"Example Widgets Inc\" />", ""));
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+            {
+                w.Next();
+                Assert.Equal("LoginInformation", w.Page.Name);
+                Assert.True(w.Find<RichTextBox>("rtbError").Visible);
+                Assert.Contains("No Company Name", w.Find<RichTextBox>("rtbError").Text);
+                Assert.False(w.Control.Controls.Find("bNext", true)[0].Enabled);
             }
         }
     }
