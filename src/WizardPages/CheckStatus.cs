@@ -193,6 +193,10 @@ namespace Syvetix.WizardPages
             {
                 iFiler = new InternetFiler94x(ws.FilingInfo.RepDate);
             }
+            else if (ws.FilingInfo.TaxType.IndexOf("1042") != -1 && ws.FilingInfo.SubType == "S")
+            {
+                iFiler = new FIREInternetFiler(ws.FilingInfo.RepDate, FIREInternetFiler.Type.ECFS);
+            }
             else
             {
                 MessageBox.Show("Syvetix does not currently support filing " + ws.FilingInfo.TaxType + " returns automatically via the Internet.",

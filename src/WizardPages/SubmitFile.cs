@@ -68,8 +68,7 @@ namespace Syvetix.WizardPages
                 this.lbMessage.Text = "Note: By selecting to have " + Syvetix.GSUtils.GeneralProperties.GlobalThemeInfo.CompanyName + " automatically submit your 1099 file, you will not be filing under your own TCC.";
                 this.lbMessage.Visible = true;
             }
-
-            if (ws.FilingInfo.TaxType.ToUpper().IndexOf("SUTA") != -1)
+            else if (ws.FilingInfo.TaxType.ToUpper().IndexOf("SUTA") != -1)
             {
                 this.lbDesc.Text = "\n\r\n\r" + "To electronically submit your return, the " + 
                                     Syvetix.GSUtils.GeneralProperties.GlobalThemeInfo.ProductName + 
@@ -140,6 +139,10 @@ namespace Syvetix.WizardPages
                 else if (ws.FilingInfo.TaxType.ToUpper().IndexOf("SUTA") != -1)
                 {
                     IF = new SUTAInternetFiler(ws.FilingInfo.RepDate, this.lbCurrent, this.pbCurrent, pbTotal, ws.WebAutomaterParams, ws.FilingInfo.OutputDirectory + "\\WebAutomaterScript.xml");
+                }
+                else if (ws.FilingInfo.TaxType.IndexOf("1042") != -1 && ws.FilingInfo.SubType == "S")
+                {
+                    IF = new FIREInternetFiler(ws.FilingInfo.RepDate, this.lbCurrent, this.pbCurrent, pbTotal, FIREInternetFiler.Type.ECFS);
                 }
                 else
                 {
@@ -265,9 +268,8 @@ namespace Syvetix.WizardPages
 
                     Syvetix.InternetFilers.com.syvetix.www.GSService GSS = new Syvetix.InternetFilers.com.syvetix.www.GSService();
 
-                    // Each lookup swallows its own failures. Location then stays 0, and the
-                    // rewrite below throws on Substring(0, -1) unless the file has no lines. That
-                    // ends in the outer handler's generic error.
+                    // Each lookup swallows its own failures. A lookup that gives no TCC ends in
+                    // the outer handler's generic error below.
                     switch (FilingType)
                     {
                         case FIREInternetFiler.Type.NEC:
@@ -335,6 +337,11 @@ namespace Syvetix.WizardPages
                         default:
                             throw new Exception("Unknown IRS Fire Filing Type");
                             
+                    }
+
+                    if (TCC == null || TCC.Trim() == string.Empty)
+                    {
+                        throw new Exception("No TCC found for the IRS Fire Filing");
                     }
 
 

@@ -45,7 +45,8 @@ namespace StandAloneFiler.Tests
             string serviceData = Path.Combine(StandIn.StandInFolder.Sub("FilingService"), "Data");
             Directory.CreateDirectory(serviceData);
             File.WriteAllText(Path.Combine(serviceData, "FireTCC.xml"),
-                "<FireTCCs><TCC TaxType=\"1099\" Location=\"16\" Length=\"5\" Value=\"" + ProviderTcc + "\" /></FireTCCs>");
+                "<FireTCCs><TCC TaxType=\"1099\" Location=\"16\" Length=\"5\" Value=\"" + ProviderTcc + "\" />" +
+                "<TCC TaxType=\"1042\" Location=\"16\" Length=\"5\" Value=\"" + ProviderTcc + "\" /></FireTCCs>");
         }
 
         [Fact]
@@ -188,6 +189,71 @@ namespace StandAloneFiler.Tests
         private static string FirstLine(byte[] file)
         {
             return new StringReader(System.Text.Encoding.ASCII.GetString(file)).ReadLine();
+        }
+
+        /// <summary>
+        /// An automatic website upload of a built filing, which the internet submitter files
+        /// through FIRE on its SubmitFile page, opened on that page.
+        /// </summary>
+        private WizardDriver ToSubmitFile(FilingInfo fi)
+        {
+            WizardDriver d = new WizardDriver(new SubmitterWizard(fi, ri));
+            d.Next();
+            d.Next();
+            Assert.Equal("SubmitFile", d.Page.Name);
+            return d;
+        }
+
+        private FilingInfo InternetFiling(string taxType, string jurisdiction)
+        {
+            return BuiltFilings.Make(ri, "internet", "Return.txt", taxType, jurisdiction, BuiltFilings.Option(taxType, jurisdiction, 2, "Website Upload - Automatic"));
+        }
+
+        [Fact]
+        public void AnAutomatic1099UploadSaysItIsNotFiledUnderTheUsersTcc()
+        {
+            using (var d = ToSubmitFile(InternetFiling("1099", "OH")))
+            {
+                Assert.True(d.Find<Label>("lbMessage").Visible);
+                Assert.Contains("you will not be filing under your own TCC", d.Find<Label>("lbMessage").Text);
+            }
+        }
+
+        [Fact]
+        public void A1042SReturnIsUploadedWithTheProvidersTcc()
+        {
+            FilingInfo fi = InternetFiling("1042", "US");
+            fi.SpecGroup.SubType = "S";
+            using (var d = ToSubmitFile(fi))
+            {
+                d.Next();
+                Assert.Equal("ConfirmationAutomatic", d.Page.Name);
+            }
+            string stored = BuiltFilings.SubmissionFolder(fi.EFileID);
+            Assert.Equal(ProviderTcc, FirstLine(File.ReadAllBytes(Path.Combine(stored, "Return.txt.GS"))).Substring(15, 5));
+
+            fi.FromHistory = true;
+            using (var d = new WizardDriver(new SubmitterWizard(fi, ri)))
+            {
+                d.Next();
+                d.Find<Button>("bGo").PerformClick();
+                Assert.Equal("Pending", d.Find<Label>("lbStatus").Text);
+            }
+        }
+
+        [Fact]
+        public void AnUploadWithoutTheProvidersTccIsRefused()
+        {
+            File.WriteAllText(Path.Combine(StandIn.StandInFolder.Sub("FilingService"), "Data", "FireTCC.xml"),
+                "<FireTCCs><TCC TaxType=\"1099\" Location=\"16\" Length=\"5\" Value=\"\" /></FireTCCs>");
+            FilingInfo fi = InternetFiling("1099", "OH");
+            using (var d = ToSubmitFile(fi))
+            {
+                d.Next();
+                Assert.Equal("SubmitFile", d.Page.Name);
+                Assert.Contains(d.Messages, m => m.Contains("problem submitting your file"));
+            }
+            Assert.Null(fi.EFileID);
         }
     }
 }
