@@ -121,7 +121,17 @@ namespace Syvetix.WizardPages
 
 		private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
-			string manifestFilePath = GetManifestFilePath();
+			string manifestFilePath;
+			try
+			{
+				manifestFilePath = GetManifestFilePath();
+			}
+			catch (Exception ex)
+			{
+				Logger.WriteToLog(ex, "Error finding the manifest file");
+				MessageBox.Show("Unable to find the manifest file of your electronic file.  Please manually copy the manifest file to the desired location.", "Error Saving File", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
+			}
 			SaveFile(manifestFilePath);
 		}
 

@@ -273,12 +273,14 @@ namespace Syvetix.WizardPages
 				isError = false;
 				url = submitterWizardState.TotalsHtmlFilePath;
 				lkPrint.Text = "Print Totals";
+				lksaveTotals.Text = "Save Totals";
 
 			    // ShowDetailsLink can delete or copy the details file. Short-circuiting means it
 			    // runs only when there are employees.
 			    if (submitterWizardState.TotalEmployees > 0 && ShowDetailsLink())
 			    {
 			        lkDetails.Enabled = true;
+			        lkDetails.Visible = true;
 			    }
 			    else
 			    {

@@ -219,5 +219,21 @@ namespace StandAloneFiler.Tests
             typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
         }
+
+        [Fact]
+        public void TotalsShownAfterTheErrorsAreSavedAsTotals()
+        {
+            string folder = NewStart("kansas-w2");
+            using (WizardDriver d = new WizardDriver(new SubmitterWizard(Program.ReadRegistration(), folder)))
+            {
+                // The wizard keeps its errors file, so the page is set up again by hand as it is
+                // once the errors are gone.
+                State(d).ErrorsHtmlFilePath = null;
+                d.Page.WizSetupPage(Syvetix.WizardControl.NavigationDirection.Next);
+                d.FileName = Path.Combine(TestFolders.NewTemp(), "saved.html");
+                d.ClickLink("lksaveTotals");
+                Assert.Equal(File.ReadAllText(folder + "totals.html"), File.ReadAllText(d.FileName));
+            }
+        }
     }
 }
