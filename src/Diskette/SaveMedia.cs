@@ -138,6 +138,9 @@ namespace Syvetix.Diskette
 		{
             Cursor = Cursors.WaitCursor;
             this.pbSaved.Visible = true;
+            // The wizard, Save and the navigation buttons with it, takes no clicks until the save
+            // ends: the save lets events run, and a second pass would open the files in use.
+            this.WizardControl.Enabled = false;
             // Lets the progress bar and wait cursor paint before the save blocks the UI thread.
             Application.DoEvents();
             this.disketteSubmitterWizardState = (DisktetteSubmitterWizState)this.State;
@@ -146,6 +149,7 @@ namespace Syvetix.Diskette
                 this.DisketteSave();
                 this.pbSaved.Visible = false;
                 Cursor = Cursors.Default;
+                this.WizardControl.Enabled = true;
             }
             else if (this.disketteSubmitterWizardState.MediaType == "CD")
             {
@@ -237,7 +241,15 @@ namespace Syvetix.Diskette
                 catch { }
             }
 
-            CopyFile(outPath + fileName, driveLetter + fileName);
+            try
+            {
+                CopyFile(outPath + fileName, driveLetter + fileName);
+            }
+            catch (Exception exc)
+            {
+                MessageBox.Show(@"Your E-File could not be saved to the " + this.disketteSubmitterWizardState.MediaText + @" in your " + driveLetter + @" drive.  Please ensure that it is in the drive, not write-protected and not full, and try again.  More information: " + exc.Message, @"Save Failed", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
             saved = true;
 
             MessageBox.Show(@"Your files were successfully saved to Diskette", @"Save Successful", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -267,9 +279,8 @@ namespace Syvetix.Diskette
                         catch (Exception exc)
                         {
                             exc.ToString();
-                            // An exception ends the loop early, and the destination may then be
-                            // shorter than the source.
-                            break;
+                            // A failed read or write ends the copy; DisketteSave reports it.
+                            throw;
                         }
                     }
                 }
@@ -307,6 +318,7 @@ namespace Syvetix.Diskette
             {
                 GSUtils.Logger.WriteToLog("error writing to burner",exc);
                 MessageBox.Show("Your file could not be burned to CD.  An unexpected error occured while copying.  Please ensure that you have a blank, recordable CD-ROM in your drive and try again.  More information: "+exc.Message,"Could not burn CD",MessageBoxButtons.OK,MessageBoxIcon.Error);
+                this.WizardControl.Enabled = true;
             }
         }
 
@@ -314,9 +326,16 @@ namespace Syvetix.Diskette
         {
             try
             {
-                MessageBox.Show("Your files were successfully burned to CD","Burn Successful",MessageBoxButtons.OK,MessageBoxIcon.Information);
+                // Status 0 is success; any other is the burner's error.
+                if (status == 0)
+                {
+                    MessageBox.Show("Your files were successfully burned to CD","Burn Successful",MessageBoxButtons.OK,MessageBoxIcon.Information);
+                    saved = true;
+                }
+                else
+                    MessageBox.Show("Your file could not be burned to CD.  The burner reported error "+status+".  Please ensure that you have a blank, recordable CD-ROM in your drive and try again.","Could not burn CD",MessageBoxButtons.OK,MessageBoxIcon.Error);
                 pbSaved.Visible = false;
-                saved = true;
+                this.WizardControl.Enabled = true;
                 Directory.SetCurrentDirectory(currentDir);
                 Cursor = Cursors.Default;
             }

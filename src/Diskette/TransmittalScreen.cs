@@ -390,10 +390,10 @@ namespace Syvetix.Diskette
 					xtr.GetAttribute("Number") != page)
 				{
 					// Advances the reader to the end tag of the unwanted Page, so its boxes are
-					// never read.
+					// never read. A self-closing Page has no end tag: the reader stays on it.
 					while(true)
 					{
-						if (xtr.Name == "Page" && xtr.NodeType == XmlNodeType.EndElement) break;
+						if (xtr.Name == "Page" && (xtr.NodeType == XmlNodeType.EndElement || xtr.IsEmptyElement)) break;
 						xtr.Read();
 					}
 				}
@@ -487,10 +487,10 @@ namespace Syvetix.Diskette
 			Rectangle rect = new Rectangle(ppea.MarginBounds.Left - (ppea.PageBounds.Width - (int)g.VisibleClipBounds.Width) / 2,
 				ppea.MarginBounds.Top - (ppea.PageBounds.Height - (int)g.VisibleClipBounds.Height) / 2,
 				ppea.MarginBounds.Width,ppea.MarginBounds.Height);
-			// The print area is a fixed 50-unit inset of the first paper size in the printer's
-			// list. For example, 850x1100 gives a 750x1000 area at (50,50).
-			Rectangle rect_print = new Rectangle(50,50,prndoc.PrinterSettings.PaperSizes[0].Width - 50 * 2,
-				prndoc.PrinterSettings.PaperSizes[0].Height - 50 * 2);
+			// The print area is a fixed 50-unit inset of the paper size of the page being printed.
+			// For example, 850x1100 gives a 750x1000 area at (50,50).
+			Rectangle rect_print = new Rectangle(50,50,ppea.PageSettings.PaperSize.Width - 50 * 2,
+				ppea.PageSettings.PaperSize.Height - 50 * 2);
 			// The form image is resized to the margin bounds and then drawn stretched into
 			// rect_print.
 			Image imgPrint = new Bitmap(img,new Size(rect.Width,rect.Height));

@@ -145,5 +145,79 @@ namespace StandAloneFiler.Tests
                 Assert.True(driver.Closed);
             }
         }
+
+        [Fact]
+        public void CdBurnEndingWithAnErrorStatusIsNotTakenAsSaved()
+        {
+            string folder = TestFolders.CopySample("media-cd");
+            using (var driver = new WizardDriver(StartWizard(folder)))
+            {
+                driver.Next();
+                Assert.Equal("SaveMedia", driver.Page.Name);
+                // The burner's completion with an error status, which the burner stand-in never gives.
+                typeof(SaveMedia).GetMethod("burner_BurnComplete", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(driver.Page, new object[] { 1u });
+                driver.Pump();
+                Assert.StartsWith("Your file could not be burned to CD.", driver.Messages.Single());
+
+                driver.Answer = DialogResult.No;
+                driver.Next();
+                Assert.Equal("You have not yet saved your file to CD.  Are you sure you wish to continue?", driver.Messages.Last());
+                Assert.Equal("SaveMedia", driver.Page.Name);
+            }
+        }
+
+        [Fact]
+        public void ClicksDuringTheDisketteCopyWaitForItsEnd()
+        {
+            string folder = TestFolders.CopySample("media-diskette");
+            string efile = folder + "Quarterly_Unemployment_US-MO_2026Q4.txt";
+            // An e-file of several of the copy's 25,600-byte pieces, still small enough for a diskette.
+            File.WriteAllText(efile, string.Concat(Enumerable.Repeat(File.ReadAllText(efile), 200000 / File.ReadAllText(efile).Length + 1)));
+            string disk = TestFolders.NewTemp() + Path.DirectorySeparatorChar;
+
+            using (var driver = new WizardDriver(StartWizard(folder)))
+            {
+                EnterDiskettePage(driver);
+                ComboBox drives = driver.Find<ComboBox>("cbDrives");
+                drives.Items.Add(disk + " Drive");
+                drives.SelectedIndex = 0;
+
+                // Once the copy has begun, the user clicks Next and Save; the copy lets the clicks
+                // through between its pieces. EndInvoke gives what they threw.
+                Button save = driver.Find<Button>("bSave");
+                Button next = (Button)driver.Form.Controls.Find("bNext", true).Single();
+                IAsyncResult clicks = null;
+                driver.Find<ProgressBar>("pbSaved").Invalidated += (s, e) =>
+                {
+                    if (clicks == null && File.Exists(disk + "Quarterly_Unemployment_US-MO_2026Q4.txt"))
+                        clicks = save.BeginInvoke(new MethodInvoker(() => { next.PerformClick(); save.PerformClick(); }));
+                };
+                save.PerformClick();
+                driver.Pump();
+                save.EndInvoke(clicks);
+                Assert.Equal(new[] { "Your files were successfully saved to Diskette" }, driver.Messages);
+                Assert.Equal("SaveMedia", driver.Page.Name);
+            }
+            Assert.Equal(File.ReadAllBytes(efile), File.ReadAllBytes(disk + "Quarterly_Unemployment_US-MO_2026Q4.txt"));
+        }
+
+        [Fact]
+        public void TransmittalFormSkipsASelfClosingPageOfAnotherNumber()
+        {
+            TestFolders.NewDataDirectory();
+            // No transmittal form for spec 0: the screen is only the reader of form pages.
+            using (TransmittalScreen screen = new TransmittalScreen(0, "input.xml"))
+            {
+                var reader = new System.Xml.XmlTextReader(new StringReader(
+                    "<Form><Page Number=\"2\" MetaFile=\"Back.emf\" /><Page Number=\"1\" MetaFile=\"Front.emf\">" +
+                    "<FormBox BoxID=\"Name\" Type=\"Text\" PX=\"0.06\" PY=\"0.10\" PDX=\"0.50\" PDY=\"0.025\">Example Widgets Inc</FormBox>" +
+                    "</Page></Form>"));
+                reader.Read();
+                var boxes = new Syvetix.Cosmos.BoxInfoCollection();
+                screen.GetBoxInfosFromXML(reader, boxes, "1");
+                Assert.Equal("Example Widgets Inc", boxes.GetBoxInfos().Single().val);
+            }
+        }
     }
 }
