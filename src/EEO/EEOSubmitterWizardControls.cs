@@ -34,8 +34,10 @@ namespace Syvetix.EEO {
 
 		public override bool Equals(object obj)
 		{
-			// Two keys are equal exactly when their hash codes are equal.
-			return (obj is AddressKey)&&(this.GetHashCode() == obj.GetHashCode());
+			// Two keys are equal exactly when their concatenated, lowercased fields are; equal hash
+			// codes alone may come from different addresses.
+			AddressKey other = obj as AddressKey;
+			return (other != null)&&((li.EIN + add1 + add2 + city + state + zip).ToLower() == (other.li.EIN + other.add1 + other.add2 + other.city + other.state + other.zip).ToLower());
 		}
 	}
 
