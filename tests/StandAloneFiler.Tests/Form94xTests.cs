@@ -187,5 +187,50 @@ namespace StandAloneFiler.Tests
             Assert.Equal(new[] { "Advanced Editor", "Any unsaved edits will be lost. Are you sure you wish to exit?" }, seen);
             Assert.Single(Snapshots());
         }
+
+        /// <summary>
+        /// ViewFilingInfo, NCC and VerifyContactInfo, then Next to the Submit page.
+        /// </summary>
+        private static void GoToSubmit(WizardDriver w)
+        {
+            w.Next();
+            w.Find<TextBox>("tbNCC").Text = "EXAM";
+            w.Next();
+            Assert.Equal("VerifyContactInfo", w.Page.Name);
+            w.Next();
+            Assert.Equal("Submit", w.Page.Name);
+        }
+
+        [Fact]
+        public void AFailedSubmissionLetsTheUserGoBackAndTryAgain()
+        {
+            RegistrationInfo ri = TestFolders.NewRegistration();
+            FilingInfo fi;
+            using (WizardDriver w = Built941(ri, out fi))
+            {
+                // The service has no snapshot of the filing (any service error does the same).
+                Directory.Delete(Assert.Single(Snapshots()), true);
+                GoToSubmit(w);
+                Assert.Equal("Submission failed", w.Find<Label>("labTrans").Text);
+                Assert.Contains(w.Messages, m => m.StartsWith("An unexpected error occurred while submitting your file."));
+                Assert.True(w.BackEnabled);
+            }
+        }
+
+        [Fact]
+        public void ALateFilingTheUserDeclinesLetsTheUserGoBack()
+        {
+            RegistrationInfo ri = TestFolders.NewRegistration();
+            string sample = TestFolders.CopySample("form-941");
+            File.WriteAllText(sample + "filing.xml", File.ReadAllText(sample + "filing.xml").Replace("2026-12-31", "2025-12-31"));
+            using (WizardDriver w = new WizardDriver(Program.BuildFiling(sample + "filing.xml", ri)))
+            {
+                w.Answer = DialogResult.No;
+                GoToSubmit(w);
+                Assert.Contains(w.Messages, m => m.StartsWith("You are attempting to file your"));
+                Assert.Equal("Submission cancelled.", w.Find<Label>("labTrans").Text);
+                Assert.True(w.BackEnabled);
+            }
+        }
     }
 }

@@ -36,6 +36,8 @@ namespace StandAloneFiler.Tests
 
         public bool Closed { get { return Form.IsDisposed || !Form.Visible; } }
 
+        public bool BackEnabled { get { return Control.Controls.Find("bBack", true)[0].Enabled; } }
+
         public void Next() { Control.ClickNextButton(); Pump(); }
 
         public void Back() { Control.ClickBackButton(); Pump(); }

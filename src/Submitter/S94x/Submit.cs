@@ -342,13 +342,13 @@ namespace Syvetix.Submitter.S94x
 					labTrans.Text = "Submission cancelled.";
 					picTransmit.Visible = false;
 					Cursor = Cursors.Default;
-					
+					WizButtonsEnablePrev();
 				}
 
 			}
 			catch(UserFriendlyException ufe)
 			{
-				// Only this path turns Prev back on, which SubmitFile turned off; the message is
+				// Prev, which SubmitFile turned off, comes back on every failure; the message is
 				// shown to the user as it stands.
 				Logger.WriteToLog(ufe, "ufe rror transmitting 94x file.");
 				labTrans.Text = "Submission failed";
@@ -362,6 +362,7 @@ namespace Syvetix.Submitter.S94x
 				labTrans.Text = "Submission failed";
 				picTransmit.Visible = false;
 				Cursor = Cursors.Default;
+				WizButtonsEnablePrev();
 				VisualUtils.ShowError("An unexpected error occurred while submitting your file.  Please try again and, if the problem persists, contact " + GeneralProperties.GlobalThemeInfo.SupportName + ".", "Submission Error");
 			}
 			finally
