@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Syvetix.GSUtils;
@@ -188,6 +189,23 @@ namespace StandAloneFiler.Tests
         private static string FirstLine(byte[] file)
         {
             return new StringReader(System.Text.Encoding.ASCII.GetString(file)).ReadLine();
+        }
+
+        [Fact]
+        public void BackToTheFilingOptionsShowsEachFormatOnce()
+        {
+            FilingInfo fi = BuiltFilings.Make(ri, "federal-canada", "W2.txt", "1098", "US", BuiltFilings.Option("1098", "US", 0, "AUTO"), BuiltFilings.Option("1098", "US", 0, "MANUAL"));
+            using (var d = new WizardDriver(new SubmitterWizard(fi, ri)))
+            {
+                d.Next();
+                Assert.Equal("FilingOption", d.Page.Name);
+                d.Next();
+                Assert.Equal("VerifyContactInfo", d.Page.Name);
+                d.Back();
+                Assert.Equal("FilingOption", d.Page.Name);
+                Assert.Equal(new[] { "AUTO", "MANUAL" }, d.Page.Controls.OfType<RadioButton>().Select(r => r.Text));
+                Assert.Equal(2, d.Page.Controls.OfType<Label>().Count());
+            }
         }
     }
 }

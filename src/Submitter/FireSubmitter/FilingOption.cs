@@ -30,6 +30,8 @@ namespace Syvetix.Submitter.FireSubmitter
 		public override void WizSetupPage(Syvetix.WizardControl.NavigationDirection nd)
 		{
 			ws = (FireSubmitterState) base.State;
+			// Back shows this page again, so the buttons and labels of the last setup go first.
+			Controls.Clear();
 			// Each group takes 24 for the button, 40 for the label and a 10 gap. With the 10 top
 			// margin, the first group ends at 84 and the page height becomes 94.
 			int spot = 10;
