@@ -185,19 +185,16 @@ namespace Syvetix.Submitter.CommonPages
                         {
                             display = (display == null || display.Trim() == String.Empty ? url.Trim() : display.Trim());
 
-                            // Replace swaps every identical token in the text, not just this
-                            // match.
-                            k.Text = k.Text.Replace(m.Groups["all"].Value, display);
-
-                            // A link is attached to every occurrence of the display text in the
-                            // item, including plain-text occurrences elsewhere in it.
-                            int startIndex = k.Text.IndexOf(display);
-                            do 
+                            // Every token identical to this match is replaced by the display
+                            // text, and a link is attached where each token stood, so links never
+                            // overlap another token's link.
+                            int startIndex = k.Text.IndexOf(m.Groups["all"].Value);
+                            while ( startIndex  != -1 )
                             {
+                                k.Text = k.Text.Remove(startIndex, m.Groups["all"].Value.Length).Insert(startIndex, display);
                                 k.Links.Add(startIndex, display.Length, url.Trim());
-                                startIndex = k.Text.IndexOf(display, startIndex + 1);
+                                startIndex = k.Text.IndexOf(m.Groups["all"].Value, startIndex + display.Length);
                             }
-                            while ( startIndex  != -1 );
                         }
                     }
 
