@@ -12,6 +12,8 @@ using Syvetix.GSUtils;
 using Syvetix.Registration;
 using Syvetix.StandAloneFiler;
 using Syvetix.StandAloneFiler.HistoryClasses;
+using Syvetix.WizardControl;
+using Syvetix.WizardControl.WizardFactories;
 using Xunit;
 
 namespace StandAloneFiler.Tests
@@ -211,6 +213,7 @@ namespace StandAloneFiler.Tests
                     XElement submission = XElement.Load(Path.Combine(folder, "Submission.xml"));
                     Assert.Equal("3001", (string)submission.Attribute("AtlasID"));
                     Assert.Equal("ProductionSubmission", (string)submission.Attribute("SubmissionType"));
+                    Assert.Equal("false", (string)submission.Attribute("Flag"));
                     Assert.Equal("123456789", (string)submission.Attribute("TheirCompanyID"));
                     EFPCore.BuildResult build;
                     using (FileStream fs = File.OpenRead(Path.Combine(folder, "BuildResult.xml")))
@@ -256,6 +259,46 @@ namespace StandAloneFiler.Tests
             }
         }
 
+        /// <summary>
+        /// A submitter's own pages from the one after the page named from, as SubmitterWizardFactory
+        /// runs the submitter that claims a filing: for the CA SUTA and new hire submitters, which
+        /// claim none, and the RL-1's automatic path, which its ManOrAuto keeps off.
+        /// </summary>
+        private class SubmitterPages : DefaultWizardFactory
+        {
+            private readonly ISubmitter submitter;
+            private readonly string from;
+
+            public SubmitterPages(ISubmitter submitter, string from) : base(submitter.GetState())
+            {
+                this.submitter = submitter;
+                this.from = from;
+            }
+
+            public override WizardPage GetFirst()
+            {
+                return submitter.GetNext(from);
+            }
+
+            public override WizardPage GetNext(string id)
+            {
+                return submitter.GetNext(id);
+            }
+        }
+
+        private static WizardDriver RunSubmitter(ISubmitter submitter, FilingInfo fi, RegistrationInfo ri, string from)
+        {
+            SubmitterWizardState state = (SubmitterWizardState)submitter.GetState();
+            state.FilingInfo = fi;
+            state.RegistrationInfo = ri;
+            Form form = new Form();
+            WizardControl wizard = new WizardControl();
+            wizard.Dock = DockStyle.Fill;
+            form.Controls.Add(wizard);
+            wizard.Init(new SubmitterPages(submitter, from));
+            return new WizardDriver(form);
+        }
+
         [Fact]
         public void InstructionLinksOfTheSameOrAnInnerDisplayTextAreEachLinkedWhereTheirTokenStood()
         {
@@ -274,6 +317,26 @@ namespace StandAloneFiler.Tests
                 Assert.Equal(new[] { "16 https://agency.example/forms", "49 https://agency.example/upload" }, items[0].Links.Cast<LinkLabel.Link>().Select(l => l.Start + " " + l.LinkData));
                 Assert.Equal("Sign in to My Account or My Account for businesses.", items[1].Text);
                 Assert.Equal(new[] { "11 https://agency.example/account", "25 https://agency.example/business" }, items[1].Links.Cast<LinkLabel.Link>().Select(l => l.Start + " " + l.LinkData));
+            }
+        }
+
+        [Fact]
+        public void RL1SentAutomaticallyIsNoTestSubmission()
+        {
+            RegistrationInfo ri = TestFolders.NewRegistration();
+            FilingInfo fi = BuiltFiling(ri, "RL1", "QC", 58, "RL1.xml");
+            using (WizardDriver w = RunSubmitter(new Syvetix.Submitter.RL1.RL1Submitter(), fi, ri, "ManOrAuto"))
+            {
+                Assert.Equal("VerifyContactInfo", w.Page.Name);
+                w.Next();
+                Assert.Equal("Submit", w.Page.Name);
+                Assert.Empty(w.Messages);
+                string id = ((Syvetix.Submitter.RL1.RL1State)w.Page.State).submissionID;
+                XElement submission = XElement.Load(Path.Combine(StandIn.StandInFolder.Root, "EFP", "Submissions", id, "Submission.xml"));
+                Assert.Equal("SelfSubmit", (string)submission.Attribute("SubmissionType"));
+                Assert.Equal("false", (string)submission.Attribute("Flag"));
+                // Cancelled, so that the page's status timer asks nothing more.
+                w.Find<Button>("bCancel").PerformClick();
             }
         }
     }

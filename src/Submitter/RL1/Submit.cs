@@ -354,7 +354,7 @@ namespace Syvetix.Submitter.RL1
 			// on the 29th in leap years.
 			DateTime dateDue = new DateTime(ws.FilingInfo.RepDate.Year + 1, 03, 1).AddDays(-1.0);
 
-			bool atParks = true;
+			bool atParks = false;
 			if (SubmitterUtils.DoTestSubmission(GeneralProperties.AtParks, ws.RegistrationInfo.ParentCompanyID, "TEST_SUBMISSION_KEY"))
 			{
 				atParks = true;

@@ -369,7 +369,7 @@ namespace Syvetix.Submitter.T4Auto
 			// It gives access to RegistrationInfo.
 			CommonSubmitterWizardState cws = (CommonSubmitterWizardState)ws;
 
-			bool useFolder = true;
+			bool useFolder = false;
 			if(SubmitterUtils.DoTestSubmission(GeneralProperties.AtParks, cws.RegistrationInfo.ParentCompanyID, "<TEST_SUBMISSION_PASSWORD>"))
 			{
 				useFolder = true;
