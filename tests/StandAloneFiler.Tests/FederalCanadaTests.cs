@@ -146,6 +146,8 @@ namespace StandAloneFiler.Tests
                 Assert.Equal(0, (int)record.Element("StatusQueries"));
                 Assert.False(w.Find<Panel>("panCompleted").Visible);
                 Assert.Empty(w.Messages);
+                Assert.True(w.BackEnabled);
+                Assert.Equal(Cursors.Default, w.Page.Cursor);
 
                 w.Answer = DialogResult.Yes;
                 w.Next();
@@ -286,6 +288,11 @@ namespace StandAloneFiler.Tests
             }
         }
 
+        private static (ISubmitter Submitter, string TaxType)[] CaliforniaSubmitters()
+        {
+            return new (ISubmitter, string)[] { (new Syvetix.Submitter.CaSutaAuto.CASUTAAutoSubmitter(), "SUTA"), (new Syvetix.Submitter.CaNewhireAuto.CANewHireAutoSubmitter(), "NEWHIRE") };
+        }
+
         private static WizardDriver RunSubmitter(ISubmitter submitter, FilingInfo fi, RegistrationInfo ri, string from)
         {
             SubmitterWizardState state = (SubmitterWizardState)submitter.GetState();
@@ -317,6 +324,61 @@ namespace StandAloneFiler.Tests
                 Assert.Equal(new[] { "16 https://agency.example/forms", "49 https://agency.example/upload" }, items[0].Links.Cast<LinkLabel.Link>().Select(l => l.Start + " " + l.LinkData));
                 Assert.Equal("Sign in to My Account or My Account for businesses.", items[1].Text);
                 Assert.Equal(new[] { "11 https://agency.example/account", "25 https://agency.example/business" }, items[1].Links.Cast<LinkLabel.Link>().Select(l => l.Start + " " + l.LinkData));
+            }
+        }
+
+        [Fact]
+        public void ACaliforniaUploadTheServiceRefusesShowsItsMessageAndLetsTheUserGoBack()
+        {
+            RegistrationInfo ri = TestFolders.NewRegistration();
+            foreach (var california in CaliforniaSubmitters())
+            {
+                FilingInfo fi = BuiltFiling(ri, california.TaxType, "US-CA", 0, "W2.txt");
+                // The service refuses an empty e-file.
+                File.WriteAllText(fi.OutputFileName, "");
+                using (WizardDriver w = RunSubmitter(california.Submitter, fi, ri, "ViewFilingInfo"))
+                {
+                    w.Next();
+                    Assert.Equal("Submit", w.Page.Name);
+                    Assert.Equal(new[] { "The return file is empty." }, w.Messages);
+                    Assert.Equal("Submission cancelled.", w.Find<Label>("labTrans").Text);
+                    Assert.True(w.BackEnabled);
+                    Assert.Equal(Cursors.Default, w.Page.Cursor);
+                    Assert.Null(fi.EFileID);
+                }
+            }
+        }
+
+        [Fact]
+        public void CancellingACaliforniaSubmissionLetsTheUserGoBackAndEndsTheWait()
+        {
+            RegistrationInfo ri = TestFolders.NewRegistration();
+            WizardDriver[] drivers = CaliforniaSubmitters().Select(california => RunSubmitter(california.Submitter, BuiltFiling(ri, california.TaxType, "US-CA", 0, "W2.txt"), ri, "ViewFilingInfo")).ToArray();
+            try
+            {
+                foreach (WizardDriver w in drivers)
+                {
+                    w.Next();
+                    Assert.Equal("Submit", w.Page.Name);
+                    w.Find<Button>("bCancel").PerformClick();
+                    Assert.Equal("Your transmission has been cancelled.", w.Find<Label>("labTrans").Text);
+                }
+
+                // One status period later each page has had its tick.
+                DateTime end = DateTime.Now.AddSeconds(12);
+                while (DateTime.Now < end)
+                    drivers[0].Pump(10);
+                foreach (WizardDriver w in drivers)
+                {
+                    Assert.Empty(w.Messages);
+                    Assert.True(w.BackEnabled);
+                    Assert.Equal(Cursors.Default, w.Page.Cursor);
+                }
+            }
+            finally
+            {
+                foreach (WizardDriver w in drivers)
+                    w.Dispose();
             }
         }
 

@@ -277,7 +277,8 @@ namespace Syvetix.Submitter.CaNewhireAuto
                     return;
                 }
 
-                // The wait cursor stays until a status tick reports "Submitted".
+                // The wait cursor stays until a status tick reports "Submitted" or the user
+                // cancels.
                 Cursor = Cursors.WaitCursor;
             }
             catch (UserFriendlyException ufe)
@@ -334,7 +335,7 @@ namespace Syvetix.Submitter.CaNewhireAuto
                                                                                                           eFileInfo.ContactEmail, eFileInfo.ContactPhone, eFileInfo.ReturnFile,
                                                                                                           GeneralProperties.GlobalThemeInfo.CompanyName, 
                                                                                                           GeneralProperties.GlobalThemeInfo.SupportName,
-                                                                                                          out errorMessage).ToString();
+                                                                                                          out errorMessage);
 
                 if (eFileInfo.EFileID == null)
                 {
@@ -347,7 +348,9 @@ namespace Syvetix.Submitter.CaNewhireAuto
                         VisualUtils.ShowError(errorMessage, "Submission Error");
                     }
 
-                    return true;
+                    // The upload was refused, so Prev comes back for another try.
+                    WizButtonsEnablePrev();
+                    return false;
                 }
                 // Strips the EFP and FGS markers before storing the session ID against the
                 // submission. For example, "EFP123" is stored as "123".
@@ -357,8 +360,7 @@ namespace Syvetix.Submitter.CaNewhireAuto
                 Application.DoEvents();
                 Cursor = Cursors.WaitCursor;
 
-                // The handler is attached each time this runs, after the upload has returned an
-                // ID.
+                // Polling starts once the upload has returned an ID.
                 statusTimer.Stop();
                 // 10000 ms means one status check every 10 seconds.
                 statusTimer.Interval = 10000;
@@ -389,6 +391,9 @@ namespace Syvetix.Submitter.CaNewhireAuto
             {
                 labTrans.Text = "Your transmission has been cancelled.";
                 picTransmit.Enabled = false;
+                Cursor = Cursors.Default;
+                // Prev, off since the upload, lets the user go back and submit again.
+                WizButtonsEnablePrev();
                 submissionCancelled = true;
             }
             else
@@ -417,7 +422,11 @@ namespace Syvetix.Submitter.CaNewhireAuto
                 // other path ends polling.
                 statusTimer.Stop();
                 // Once cancelled, the timer stays stopped, so polling ends here.
-                if (submissionCancelled) return;
+                if (submissionCancelled)
+                {
+                    Cursor = Cursors.Default;
+                    return;
+                }
                 string errorMessage;
                 var status = GSSubmitterUtils.GSService.GetSubStatus(out errorMessage, "SERVICE_KEY_PLACEHOLDER", ws.FilingInfo.EFileID);
 

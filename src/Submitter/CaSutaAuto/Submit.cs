@@ -296,7 +296,7 @@ namespace Syvetix.Submitter.CaSutaAuto
                     return;
                 }
                 // The wait cursor stays on while polling. The "Submitted" branch of
-                // statusTimer_Tick restores it.
+                // statusTimer_Tick restores it, and so does a cancel.
                 this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
             }
             catch (GSUtils.UserFriendlyException ufe)
@@ -358,7 +358,7 @@ namespace Syvetix.Submitter.CaSutaAuto
 
                 // Stored on ws.FilingInfo as well because the cancel and status calls read the ID
                 // from there.
-                ws.FilingInfo.EFileID = efInfo.EFileID = ((GSClientSecurityCommon.GSSecureService.GSSecureServiceSoapClient)Syvetix.StandAloneFiler.GSSubmitterUtils.GSService).UploadSubmission(ServiceKey, efInfo.SendTest, efInfo.CompanyID, efInfo.CompanyName, efInfo.ReportingPeriod, efInfo.TaxType, efInfo.SubType, efInfo.ContactName, efInfo.ContactEmail, efInfo.ContactPhone, efInfo.ReturnFile, GeneralProperties.GlobalThemeInfo.CompanyName, GeneralProperties.GlobalThemeInfo.SupportName,  out errMsg).ToString();
+                ws.FilingInfo.EFileID = efInfo.EFileID = ((GSClientSecurityCommon.GSSecureService.GSSecureServiceSoapClient)Syvetix.StandAloneFiler.GSSubmitterUtils.GSService).UploadSubmission(ServiceKey, efInfo.SendTest, efInfo.CompanyID, efInfo.CompanyName, efInfo.ReportingPeriod, efInfo.TaxType, efInfo.SubType, efInfo.ContactName, efInfo.ContactEmail, efInfo.ContactPhone, efInfo.ReturnFile, GeneralProperties.GlobalThemeInfo.CompanyName, GeneralProperties.GlobalThemeInfo.SupportName,  out errMsg);
 
                 if (efInfo.EFileID == null)
                 {
@@ -372,7 +372,9 @@ namespace Syvetix.Submitter.CaSutaAuto
                     {
                         VisualUtils.ShowError(errMsg, "Submission Error");
                     }
-                    return true;
+                    // The upload was refused, so Prev comes back for another try.
+                    base.WizButtonsEnablePrev();
+                    return false;
                 }
 
                 // Strips "EFP" and "FGS" from the ID before storing, e.g. "EFP12345" is stored as
@@ -424,6 +426,9 @@ namespace Syvetix.Submitter.CaSutaAuto
             }
             labTrans.Text = "Your transmission has been cancelled.";
             picTransmit.Enabled = false;
+            this.Cursor = System.Windows.Forms.Cursors.Default;
+            // Prev, off since the upload, lets the user go back and submit again.
+            base.WizButtonsEnablePrev();
             submissionCancelled = true;
         }
 
@@ -439,7 +444,10 @@ namespace Syvetix.Submitter.CaSutaAuto
                 this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
                 statusTimer.Stop();
                 if (submissionCancelled)
+                {
+                    this.Cursor = System.Windows.Forms.Cursors.Default;
                     return;
+                }
                 string msg = null;
                 string status = Convert.ToString(((GSClientSecurityCommon.GSSecureService.GSSecureServiceSoapClient)Syvetix.StandAloneFiler.GSSubmitterUtils.GSService).GetSubStatus(out msg, ServiceKey, ws.FilingInfo.EFileID));
                 // Status strings are compared exactly and are case-sensitive.

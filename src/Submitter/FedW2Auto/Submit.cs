@@ -387,7 +387,7 @@ namespace Syvetix.Submitter.FedW2Auto
 					ws.FilingInfo.EFileID = submissionInfo.EFileID = ((GSSecureServiceSoapClient)GSSubmitterUtils.GSService).UploadSubmission(ServicePassword ,submissionInfo.SendTest ,submissionInfo.CompanyID,
 						submissionInfo.CompanyName,submissionInfo.ReportingPeriod,submissionInfo.TaxType, "NEWAUTO", submissionInfo.ContactName,
 						submissionInfo.ContactEmail, submissionInfo.ContactPhone, submissionInfo.ReturnFile,
-						GeneralProperties.GlobalThemeInfo.CompanyName,GeneralProperties.GlobalThemeInfo.SupportName, out msg).ToString();
+						GeneralProperties.GlobalThemeInfo.CompanyName,GeneralProperties.GlobalThemeInfo.SupportName, out msg);
 
 					
 					if(submissionInfo.EFileID == null)
@@ -397,7 +397,9 @@ namespace Syvetix.Submitter.FedW2Auto
 						else
 							VisualUtils.ShowError(msg, "Submission Error");
 
-						return true;
+						// The upload was refused, so Prev comes back for another try.
+						this.WizButtonsEnablePrev();
+						return false;
 					}
 				
 					try
@@ -460,6 +462,9 @@ namespace Syvetix.Submitter.FedW2Auto
 			
 			//Disable no matter what.  User could have gotten through the file before they realized they wanted to cancel....
 			picTransmit.Enabled = false;
+			Cursor = Cursors.Default;
+			// Prev, off since the upload, lets the user go back and submit again.
+			this.WizButtonsEnablePrev();
 			// The next tick reads this flag and stops polling.
 			submissionCancelled = true;
 		}
@@ -477,7 +482,10 @@ namespace Syvetix.Submitter.FedW2Auto
 				// The timer is already stopped, so after a cancel no further status checks are
 				// made.
 				if(this.submissionCancelled)
+				{
+					Cursor = Cursors.Default;
 					return;
+				}
 				
 				string message;
 
