@@ -58,6 +58,9 @@ namespace StandAloneFiler.Tests
                 driver.Find<RadioButton>("rbAutoSubmit").Checked = true;
                 driver.FileName = Path.Combine(TestFolders.NewTemp(), "copy.dat");
                 driver.Next();
+                Assert.Equal("VerifyContactInfo", driver.Page.Name);
+                Assert.Equal("pat@example.com", driver.Find<TextBox>("tbEmail").Text);
+                driver.Next();
                 Assert.Equal("GenericSubmit", driver.Page.Name);
 
                 int length;

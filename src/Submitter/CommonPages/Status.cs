@@ -98,6 +98,7 @@ namespace Syvetix.Submitter.CommonPages
 			catch (Exception ex)
 			{
 				Logger.WriteToLog(ex,"Error getting 94x status.");
+				panel1.Visible = false;
                 labWhat.Text = "Please refer to your confirmation emails or contact ";
                 labWhat.Text += GSUtils.GeneralProperties.GlobalThemeInfo.SupportName;
                 labWhat.Text += " for status on your filing.";

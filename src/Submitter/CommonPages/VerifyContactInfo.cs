@@ -222,8 +222,10 @@ namespace Syvetix.Submitter.CommonPages
 			tbPhoneExt.Text = ws.ContactPhoneExt;
 
 			// Runs after the state values are copied in, so any contact values found in the input
-			// file replace them. A listed attribute that is missing clears its box.
-			loadContactInfo();
+			// file replace them. A listed attribute that is missing clears its box. Coming back
+			// with Back keeps what the user entered, which leaving the page saved in the state.
+			if (nd != NavigationDirection.Previous)
+				loadContactInfo();
             lbNextDir.Text = "Click 'Next' to submit your " + this.ws.SelectedEFileOption.SubType + " return.";
 		}
 

@@ -252,7 +252,7 @@ namespace Syvetix.Submitter.FireSubmitter
 
                 case "Ten99SubmissionOptions":
                     if (state.FilingInfo.SelectedEFileOption.Format.ToUpper().Contains("AUTO"))
-                        return new CommonPages.GenericSubmit();
+                        return new Syvetix.Submitter.CommonPages.VerifyContactInfo();
                     else
                         return GetXtraInfoSubmitPage(false);
 

@@ -247,20 +247,20 @@ namespace Syvetix.Submitter.FireSubmitter
         /// <summary>
         /// Overwrites characters 15 through 19 (zero-based) of the first line with tcc. For a
         /// 30-character line, characters 0-14 and 20-29 are kept. A missing or empty file is left
-        /// alone.
+        /// alone. False when the user's own TCC could not be written.
         /// </summary>
-        private void Update1099FileWithClientTCC(string tcc)
+        private bool Update1099FileWithClientTCC(string tcc)
         {
             if (!File.Exists(outputFileName))
             {
-                return;
+                return true;
             }
 
             string[] outputLines = File.ReadAllLines(outputFileName);
 
             if (outputLines == null || outputLines.Length == 0)
             {
-                return;
+                return true;
             }
 
             try
@@ -279,13 +279,15 @@ namespace Syvetix.Submitter.FireSubmitter
             catch (Exception ex)
             {
                 Logger.WriteToLog("Error trying to update TCC in 1099 File", ex);
-                // Escalates only when tcc equals gsTCCCode. Any other TCC failure is just logged
-                // and the page continues.
+                // Escalates only when tcc equals gsTCCCode. Any other TCC failure keeps the user
+                // on the page.
                 if (tcc == gsTCCCode)
                 {
                     throw new Exception("Unable to update TCC value for Auto-Submit", ex);
                 }
+                return false;
             }
+            return true;
         }
 
         public override bool WizLeavingPage(NavigationDirection nd)
@@ -305,7 +307,11 @@ namespace Syvetix.Submitter.FireSubmitter
                 }
 
                 // Uppercased only after validation passes.
-                Update1099FileWithClientTCC(txtTCC.Text.ToUpper());
+                if (!Update1099FileWithClientTCC(txtTCC.Text.ToUpper()))
+                {
+                    MessageBox.Show("Unable to write your TCC into your electronic file " + outputFileName + ".", "Error Saving File", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return false;
+                }
             }
             else
             {
