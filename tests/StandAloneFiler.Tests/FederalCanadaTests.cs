@@ -12,6 +12,8 @@ using Syvetix.GSUtils;
 using Syvetix.Registration;
 using Syvetix.StandAloneFiler;
 using Syvetix.StandAloneFiler.HistoryClasses;
+using Syvetix.WizardControl;
+using Syvetix.WizardControl.WizardFactories;
 using Xunit;
 
 namespace StandAloneFiler.Tests
@@ -144,6 +146,8 @@ namespace StandAloneFiler.Tests
                 Assert.Equal(0, (int)record.Element("StatusQueries"));
                 Assert.False(w.Find<Panel>("panCompleted").Visible);
                 Assert.Empty(w.Messages);
+                Assert.True(w.BackEnabled);
+                Assert.Equal(Cursors.Default, w.Page.Cursor);
 
                 w.Answer = DialogResult.Yes;
                 w.Next();
@@ -211,6 +215,7 @@ namespace StandAloneFiler.Tests
                     XElement submission = XElement.Load(Path.Combine(folder, "Submission.xml"));
                     Assert.Equal("3001", (string)submission.Attribute("AtlasID"));
                     Assert.Equal("ProductionSubmission", (string)submission.Attribute("SubmissionType"));
+                    Assert.Equal("false", (string)submission.Attribute("Flag"));
                     Assert.Equal("123456789", (string)submission.Attribute("TheirCompanyID"));
                     EFPCore.BuildResult build;
                     using (FileStream fs = File.OpenRead(Path.Combine(folder, "BuildResult.xml")))
@@ -253,6 +258,147 @@ namespace StandAloneFiler.Tests
             finally
             {
                 EFPWebService.CanadaAutoSubmitter = null;
+            }
+        }
+
+        /// <summary>
+        /// A submitter's own pages from the one after the page named from, as SubmitterWizardFactory
+        /// runs the submitter that claims a filing: for the CA SUTA and new hire submitters, which
+        /// claim none, and the RL-1's automatic path, which its ManOrAuto keeps off.
+        /// </summary>
+        private class SubmitterPages : DefaultWizardFactory
+        {
+            private readonly ISubmitter submitter;
+            private readonly string from;
+
+            public SubmitterPages(ISubmitter submitter, string from) : base(submitter.GetState())
+            {
+                this.submitter = submitter;
+                this.from = from;
+            }
+
+            public override WizardPage GetFirst()
+            {
+                return submitter.GetNext(from);
+            }
+
+            public override WizardPage GetNext(string id)
+            {
+                return submitter.GetNext(id);
+            }
+        }
+
+        private static (ISubmitter Submitter, string TaxType)[] CaliforniaSubmitters()
+        {
+            return new (ISubmitter, string)[] { (new Syvetix.Submitter.CaSutaAuto.CASUTAAutoSubmitter(), "SUTA"), (new Syvetix.Submitter.CaNewhireAuto.CANewHireAutoSubmitter(), "NEWHIRE") };
+        }
+
+        private static WizardDriver RunSubmitter(ISubmitter submitter, FilingInfo fi, RegistrationInfo ri, string from)
+        {
+            SubmitterWizardState state = (SubmitterWizardState)submitter.GetState();
+            state.FilingInfo = fi;
+            state.RegistrationInfo = ri;
+            Form form = new Form();
+            WizardControl wizard = new WizardControl();
+            wizard.Dock = DockStyle.Fill;
+            form.Controls.Add(wizard);
+            wizard.Init(new SubmitterPages(submitter, from));
+            return new WizardDriver(form);
+        }
+
+        [Fact]
+        public void InstructionLinksOfTheSameOrAnInnerDisplayTextAreEachLinkedWhereTheirTokenStood()
+        {
+            RegistrationInfo ri = TestFolders.NewRegistration();
+            EFileOption manual = BuiltFilings.Option("RL1", "QC", 58, "Manual");
+            manual.Instructions1 = "Get the form on {display=\"the agency's site\" url=\"https://agency.example/forms\"} and send it on {display=\"the agency's site\" url=\"https://agency.example/upload\"}.";
+            manual.Instructions2 = "Sign in to {display=\"My Account\" url=\"https://agency.example/account\"} or {display=\"My Account for businesses\" url=\"https://agency.example/business\"}.";
+            FilingInfo fi = BuiltFilings.Make(ri, "federal-canada", "RL1.xml", "RL1", "QC", manual);
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+            {
+                w.Next();
+                w.Next();
+                Assert.Equal("Instructions", w.Page.Name);
+                LinkLabel[] items = w.Page.Controls.OfType<LinkLabel>().Where(k => k.Name != "lkDesc").ToArray();
+                Assert.Equal("Get the form on the agency's site and send it on the agency's site.", items[0].Text);
+                Assert.Equal(new[] { "16 https://agency.example/forms", "49 https://agency.example/upload" }, items[0].Links.Cast<LinkLabel.Link>().Select(l => l.Start + " " + l.LinkData));
+                Assert.Equal("Sign in to My Account or My Account for businesses.", items[1].Text);
+                Assert.Equal(new[] { "11 https://agency.example/account", "25 https://agency.example/business" }, items[1].Links.Cast<LinkLabel.Link>().Select(l => l.Start + " " + l.LinkData));
+            }
+        }
+
+        [Fact]
+        public void ACaliforniaUploadTheServiceRefusesShowsItsMessageAndLetsTheUserGoBack()
+        {
+            RegistrationInfo ri = TestFolders.NewRegistration();
+            foreach (var california in CaliforniaSubmitters())
+            {
+                FilingInfo fi = BuiltFiling(ri, california.TaxType, "US-CA", 0, "W2.txt");
+                // The service refuses an empty e-file.
+                File.WriteAllText(fi.OutputFileName, "");
+                using (WizardDriver w = RunSubmitter(california.Submitter, fi, ri, "ViewFilingInfo"))
+                {
+                    w.Next();
+                    Assert.Equal("Submit", w.Page.Name);
+                    Assert.Equal(new[] { "The return file is empty." }, w.Messages);
+                    Assert.Equal("Submission cancelled.", w.Find<Label>("labTrans").Text);
+                    Assert.True(w.BackEnabled);
+                    Assert.Equal(Cursors.Default, w.Page.Cursor);
+                    Assert.Null(fi.EFileID);
+                }
+            }
+        }
+
+        [Fact]
+        public void CancellingACaliforniaSubmissionLetsTheUserGoBackAndEndsTheWait()
+        {
+            RegistrationInfo ri = TestFolders.NewRegistration();
+            WizardDriver[] drivers = CaliforniaSubmitters().Select(california => RunSubmitter(california.Submitter, BuiltFiling(ri, california.TaxType, "US-CA", 0, "W2.txt"), ri, "ViewFilingInfo")).ToArray();
+            try
+            {
+                foreach (WizardDriver w in drivers)
+                {
+                    w.Next();
+                    Assert.Equal("Submit", w.Page.Name);
+                    w.Find<Button>("bCancel").PerformClick();
+                    Assert.Equal("Your transmission has been cancelled.", w.Find<Label>("labTrans").Text);
+                }
+
+                // One status period later each page has had its tick.
+                DateTime end = DateTime.Now.AddSeconds(12);
+                while (DateTime.Now < end)
+                    drivers[0].Pump(10);
+                foreach (WizardDriver w in drivers)
+                {
+                    Assert.Empty(w.Messages);
+                    Assert.True(w.BackEnabled);
+                    Assert.Equal(Cursors.Default, w.Page.Cursor);
+                }
+            }
+            finally
+            {
+                foreach (WizardDriver w in drivers)
+                    w.Dispose();
+            }
+        }
+
+        [Fact]
+        public void RL1SentAutomaticallyIsNoTestSubmission()
+        {
+            RegistrationInfo ri = TestFolders.NewRegistration();
+            FilingInfo fi = BuiltFiling(ri, "RL1", "QC", 58, "RL1.xml");
+            using (WizardDriver w = RunSubmitter(new Syvetix.Submitter.RL1.RL1Submitter(), fi, ri, "ManOrAuto"))
+            {
+                Assert.Equal("VerifyContactInfo", w.Page.Name);
+                w.Next();
+                Assert.Equal("Submit", w.Page.Name);
+                Assert.Empty(w.Messages);
+                string id = ((Syvetix.Submitter.RL1.RL1State)w.Page.State).submissionID;
+                XElement submission = XElement.Load(Path.Combine(StandIn.StandInFolder.Root, "EFP", "Submissions", id, "Submission.xml"));
+                Assert.Equal("SelfSubmit", (string)submission.Attribute("SubmissionType"));
+                Assert.Equal("false", (string)submission.Attribute("Flag"));
+                // Cancelled, so that the page's status timer asks nothing more.
+                w.Find<Button>("bCancel").PerformClick();
             }
         }
     }

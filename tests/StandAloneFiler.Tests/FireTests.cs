@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Syvetix.GSUtils;
@@ -254,6 +255,23 @@ namespace StandAloneFiler.Tests
                 Assert.Contains(d.Messages, m => m.Contains("problem submitting your file"));
             }
             Assert.Null(fi.EFileID);
+        }
+
+        [Fact]
+        public void BackToTheFilingOptionsShowsEachFormatOnce()
+        {
+            FilingInfo fi = BuiltFilings.Make(ri, "federal-canada", "W2.txt", "1098", "US", BuiltFilings.Option("1098", "US", 0, "AUTO"), BuiltFilings.Option("1098", "US", 0, "MANUAL"));
+            using (var d = new WizardDriver(new SubmitterWizard(fi, ri)))
+            {
+                d.Next();
+                Assert.Equal("FilingOption", d.Page.Name);
+                d.Next();
+                Assert.Equal("VerifyContactInfo", d.Page.Name);
+                d.Back();
+                Assert.Equal("FilingOption", d.Page.Name);
+                Assert.Equal(new[] { "AUTO", "MANUAL" }, d.Page.Controls.OfType<RadioButton>().Select(r => r.Text));
+                Assert.Equal(2, d.Page.Controls.OfType<Label>().Count());
+            }
         }
     }
 }
