@@ -311,7 +311,7 @@ namespace StandAloneFiler.Tests
         {
             RegistrationInfo ri = TestFolders.NewRegistration();
             EFileOption manual = BuiltFilings.Option("RL1", "QC", 58, "Manual");
-            manual.Instructions1 = "Get the form on {display=\"the agency's site\" url=\"https://agency.example/forms\"} and send it on {display=\"the agency's site\" url=\"https://agency.example/upload\"}.";
+            manual.Instructions1 = "Get the form on {display=\"the agency's site\" url=\"https://agency.example/forms\"} with {display=\"its help\" url=\"https://agency.example/help\"}, send it on {display=\"the agency's site\" url=\"https://agency.example/upload\"} and keep {display=\"the agency's site\" url=\"https://agency.example/forms\"}.";
             manual.Instructions2 = "Sign in to {display=\"My Account\" url=\"https://agency.example/account\"} or {display=\"My Account for businesses\" url=\"https://agency.example/business\"}.";
             FilingInfo fi = BuiltFilings.Make(ri, "federal-canada", "RL1.xml", "RL1", "QC", manual);
             using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
@@ -320,8 +320,8 @@ namespace StandAloneFiler.Tests
                 w.Next();
                 Assert.Equal("Instructions", w.Page.Name);
                 LinkLabel[] items = w.Page.Controls.OfType<LinkLabel>().Where(k => k.Name != "lkDesc").ToArray();
-                Assert.Equal("Get the form on the agency's site and send it on the agency's site.", items[0].Text);
-                Assert.Equal(new[] { "16 https://agency.example/forms", "49 https://agency.example/upload" }, items[0].Links.Cast<LinkLabel.Link>().Select(l => l.Start + " " + l.LinkData));
+                Assert.Equal("Get the form on the agency's site with its help, send it on the agency's site and keep the agency's site.", items[0].Text);
+                Assert.Equal(new[] { "16 https://agency.example/forms", "39 https://agency.example/help", "60 https://agency.example/upload", "87 https://agency.example/forms" }, items[0].Links.Cast<LinkLabel.Link>().Select(l => l.Start + " " + l.LinkData));
                 Assert.Equal("Sign in to My Account or My Account for businesses.", items[1].Text);
                 Assert.Equal(new[] { "11 https://agency.example/account", "25 https://agency.example/business" }, items[1].Links.Cast<LinkLabel.Link>().Select(l => l.Start + " " + l.LinkData));
             }

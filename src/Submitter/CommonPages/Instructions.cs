@@ -164,6 +164,7 @@ namespace Syvetix.Submitter.CommonPages
                     // Markup looks like {display="Portal" url="x"} and becomes "Portal" linked to
                     // x. A token without url stays as written, and a blank display falls back to
                     // the url. The lazy match stops at the first "}".
+                    int shift = 0;
                     foreach ( Match m in Regex.Matches(k.Text, @"(?<all>\{.*?\})") )
                     {
                         string display = null;
@@ -185,16 +186,13 @@ namespace Syvetix.Submitter.CommonPages
                         {
                             display = (display == null || display.Trim() == String.Empty ? url.Trim() : display.Trim());
 
-                            // Every token identical to this match is replaced by the display
-                            // text, and a link is attached where each token stood, so links never
-                            // overlap another token's link.
-                            int startIndex = k.Text.IndexOf(m.Groups["all"].Value);
-                            while ( startIndex  != -1 )
-                            {
-                                k.Text = k.Text.Remove(startIndex, m.Groups["all"].Value.Length).Insert(startIndex, display);
-                                k.Links.Add(startIndex, display.Length, url.Trim());
-                                startIndex = k.Text.IndexOf(m.Groups["all"].Value, startIndex + display.Length);
-                            }
+                            // This token alone is replaced by the display text, and its link is
+                            // attached where it stood; shift moves the later tokens' places by what
+                            // the replacements before them added or took away.
+                            int startIndex = m.Index + shift;
+                            k.Text = k.Text.Remove(startIndex, m.Length).Insert(startIndex, display);
+                            k.Links.Add(startIndex, display.Length, url.Trim());
+                            shift += display.Length - m.Length;
                         }
                     }
 
