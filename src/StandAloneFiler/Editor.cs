@@ -57,7 +57,7 @@ namespace Syvetix.StandAloneFiler
 		private System.Windows.Forms.MenuItem menuItem6;
 		private System.Xml.XmlElement[,]	 elegrid2;
 		private bool Encrypted;
-		private bool discard=false;  // whether or not they've clicked done, discard.
+		private bool discard=false;  // whether or not they've clicked discard, or the file failed to load.
 		private string numemps="";
 
 		public Editor(string xfile, string regkey, string compname, TotalDelegate td, System.Drawing.Color r1, System.Drawing.Color r2, System.Drawing.Color rback, System.Drawing.Color rfront)
@@ -526,10 +526,14 @@ namespace Syvetix.StandAloneFiler
 						Decrypt64(fname, "FALLBACK_KEY_000", fname+".plain");
 					}
 					LoadDelPlain(fname+".plain");
+					File.Delete(fname+".plain");
 				}
 			}
 			catch 
 			{
+				MessageBox.Show("Can not open the resultant file for editing.", "Error Opening File", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+				discard = true;
+				Close();
 			}
 			finally
 			{
@@ -568,6 +572,7 @@ namespace Syvetix.StandAloneFiler
 				{
 					string s1 = evt.ToString();
 					MessageBox.Show("Can not open the resultant file for editing.", "Error Opening File", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+					discard = true;
 					Close();
 					return;
 				}
@@ -604,6 +609,7 @@ namespace Syvetix.StandAloneFiler
 			catch (Exception evt)
 			{
 				MessageBox.Show("Unexpected Error while rendering the resultant file into a tree. (" + evt.Message + ")", "Error Rendering File", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+				discard = true;
 				Close();
 			}
 			finally
@@ -1168,7 +1174,7 @@ namespace Syvetix.StandAloneFiler
 			}
 			else
 			{
-				if (Control.ModifierKeys == Keys.Control || Control.ModifierKeys == Keys.Alt)
+				if (Control.ModifierKeys == Keys.Control || Control.ModifierKeys == Keys.Alt || Char.IsControl(ch[0]))
 					return;
 				if (grid2.midtype)
 				{
@@ -1648,7 +1654,7 @@ namespace Syvetix.StandAloneFiler
                             {
                             }
                         }
-                        System.IO.File.Move(fname, targ);
+                        System.IO.File.Copy(fname, targ);
                         return;
                     }
 
@@ -1666,15 +1672,14 @@ namespace Syvetix.StandAloneFiler
                             char[] b = new char[inS.Length];
                             using (System.IO.StreamReader h = new System.IO.StreamReader(s))
                             {
-                                h.Read(b, 0, b.Length);
-                                int n = b.Length;
+                                int n = h.ReadBlock(b, 0, b.Length);
                                 s.Close();
                                 des.Clear();
 
                                 using (FileStream outS = new FileStream(targ, FileMode.Create))
                                 {
-                                    byte[] bb = System.Text.Encoding.ASCII.GetBytes(b);
-                                    outS.Write(bb, 0, n);
+                                    byte[] bb = System.Text.Encoding.UTF8.GetBytes(b, 0, n);
+                                    outS.Write(bb, 0, bb.Length);
                                     outS.Close();
                                 }
                             }

@@ -317,10 +317,9 @@ namespace Syvetix.StandAloneFiler
 
             if ((keyData == Keys.Back))
             {
-                // While typing, this drops the last two characters and throws if the text is
-                // shorter than two. Otherwise it clears the cell.
-                if (this.midtype)
-                    this.Text = this.Text.Substring(0, this.Text.Length - 2);
+                // While typing, this drops the last character. Otherwise it clears the cell.
+                if (this.midtype && this.Text.Length != 0)
+                    this.Text = this.Text.Substring(0, this.Text.Length - 1);
                 else
                     this.Text = "";
                 return true;
@@ -328,8 +327,8 @@ namespace Syvetix.StandAloneFiler
 
             if ((keyData == Keys.Delete))
             {
-                // While typing, this drops the first character and throws on empty text.
-                if (this.midtype)
+                // While typing, this drops the first character. Otherwise it clears the cell.
+                if (this.midtype && this.Text.Length != 0)
                     this.Text = this.Text.Substring(1);
                 else
                     this.Text = "";

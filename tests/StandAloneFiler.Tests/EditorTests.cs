@@ -142,13 +142,8 @@ namespace StandAloneFiler.Tests
 				w.ShowEmployees();
 				w.Grid.Row = 1;
 				w.Grid.Col = 4;
-				foreach (char c in "75")
-				{
-					Message typed = Message.Create(w.Grid.Handle, 0x102, (IntPtr)c, IntPtr.Zero);
-					w.Grid.WindowTarget.OnMessage(ref typed);
-				}
-				Message enter = Message.Create(w.Grid.Handle, 0x100, (IntPtr)(int)Keys.Return, IntPtr.Zero);
-				w.Grid.PreProcessMessage(ref enter);
+				w.Type("75");
+				w.Press(Keys.Return);
 
 				Assert.Equal("75", w.Grid.get_TextMatrix(1, 4));
 				Assert.Equal(2, w.Grid.Row);
@@ -179,11 +174,129 @@ namespace StandAloneFiler.Tests
 				File.ReadAllLines(export));
 		}
 
+		[Fact]
+		public void OpeningAnEncryptedFileLeavesNoPlainCopyOnDisk()
+		{
+			string file = TestFolders.CopySample("editor") + "merged.mgd";
+			using (EditorWindow w = new EditorWindow(file, null))
+			{
+				w.ShowEmployees();
+				Assert.Equal("Ann Able", w.Grid.get_TextMatrix(1, 2));
+				Assert.False(File.Exists(file + ".plain"));
+				w.Click("Discard Changes");
+			}
+		}
+
+		[Fact]
+		public void DecryptingGivesBackExactlyTheBytesThatWereEncrypted()
+		{
+			string folder = TestFolders.CopySample("editor");
+			byte[] plain = System.Text.Encoding.UTF8.GetBytes(File.ReadAllText(folder + "merged.xml").Replace("Ann Able", "Ann B\u00e9langer"));
+			File.WriteAllBytes(folder + "accented.xml", plain);
+			File.WriteAllBytes(folder + "accented.mgd", Crypto.Encrypt64(folder + "accented.xml", SaveKey));
+			using (Editor editor = new Editor(folder + "accented.mgd", "", "", delegate { }, Color.White, Color.White, Color.White, Color.Black))
+			{
+				typeof(Editor).GetMethod("Decrypt64", BindingFlags.Instance | BindingFlags.NonPublic)
+					.Invoke(editor, new object[] { folder + "accented.mgd", SaveKey, folder + "decrypted.xml" });
+			}
+
+			Assert.Equal(plain, File.ReadAllBytes(folder + "decrypted.xml"));
+		}
+
+		[Fact]
+		public void AFileThatIsNotXmlIsReportedAndLeftAsItWas()
+		{
+			string file = TestFolders.CopySample("editor") + "merged.xml";
+			File.WriteAllText(file, "<MergedFiling Jurisdiction=\"US-KS\"");
+
+			Assert.Equal(new[] { "Error Opening File" }, ShowModally(file));
+			Assert.Equal("<MergedFiling Jurisdiction=\"US-KS\"", File.ReadAllText(file));
+		}
+
+		[Fact]
+		public void AMissingFileIsReported()
+		{
+			string file = TestFolders.CopySample("editor") + "missing.mgd";
+
+			Assert.Equal(new[] { "Error Opening File" }, ShowModally(file));
+		}
+
+		[Fact]
+		public void BackspaceAndDeleteWhileTypingEditTheTypedText()
+		{
+			string file = TestFolders.CopySample("editor") + "merged.mgd";
+			using (EditorWindow w = new EditorWindow(file, null))
+			{
+				w.ShowEmployees();
+				w.Grid.Row = 1;
+				w.Grid.Col = 4;
+				w.Type("75");
+				w.Press(Keys.Back);
+				Assert.Equal("7", w.Grid.get_TextMatrix(1, 4));
+				w.Press(Keys.Back);
+				Assert.Equal("", w.Grid.get_TextMatrix(1, 4));
+				w.Press(Keys.Delete);
+				Assert.Equal("", w.Grid.get_TextMatrix(1, 4));
+				w.Click("Discard Changes");
+			}
+		}
+
+		[Fact]
+		public void AControlCharacterTypedIsNotAddedToTheCell()
+		{
+			string file = TestFolders.CopySample("editor") + "merged.mgd";
+			using (EditorWindow w = new EditorWindow(file, null))
+			{
+				w.ShowEmployees();
+				w.Grid.Row = 1;
+				w.Grid.Col = 4;
+				// Shift+Enter and Shift+Backspace reach the grid as these characters.
+				w.Type("75\r\b");
+				Assert.Equal("75", w.Grid.get_TextMatrix(1, 4));
+				w.Click("Discard Changes");
+			}
+		}
+
 		private static string Decrypt(string file)
 		{
 			string plain = file + ".test";
 			Crypto.Decrypt64(file, SaveKey, plain);
 			return File.ReadAllText(plain);
+		}
+
+		/// <summary>
+		/// Shows the Editor modally, as intDLLCreator does, until it closes, and gives back the
+		/// captions of the message boxes that opened meanwhile (each is answered OK). An Editor
+		/// still open after five seconds is noted and its changes discarded.
+		/// </summary>
+		private static List<string> ShowModally(string file)
+		{
+			TestFolders.NewDataDirectory();
+			var ri = Program.ReadRegistration();
+			List<string> captions = new List<string>();
+			using (Editor editor = new Editor(file, ri.RegistrationKey, ri.CompanyName, delegate { }, Color.LemonChiffon, Color.PowderBlue, Color.FromKnownColor(KnownColor.Control), Color.Black))
+			using (Timer closer = new Timer())
+			{
+				DateTime giveUp = DateTime.Now.AddSeconds(5);
+				closer.Interval = 50;
+				closer.Tick += delegate
+				{
+					foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f != editor && f.Modal).ToList())
+					{
+						captions.Add(box.Text);
+						box.Close();
+					}
+					if (DateTime.Now > giveUp)
+					{
+						closer.Stop();
+						captions.Add("The Editor stayed open.");
+						editor.Menu.MenuItems.Cast<MenuItem>().SelectMany(m => m.MenuItems.Cast<MenuItem>()).First(m => m.Text == "Discard Changes").PerformClick();
+					}
+				};
+				closer.Start();
+				editor.ShowDialog();
+			}
+			return captions;
 		}
 
 		/// <summary>
@@ -227,6 +340,27 @@ namespace StandAloneFiler.Tests
 			{
 				Editor.Menu.MenuItems.Cast<MenuItem>().SelectMany(m => m.MenuItems.Cast<MenuItem>()).First(m => m.Text == menuText).PerformClick();
 				Pump();
+			}
+
+			/// <summary>
+			/// Sends each character to the grid as a typed character (WM_CHAR).
+			/// </summary>
+			public void Type(string chars)
+			{
+				foreach (char c in chars)
+				{
+					Message typed = Message.Create(Grid.Handle, 0x102, (IntPtr)c, IntPtr.Zero);
+					Grid.WindowTarget.OnMessage(ref typed);
+				}
+			}
+
+			/// <summary>
+			/// Presses the key on the grid (WM_KEYDOWN), as the message loop hands it over.
+			/// </summary>
+			public void Press(Keys key)
+			{
+				Message down = Message.Create(Grid.Handle, 0x100, (IntPtr)(int)key, IntPtr.Zero);
+				Grid.PreProcessMessage(ref down);
 			}
 
 			public List<string> Messages { get { return driver.Messages; } }
