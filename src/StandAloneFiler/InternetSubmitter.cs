@@ -154,7 +154,7 @@ namespace Syvetix.StandAloneFiler
 			{
 				return false;
 			}
-			if( efo.JurisdictionAbbr == "CA" )
+			if( efo.JurisdictionAbbr == "CA" && efo.TaxType != null )
 			{
 				if( efo.TaxType.ToUpper( ) == "SUTA" || efo.TaxType.ToUpper( ) == "NEWHIRE" )
 				{

@@ -21,10 +21,10 @@ namespace Syvetix.StandAloneFiler
         }
         public string sname
             {
-            // Needs a "~" at index 1 or later in name; otherwise Substring gets a negative length
-            // and throws.
+            // The part of name before its "~"; needs a "~" in name, otherwise Substring gets a
+            // negative length and throws.
             get {
-                return this.name.Substring(0,this.name.IndexOf("~")-1);
+                return this.name.Substring(0,this.name.IndexOf("~"));
                 }
             }
         }

@@ -248,5 +248,17 @@ namespace StandAloneFiler.Tests
                 Assert.Null(fi.EFileID);
             }
         }
+
+        [Fact]
+        public void AnOptionWithoutATaxTypeIsUploadedToo()
+        {
+            RegistrationInfo ri = TestFolders.NewRegistration();
+            FilingInfo fi = BuiltFilings.Make(ri, "internet", "Return.txt", "W2", "CA", BuiltFilings.Option(null, "CA", 2, Automatic));
+            using (WizardDriver w = new WizardDriver(new SubmitterWizard(fi, ri)))
+            {
+                FileAutomatically(w);
+                Assert.Equal(fi.EFileID, w.Find<Label>("lbEFileID").Text);
+            }
+        }
     }
 }
