@@ -222,7 +222,7 @@ namespace StandAloneFiler.Tests
 		}
 
 		[Fact]
-		public void BackspaceAndDeleteWhileTypingEditTheTypedText()
+		public void BackspaceDeleteAndControlCharactersWhileTypingEditTheTypedText()
 		{
 			string file = TestFolders.CopySample("editor") + "merged.mgd";
 			using (EditorWindow w = new EditorWindow(file, null))
@@ -231,28 +231,15 @@ namespace StandAloneFiler.Tests
 				w.Grid.Row = 1;
 				w.Grid.Col = 4;
 				w.Type("75");
+				// Shift+Enter and Shift+Backspace reach the grid as these characters.
+				w.Type("\r\b");
+				Assert.Equal("75", w.Grid.get_TextMatrix(1, 4));
 				w.Press(Keys.Back);
 				Assert.Equal("7", w.Grid.get_TextMatrix(1, 4));
 				w.Press(Keys.Back);
 				Assert.Equal("", w.Grid.get_TextMatrix(1, 4));
 				w.Press(Keys.Delete);
 				Assert.Equal("", w.Grid.get_TextMatrix(1, 4));
-				w.Click("Discard Changes");
-			}
-		}
-
-		[Fact]
-		public void AControlCharacterTypedIsNotAddedToTheCell()
-		{
-			string file = TestFolders.CopySample("editor") + "merged.mgd";
-			using (EditorWindow w = new EditorWindow(file, null))
-			{
-				w.ShowEmployees();
-				w.Grid.Row = 1;
-				w.Grid.Col = 4;
-				// Shift+Enter and Shift+Backspace reach the grid as these characters.
-				w.Type("75\r\b");
-				Assert.Equal("75", w.Grid.get_TextMatrix(1, 4));
 				w.Click("Discard Changes");
 			}
 		}
