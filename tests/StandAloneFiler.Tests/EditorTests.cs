@@ -134,7 +134,7 @@ namespace StandAloneFiler.Tests
 		}
 
 		[Fact]
-		public void TypingInTheGridChangesTheFieldAndEnterRetotalsItsColumn()
+		public void TypingInTheGridWithItsEditingKeysChangesTheFieldAndEnterRetotalsItsColumn()
 		{
 			string file = TestFolders.CopySample("editor") + "merged.mgd";
 			using (EditorWindow w = new EditorWindow(file, null))
@@ -142,6 +142,16 @@ namespace StandAloneFiler.Tests
 				w.ShowEmployees();
 				w.Grid.Row = 1;
 				w.Grid.Col = 4;
+				w.Type("75");
+				// Shift+Enter and Shift+Backspace reach the grid as these characters.
+				w.Type("\r\b");
+				Assert.Equal("75", w.Grid.get_TextMatrix(1, 4));
+				w.Press(Keys.Back);
+				Assert.Equal("7", w.Grid.get_TextMatrix(1, 4));
+				w.Press(Keys.Back);
+				Assert.Equal("", w.Grid.get_TextMatrix(1, 4));
+				w.Press(Keys.Delete);
+				Assert.Equal("", w.Grid.get_TextMatrix(1, 4));
 				w.Type("75");
 				w.Press(Keys.Return);
 
@@ -219,29 +229,6 @@ namespace StandAloneFiler.Tests
 			string file = TestFolders.CopySample("editor") + "missing.mgd";
 
 			Assert.Equal(new[] { "Error Opening File" }, ShowModally(file));
-		}
-
-		[Fact]
-		public void BackspaceDeleteAndControlCharactersWhileTypingEditTheTypedText()
-		{
-			string file = TestFolders.CopySample("editor") + "merged.mgd";
-			using (EditorWindow w = new EditorWindow(file, null))
-			{
-				w.ShowEmployees();
-				w.Grid.Row = 1;
-				w.Grid.Col = 4;
-				w.Type("75");
-				// Shift+Enter and Shift+Backspace reach the grid as these characters.
-				w.Type("\r\b");
-				Assert.Equal("75", w.Grid.get_TextMatrix(1, 4));
-				w.Press(Keys.Back);
-				Assert.Equal("7", w.Grid.get_TextMatrix(1, 4));
-				w.Press(Keys.Back);
-				Assert.Equal("", w.Grid.get_TextMatrix(1, 4));
-				w.Press(Keys.Delete);
-				Assert.Equal("", w.Grid.get_TextMatrix(1, 4));
-				w.Click("Discard Changes");
-			}
 		}
 
 		private static string Decrypt(string file)
