@@ -11,7 +11,7 @@ namespace Syvetix.Diskette
 	/// </summary>
 	public class DisketteSubmitter : ISubmitter
 	{
-		private DisktetteSubmitterWizState wizardState = new DisktetteSubmitterWizState();
+		private DisketteSubmitterWizState wizardState = new DisketteSubmitterWizState();
 
 		#region ISubmitter Members
 

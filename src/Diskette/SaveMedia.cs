@@ -19,7 +19,7 @@ namespace Syvetix.Diskette
 		private System.Windows.Forms.Button bSave;
 		private System.Windows.Forms.ProgressBar pbSaved;
 
-		DisktetteSubmitterWizState disketteSubmitterWizardState;
+		DisketteSubmitterWizState disketteSubmitterWizardState;
 		bool saved=false;
 
 		private XPBurn.XPBurnCD burner;
@@ -70,7 +70,7 @@ namespace Syvetix.Diskette
 		{
 			// MediaText is the wording shown to the user. Tape is saved through a diskette first,
 			// so it reads "Diskette", and the later erase prompt compares against that text.
-			disketteSubmitterWizardState = (DisktetteSubmitterWizState) State;
+			disketteSubmitterWizardState = (DisketteSubmitterWizState) State;
 			disketteSubmitterWizardState.MediaText = disketteSubmitterWizardState.MediaType;
 			// The label and the list are reset on every visit so returning to the page does not
 			// repeat the tape note or the drives.
@@ -143,7 +143,7 @@ namespace Syvetix.Diskette
             this.WizardControl.Enabled = false;
             // Lets the progress bar and wait cursor paint before the save blocks the UI thread.
             Application.DoEvents();
-            this.disketteSubmitterWizardState = (DisktetteSubmitterWizState)this.State;
+            this.disketteSubmitterWizardState = (DisketteSubmitterWizState)this.State;
             if ((this.disketteSubmitterWizardState.MediaType == "Diskette") || (this.disketteSubmitterWizardState.MediaType == "Tape"))
             {
                 this.DisketteSave();

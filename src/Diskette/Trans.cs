@@ -172,7 +172,7 @@ namespace Syvetix.Diskette
 		private System.Windows.Forms.LinkLabel linkGreen;
 		private System.Windows.Forms.Panel pTransForms;
 		
-		DisktetteSubmitterWizState disketteSubmitterWizardState;
+		DisketteSubmitterWizState disketteSubmitterWizardState;
 
 		public TransForm()
 		{
@@ -182,7 +182,7 @@ namespace Syvetix.Diskette
 
 		public override void WizSetupPage(NavigationDirection nd)
 		{
-			disketteSubmitterWizardState = (DisktetteSubmitterWizState) State;
+			disketteSubmitterWizardState = (DisketteSubmitterWizState) State;
 
 			this.SuspendLayout();
 			for(int i=0; i<disketteSubmitterWizardState.TransmittalFormInfos.Count; i++)

@@ -34,7 +34,7 @@ namespace StandAloneFiler.Tests
             Assert.ThrowsAny<TypeLoadException>(() => driver.Control.ClickNextButton());
             driver.Pump();
             Assert.Equal("SaveMedia", driver.Page.Name);
-            Assert.Equal("Diskette", ((DisktetteSubmitterWizState)driver.Page.State).MediaText);
+            Assert.Equal("Diskette", ((DisketteSubmitterWizState)driver.Page.State).MediaText);
         }
 
         [Fact]

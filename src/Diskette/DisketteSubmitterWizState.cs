@@ -8,7 +8,7 @@ namespace Syvetix.Diskette
 	/// transmittal form screen built for the filing.
 	/// </summary>
 	[Serializable]
-	public class DisktetteSubmitterWizState : CommonSubmitterWizardState
+	public class DisketteSubmitterWizState : CommonSubmitterWizardState
 	{
 		[NonSerialized]
 		private TransmittalScreen transmittalScreen;
