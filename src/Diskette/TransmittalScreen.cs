@@ -557,8 +557,7 @@ namespace Syvetix.Diskette
 				{
 					// Right alignment: left edge plus box width minus the measured text width. The
 					// text is measured on screen graphics with a font fitted to the box.
-					int tempXX = pTmp.X + size.Width - (int)sizeD.Width ;
-                    p = new Point(tempXX, pTmp.Y);
+                    p = new Point(pTmp.X + size.Width - (int)sizeD.Width, pTmp.Y);
 				}
 				catch
 				{
