@@ -29,7 +29,7 @@ namespace Syvetix.EEO {
 
 		public override int GetHashCode()
 		{
-			return (li.EIN + add1 + add2 + city + state + zip).ToLower().ToString().GetHashCode();
+			return (li.EIN + add1 + add2 + city + state + zip).ToLower().GetHashCode();
 		}
 
 		public override bool Equals(object obj)
