@@ -267,7 +267,7 @@ namespace Syvetix.EEO
 			if (!TryEnum(Field(employee, "Ethnicity"), out te.Ethnicity) || te.Ethnicity == EthnicOrigin.Other)
 			{
 				// The names but the last, Other.
-				problems.Add("The race/ethnicity is missing or is not one of the EEO-1 categories (" + string.Join(", ", Enum.GetNames(typeof(EthnicOrigin)), 0, 7) + ").");
+				problems.Add("The race/ethnicity is missing or is not one of the EEO-1 categories (" + string.Join(", ", Enum.GetNames(typeof(EthnicOrigin)), 0, (int)EthnicOrigin.Other) + ").");
 			}
 			if (!TryEnum(Field(employee, "JobClass"), out te.JobClass))
 			{
