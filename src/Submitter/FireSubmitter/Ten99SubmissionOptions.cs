@@ -320,8 +320,7 @@ namespace Syvetix.Submitter.FireSubmitter
                 // was found.
                 if (String.IsNullOrEmpty(gsTCCCode))
                 {
-                    GSSecureServiceSoapClient gsService = (GSSecureServiceSoapClient)GSSubmitterUtils.GSService;
-                    gsTCCCode = gsService.GetFireTCC(WebKey, "1099");
+                    gsTCCCode = GSSubmitterUtils.GSService.GetFireTCC(WebKey, "1099");
                 }
 
                 Update1099FileWithClientTCC(gsTCCCode);
