@@ -179,7 +179,7 @@ namespace Syvetix.Submitter.CommonPages
             GSService gsService = new GSService("");
 
 
-            EFileInfo fi = GetFfileInfo();
+            EFileInfo fi = GetEFileInfo();
 
             Syvetix.GSUtils.Logger.WriteToLog("Finished filling up EFileInfo Object.");
             if (SubmitterUtils.DoTestSubmission(Syvetix.GSUtils.GeneralProperties.AtParks, ws.RegistrationInfo.ParentCompanyID, ServiceUserKey))
@@ -386,7 +386,7 @@ namespace Syvetix.Submitter.CommonPages
         }
 
 
-        private EFileInfo GetFfileInfo()
+        private EFileInfo GetEFileInfo()
         {
             if (ws.AtlasEFiling != null)
             {
