@@ -89,8 +89,7 @@ namespace Syvetix.Submitter.CommonPages
 				labStatus.Text = hash["Status"].ToString();
 				// Example: "Acknowledged Accepted" is shown as "Accepted".
 				labStatus.Text = labStatus.Text.Replace("Acknowledged ","");
-				string s = hash["ErrorString"].ToString();
-				richErrors.Text = s;
+				richErrors.Text = hash["ErrorString"].ToString();
 				richErrors.Visible = richErrors.Text.Length > 0;
 				// The status turns red whenever the service returned error text.
 				labStatus.ForeColor = richErrors.Text.Length > 0 ? Color.Red : Color.Black;
