@@ -453,17 +453,17 @@ namespace Syvetix.Submitter.S94x
 			/////////////////////
 			//Get existing filing info
 			/////////////////////
-			int existingFilingInfo = wsClient.GetExistingFilingSnapshotID(ks, companyID, ein, formID, repDate);
+			int existingFilingSnapshotID = wsClient.GetExistingFilingSnapshotID(ks, companyID, ein, formID, repDate);
 
 			/////////////
 			//Validate filing info
 			/////////////
-			wsClient.ValidateFilingSnapshot(ks, existingFilingInfo, companyID, ein, CRMContactID, formID, repDate);
+			wsClient.ValidateFilingSnapshot(ks, existingFilingSnapshotID, companyID, ein, CRMContactID, formID, repDate);
 
 			/////////////
 			//build new filing info
 			/////////////
-			string newFilingInfo = wsClient.BuildAndSubmitFilingSnapshot3(ks, existingFilingInfo, companyID, ein, CRMContactID, formID, repDate, f.SendTest);
+			string newFilingInfo = wsClient.BuildAndSubmitFilingSnapshot3(ks, existingFilingSnapshotID, companyID, ein, CRMContactID, formID, repDate, f.SendTest);
 
 			// Cancel and status polling send this ID, so it must be set before either runs.
 			ws.FilingInfo.EFileID = newFilingInfo;
