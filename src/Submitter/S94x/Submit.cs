@@ -463,10 +463,8 @@ namespace Syvetix.Submitter.S94x
 			/////////////
 			//build new filing info
 			/////////////
-			string newFilingInfo = wsClient.BuildAndSubmitFilingSnapshot3(ks, existingFilingSnapshotID, companyID, ein, CRMContactID, formID, repDate, f.SendTest);
-
 			// Cancel and status polling send this ID, so it must be set before either runs.
-			ws.FilingInfo.EFileID = newFilingInfo;
+			ws.FilingInfo.EFileID = wsClient.BuildAndSubmitFilingSnapshot3(ks, existingFilingSnapshotID, companyID, ein, CRMContactID, formID, repDate, f.SendTest);
 
 			panCompleted.Visible = true;
 			labTrans.Text = "File Transmitted";
