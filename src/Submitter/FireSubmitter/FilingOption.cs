@@ -35,8 +35,8 @@ namespace Syvetix.Submitter.FireSubmitter
 			// Each group takes 24 for the button, 40 for the label and a 10 gap. With the 10 top
 			// margin, the first group ends at 84 and the page height becomes 94.
 			int spot = 10;
-			int mixdSpot = 10;
-			int mySpot = mixdSpot;
+			int gap = 10;
+			int mySpot = gap;
 			System.Collections.Generic.Dictionary<string, string> formats = new System.Collections.Generic.Dictionary<string, string>();
 			foreach(EFileOption efo in ws.FilingInfo.EFileOptions)
 			{
@@ -75,8 +75,8 @@ namespace Syvetix.Submitter.FireSubmitter
 						Controls.Add(lb);
 						mySpot += lb.Size.Height;
 						
-						mySpot += mixdSpot;
-						this.Size = new System.Drawing.Size(this.Size.Width, mySpot + mixdSpot);
+						mySpot += gap;
+						this.Size = new System.Drawing.Size(this.Size.Width, mySpot + gap);
 					}
 				}
 			}
