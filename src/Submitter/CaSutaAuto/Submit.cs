@@ -358,7 +358,7 @@ namespace Syvetix.Submitter.CaSutaAuto
 
                 // Stored on ws.FilingInfo as well because the cancel and status calls read the ID
                 // from there.
-                ws.FilingInfo.EFileID = efInfo.EFileID = ((GSClientSecurityCommon.GSSecureService.GSSecureServiceSoapClient)Syvetix.StandAloneFiler.GSSubmitterUtils.GSService).UploadSubmission(ServiceKey, efInfo.SendTest, efInfo.CompanyID, efInfo.CompanyName, efInfo.ReportingPeriod, efInfo.TaxType, efInfo.SubType, efInfo.ContactName, efInfo.ContactEmail, efInfo.ContactPhone, efInfo.ReturnFile, GeneralProperties.GlobalThemeInfo.CompanyName, GeneralProperties.GlobalThemeInfo.SupportName,  out errMsg);
+                ws.FilingInfo.EFileID = efInfo.EFileID = Syvetix.StandAloneFiler.GSSubmitterUtils.GSService.UploadSubmission(ServiceKey, efInfo.SendTest, efInfo.CompanyID, efInfo.CompanyName, efInfo.ReportingPeriod, efInfo.TaxType, efInfo.SubType, efInfo.ContactName, efInfo.ContactEmail, efInfo.ContactPhone, efInfo.ReturnFile, GeneralProperties.GlobalThemeInfo.CompanyName, GeneralProperties.GlobalThemeInfo.SupportName,  out errMsg);
 
                 if (efInfo.EFileID == null)
                 {
@@ -415,7 +415,7 @@ namespace Syvetix.Submitter.CaSutaAuto
             bCancel.Enabled = false;
             // False means the service refused. The message depends on whether the "Submitted"
             // status was already seen.
-            if (!(bool)((GSClientSecurityCommon.GSSecureService.GSSecureServiceSoapClient)Syvetix.StandAloneFiler.GSSubmitterUtils.GSService).CancelSubsmission(ServiceKey, ws.FilingInfo.EFileID))
+            if (!Syvetix.StandAloneFiler.GSSubmitterUtils.GSService.CancelSubsmission(ServiceKey, ws.FilingInfo.EFileID))
             {
                 if (this.panCompleted.Visible)
                     VisualUtils.ShowInfo("Your CA SUTA submission could not be cancelled because it has already been received by the State of California.", "CA SUTA could not be Cancelled.");
@@ -449,7 +449,7 @@ namespace Syvetix.Submitter.CaSutaAuto
                     return;
                 }
                 string msg = null;
-                string status = Convert.ToString(((GSClientSecurityCommon.GSSecureService.GSSecureServiceSoapClient)Syvetix.StandAloneFiler.GSSubmitterUtils.GSService).GetSubStatus(out msg, ServiceKey, ws.FilingInfo.EFileID));
+                string status = Syvetix.StandAloneFiler.GSSubmitterUtils.GSService.GetSubStatus(out msg, ServiceKey, ws.FilingInfo.EFileID);
                 // Status strings are compared exactly and are case-sensitive.
                 if (status == "Aborted")
                 {

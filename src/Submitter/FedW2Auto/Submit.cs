@@ -384,7 +384,7 @@ namespace Syvetix.Submitter.FedW2Auto
 
 					// The ID goes into ws.FilingInfo as well, because cancel and the status ticks
 					// read it from there.
-					ws.FilingInfo.EFileID = submissionInfo.EFileID = ((GSSecureServiceSoapClient)GSSubmitterUtils.GSService).UploadSubmission(ServicePassword ,submissionInfo.SendTest ,submissionInfo.CompanyID,
+					ws.FilingInfo.EFileID = submissionInfo.EFileID = GSSubmitterUtils.GSService.UploadSubmission(ServicePassword ,submissionInfo.SendTest ,submissionInfo.CompanyID,
 						submissionInfo.CompanyName,submissionInfo.ReportingPeriod,submissionInfo.TaxType, "NEWAUTO", submissionInfo.ContactName,
 						submissionInfo.ContactEmail, submissionInfo.ContactPhone, submissionInfo.ReturnFile,
 						GeneralProperties.GlobalThemeInfo.CompanyName,GeneralProperties.GlobalThemeInfo.SupportName, out msg);
@@ -449,7 +449,7 @@ namespace Syvetix.Submitter.FedW2Auto
 			bCancel.Enabled = false;
 			// When the cancel fails, the message wording depends on whether the Submitted status
 			// has already been seen. The button stays disabled.
-			if(!((GSSecureServiceSoapClient)GSSubmitterUtils.GSService).CancelSubsmission(ServicePassword, this.ws.FilingInfo.EFileID))
+			if(!GSSubmitterUtils.GSService.CancelSubsmission(ServicePassword, this.ws.FilingInfo.EFileID))
 			{
 				if (panCompleted.Visible)
 					VisualUtils.ShowInfo("Your W2 submission could not be cancelled because it has already been received by the SSA.","W2 could not be Cancelled.");
@@ -489,7 +489,7 @@ namespace Syvetix.Submitter.FedW2Auto
 				
 				string message;
 
-				string status = ((GSSecureServiceSoapClient)GSSubmitterUtils.GSService).GetSubStatus(out message, ServicePassword, this.ws.FilingInfo.EFileID);
+				string status = GSSubmitterUtils.GSService.GetSubStatus(out message, ServicePassword, this.ws.FilingInfo.EFileID);
 
 				// Status strings are matched exactly. Any other value, including null, counts as
 				// still pending and polling continues.
