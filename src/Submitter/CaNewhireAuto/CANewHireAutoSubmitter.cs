@@ -65,7 +65,7 @@ namespace Syvetix.Submitter.CaNewhireAuto
 
 		public WizardState GetState()
 		{
-			return state as WizardState;
+			return state;
 		}
 	}
 	
