@@ -365,12 +365,9 @@ namespace Syvetix.Submitter.T4Auto
 			System.DateTime repDateStart = new System.DateTime(ws.FilingInfo.RepDate.Year,1,1); 
 			System.DateTime repDateEnd = new System.DateTime(ws.FilingInfo.RepDate.Year,12,31); 
 			System.DateTime pubDate = new System.DateTime(ws.FilingInfo.RepDate.Year + 1,3,1).AddDays(-1);
-			// T4AutoState derives from CommonSubmitterWizardState, so this cast always succeeds.
-			// It gives access to RegistrationInfo.
-			CommonSubmitterWizardState cws = (CommonSubmitterWizardState)ws;
 
 			bool useFolder = false;
-			if(SubmitterUtils.DoTestSubmission(GeneralProperties.AtParks, cws.RegistrationInfo.ParentCompanyID, "<TEST_SUBMISSION_PASSWORD>"))
+			if(SubmitterUtils.DoTestSubmission(GeneralProperties.AtParks, ws.RegistrationInfo.ParentCompanyID, "<TEST_SUBMISSION_PASSWORD>"))
 			{
 				useFolder = true;
 			}
@@ -381,10 +378,10 @@ namespace Syvetix.Submitter.T4Auto
 			build.SubmissionParameters.Add(new SubmissionParameter("WebAccessAccountNumber", ws.webAccessAccountNumber));
 			build.SubmissionParameters.Add(new SubmissionParameter("WebAccessCode", ws.webAccessCode));
 
-			string submissionID = EFPCore.SubmitForEFP(build,SubmissionType.ProductionSubmission, atlasID, repDateStart, repDateEnd, ws.FilingInfo.RepDate, pubDate, cws.RegistrationInfo.ParentCompanyID, 
-			                                           cws.RegistrationInfo.TheirID, cws.RegistrationInfo.TheirCompanyName, EFPCore.GetContactID(ws.FilingInfo.ContactInfo.Name, ws.FilingInfo.ContactInfo.Email, 
-			                                           ws.FilingInfo.ContactInfo.Phone, ws.FilingInfo.ContactInfo.PhoneExt, cws.RegistrationInfo.ParentCompanyID), SourceWorkspaceType.Internet, cws.RegistrationInfo.ParentCompanyID, 
-			                                           cws.RegistrationInfo.ParentCompanyID, useFolder);
+			string submissionID = EFPCore.SubmitForEFP(build,SubmissionType.ProductionSubmission, atlasID, repDateStart, repDateEnd, ws.FilingInfo.RepDate, pubDate, ws.RegistrationInfo.ParentCompanyID, 
+			                                           ws.RegistrationInfo.TheirID, ws.RegistrationInfo.TheirCompanyName, EFPCore.GetContactID(ws.FilingInfo.ContactInfo.Name, ws.FilingInfo.ContactInfo.Email, 
+			                                           ws.FilingInfo.ContactInfo.Phone, ws.FilingInfo.ContactInfo.PhoneExt, ws.RegistrationInfo.ParentCompanyID), SourceWorkspaceType.Internet, ws.RegistrationInfo.ParentCompanyID, 
+			                                           ws.RegistrationInfo.ParentCompanyID, useFolder);
 
 			// Cancel and every status check refer to the submission through this ID.
 			this.ws.submissionID = submissionID;
