@@ -354,10 +354,10 @@ namespace Syvetix.Submitter.RL1
 			// on the 29th in leap years.
 			DateTime dateDue = new DateTime(ws.FilingInfo.RepDate.Year + 1, 03, 1).AddDays(-1.0);
 
-			bool atParks = false;
+			bool sendTest = false;
 			if (SubmitterUtils.DoTestSubmission(GeneralProperties.AtParks, ws.RegistrationInfo.ParentCompanyID, "TEST_SUBMISSION_KEY"))
 			{
-				atParks = true;
+				sendTest = true;
 			}
 
 			EFPCore.BuildResult ebr = EFPCore.BuildForSelfSubmit(new XmlDataProvider(content), SubmissionType.SelfSubmit, atlasID, startDate, endDate, SourceWorkspaceType.ImportFileWorkspace);
@@ -369,7 +369,7 @@ namespace Syvetix.Submitter.RL1
 			string results = EFPCore.SubmitForEFP(ebr, SubmissionType.SelfSubmit, atlasID, startDate, endDate, ws.FilingInfo.RepDate, dateDue,
 					ws.RegistrationInfo.ParentCompanyID, ws.RegistrationInfo.TheirID, ws.RegistrationInfo.TheirCompanyName,
 					EFPCore.GetContactID(ws.FilingInfo.ContactInfo.Name, ws.FilingInfo.ContactInfo.Email, ws.FilingInfo.ContactInfo.Phone, ws.FilingInfo.ContactInfo.PhoneExt, ws.RegistrationInfo.ParentCompanyID),
-					SourceWorkspaceType.ImportFileWorkspace, ws.RegistrationInfo.ParentCompanyID, ws.RegistrationInfo.ParentCompanyID, atParks, null);
+					SourceWorkspaceType.ImportFileWorkspace, ws.RegistrationInfo.ParentCompanyID, ws.RegistrationInfo.ParentCompanyID, sendTest, null);
 
 
 

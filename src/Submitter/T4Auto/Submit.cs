@@ -366,10 +366,10 @@ namespace Syvetix.Submitter.T4Auto
 			System.DateTime repDateEnd = new System.DateTime(ws.FilingInfo.RepDate.Year,12,31); 
 			System.DateTime pubDate = new System.DateTime(ws.FilingInfo.RepDate.Year + 1,3,1).AddDays(-1);
 
-			bool useFolder = false;
+			bool sendTest = false;
 			if(SubmitterUtils.DoTestSubmission(GeneralProperties.AtParks, ws.RegistrationInfo.ParentCompanyID, "<TEST_SUBMISSION_PASSWORD>"))
 			{
-				useFolder = true;
+				sendTest = true;
 			}
 			
 			EFPCore.BuildResult build = EFPCore.BuildForSelfSubmit(new XmlDataProvider(arrFileBytes), SubmissionType.ProductionSubmission, atlasID, repDateStart, repDateEnd, SourceWorkspaceType.Internet);			
@@ -381,7 +381,7 @@ namespace Syvetix.Submitter.T4Auto
 			string submissionID = EFPCore.SubmitForEFP(build,SubmissionType.ProductionSubmission, atlasID, repDateStart, repDateEnd, ws.FilingInfo.RepDate, pubDate, ws.RegistrationInfo.ParentCompanyID, 
 			                                           ws.RegistrationInfo.TheirID, ws.RegistrationInfo.TheirCompanyName, EFPCore.GetContactID(ws.FilingInfo.ContactInfo.Name, ws.FilingInfo.ContactInfo.Email, 
 			                                           ws.FilingInfo.ContactInfo.Phone, ws.FilingInfo.ContactInfo.PhoneExt, ws.RegistrationInfo.ParentCompanyID), SourceWorkspaceType.Internet, ws.RegistrationInfo.ParentCompanyID, 
-			                                           ws.RegistrationInfo.ParentCompanyID, useFolder);
+			                                           ws.RegistrationInfo.ParentCompanyID, sendTest);
 
 			// Cancel and every status check refer to the submission through this ID.
 			this.ws.submissionID = submissionID;
