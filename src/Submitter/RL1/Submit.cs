@@ -366,7 +366,7 @@ namespace Syvetix.Submitter.RL1
 			ebr.SubmissionParameters.Add(new SubmissionParameter("WebAccessAccountNumber", ws.webAccessAccountNumber));
 			ebr.SubmissionParameters.Add(new SubmissionParameter("WebAccessCode", ws.webAccessCode));
 
-			string results = EFPCore.SubmitForEFP(ebr, SubmissionType.SelfSubmit, atlasID, startDate, endDate, ws.FilingInfo.RepDate, dateDue,
+			string submissionID = EFPCore.SubmitForEFP(ebr, SubmissionType.SelfSubmit, atlasID, startDate, endDate, ws.FilingInfo.RepDate, dateDue,
 					ws.RegistrationInfo.ParentCompanyID, ws.RegistrationInfo.TheirID, ws.RegistrationInfo.TheirCompanyName,
 					EFPCore.GetContactID(ws.FilingInfo.ContactInfo.Name, ws.FilingInfo.ContactInfo.Email, ws.FilingInfo.ContactInfo.Phone, ws.FilingInfo.ContactInfo.PhoneExt, ws.RegistrationInfo.ParentCompanyID),
 					SourceWorkspaceType.ImportFileWorkspace, ws.RegistrationInfo.ParentCompanyID, ws.RegistrationInfo.ParentCompanyID, sendTest, null);
@@ -374,7 +374,7 @@ namespace Syvetix.Submitter.RL1
 
 
 			// Cancel and status polling both use this ID.
-			ws.submissionID = results;
+			ws.submissionID = submissionID;
 			//check status every 10 seconds
             statusTimer.Stop();
 			// 10000 ms, so status is checked every 10 seconds.
