@@ -316,9 +316,9 @@ namespace Syvetix.Submitter.CaNewhireAuto
             }
             // The output file is compressed and attached before upload.
             eFileInfo.ReturnFile = Crypto.CompressFileToBytes(ws.FilingInfo.OutputFileName);
-            // A new GUID for each submission. It opens the service session and is stored against
-            // the file ID.
-            string sessionID = Guid.NewGuid().ToString();
+            // A new GUID for each submission. It is the service client's data password and is
+            // stored against the file ID.
+            string dataPassword = Guid.NewGuid().ToString();
             try
             {
                 bCancel.Visible = true;
@@ -328,7 +328,7 @@ namespace Syvetix.Submitter.CaNewhireAuto
                 // call blocks the UI thread.
                 Application.DoEvents();
                 //this calls the WebService
-                GSSubmitterUtils.GSService = new GSClientSecurityCommon.GSSecureService.GSService(sessionID);
+                GSSubmitterUtils.GSService = new GSClientSecurityCommon.GSSecureService.GSService(dataPassword);
                 ws.FilingInfo.EFileID = eFileInfo.EFileID = GSSubmitterUtils.GSService.UploadSubmission("SERVICE_KEY_PLACEHOLDER", 
                                                                                                           eFileInfo.SendTest, eFileInfo.CompanyID, eFileInfo.CompanyName,
                                                                                                           eFileInfo.ReportingPeriod, eFileInfo.TaxType, eFileInfo.SubType, eFileInfo.ContactName,
@@ -352,9 +352,9 @@ namespace Syvetix.Submitter.CaNewhireAuto
                     WizButtonsEnablePrev();
                     return false;
                 }
-                // Strips the EFP and FGS markers before storing the session ID against the
+                // Strips the EFP and FGS markers before storing the data password against the
                 // submission. For example, "EFP123" is stored as "123".
-                SubmitterUtils.StoreADataPasswordForASubmission(eFileInfo.EFileID.Replace("EFP", "").Replace("FGS", ""), sessionID);
+                SubmitterUtils.StoreADataPasswordForASubmission(eFileInfo.EFileID.Replace("EFP", "").Replace("FGS", ""), dataPassword);
                 labTrans.Text = "Your file is being transmitted.  This could take several minutes, please be patient.";
                 picTransmit.Visible = true;
                 Application.DoEvents();

@@ -352,9 +352,9 @@ namespace Syvetix.Submitter.CaSutaAuto
                 string errMsg = null;
                 // A fresh GUID for each submission. The same value goes to the service constructor
                 // and is stored against the file ID below, which links the two.
-                string dataID = Guid.NewGuid().ToString();
+                string dataPassword = Guid.NewGuid().ToString();
 
-                Syvetix.StandAloneFiler.GSSubmitterUtils.GSService = new GSClientSecurityCommon.GSSecureService.GSService(dataID);
+                Syvetix.StandAloneFiler.GSSubmitterUtils.GSService = new GSClientSecurityCommon.GSSecureService.GSService(dataPassword);
 
                 // Stored on ws.FilingInfo as well because the cancel and status calls read the ID
                 // from there.
@@ -379,7 +379,7 @@ namespace Syvetix.Submitter.CaSutaAuto
 
                 // Strips "EFP" and "FGS" from the ID before storing, e.g. "EFP12345" is stored as
                 // "12345".
-                SubmitterUtils.StoreADataPasswordForASubmission(ws.FilingInfo.EFileID.Replace("EFP", "").Replace("FGS",""), dataID);
+                SubmitterUtils.StoreADataPasswordForASubmission(ws.FilingInfo.EFileID.Replace("EFP", "").Replace("FGS",""), dataPassword);
 
                 labTrans.Text = "Your file is being transmitted.  This could take several minutes, please be patient.";
 
