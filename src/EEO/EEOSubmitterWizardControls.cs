@@ -388,8 +388,7 @@ namespace Syvetix.EEO {
 					emailContent = new byte[fileStream.Length];
 					fileStream.Read(emailContent, 0, emailContent.Length);
 				}
-				var securityServiceClient = (GSClientSecurityCommon.GSSecureService.GSSecureServiceSoapClient)GSSubmitterUtils.GSService;
-			    securityServiceClient.EmailEEOFile("YOUR_SERVICE_KEY",
+			    GSSubmitterUtils.GSService.EmailEEOFile("YOUR_SERVICE_KEY",
 			        state.FilingInfo.RegistrationInfo.ParentCompanyID, state.FilingInfo.ActualCompanyName,
 			        state.FilingInfo.ContactInfo.Name, state.FilingInfo.ContactInfo.Email, emailContent);
 
