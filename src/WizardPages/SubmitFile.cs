@@ -157,9 +157,7 @@ namespace Syvetix.WizardPages
 
                 Logger.WriteToLog("Created New EFileInfo Object for submission");
 
-                // Going through ToString and int.Parse means a non-numeric ID throws here and ends
-                // in the outer handler.
-                EFI.CompanyID = int.Parse(ws.RegistrationInfo.ParentCompanyID.ToString());
+                EFI.CompanyID = ws.RegistrationInfo.ParentCompanyID;
 
                 Logger.WriteToLog("Parsed CompanyID (" + EFI.CompanyID.ToString() + ") from WizardState.");
 
@@ -523,8 +521,7 @@ namespace Syvetix.WizardPages
 			}
 			catch (Exception ex)
 			{
-				// Reached by any failure not handled above, such as a failed TCC rewrite or an
-				// unparsable company ID.
+				// Reached by any failure not handled above, such as a failed TCC rewrite.
 				Logger.WriteToLog(ex, "Exception: Submitting file.");
 
 				MessageBox.Show("Syvetix experienced a problem submitting your file. Contact " +
