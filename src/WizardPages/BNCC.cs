@@ -300,15 +300,12 @@ namespace Syvetix.WizardPages
 				foreach (BNCInputControl control in panMultiCompanyNCC.Controls)
 				{
 					string placeHolderShortName = control.BNCCompanyName;
-					string placeHolderBNC = control.BNCC;
-					string originalPassedInMatchString = control.OriginalPassedInMatchString;
-					string extendedPlaceHolderShortName = placeHolderShortName;
 
-					if (NCCs.ContainsKey(ws.RegistrationInfo.TheirID) && NCCs[ws.RegistrationInfo.TheirID].ContainsKey(extendedPlaceHolderShortName))
+					if (NCCs.ContainsKey(ws.RegistrationInfo.TheirID) && NCCs[ws.RegistrationInfo.TheirID].ContainsKey(placeHolderShortName))
 					{
 						if (string.IsNullOrEmpty(control.BNCC))
 						{
-							control.BNCC = NCCs[ws.RegistrationInfo.TheirID][extendedPlaceHolderShortName];
+							control.BNCC = NCCs[ws.RegistrationInfo.TheirID][placeHolderShortName];
 						}
 					}
 					else
@@ -317,9 +314,9 @@ namespace Syvetix.WizardPages
 						{
 							if (key != ws.RegistrationInfo.TheirID)
 							{
-								if (string.IsNullOrEmpty(control.BNCC) && NCCs[key].ContainsKey(extendedPlaceHolderShortName))
+								if (string.IsNullOrEmpty(control.BNCC) && NCCs[key].ContainsKey(placeHolderShortName))
 								{
-									control.BNCC = NCCs[key][extendedPlaceHolderShortName];
+									control.BNCC = NCCs[key][placeHolderShortName];
 									break;
 								}
 							}
