@@ -360,7 +360,7 @@ namespace Syvetix.WizardPages
 				str = string.Format("<P><b>The {0} {1} is not currently being accepted by the {2} website.</b></P>", tj.JurisdictionName, ptsEngineSubmitterWizardState.type, ptsEngineSubmitterWizardState.agencyName);
 			}  
 			instructs.Add(str);
-			if(instructs.Count == 0 ||  instructs[0].ToString().Length == 0)
+			if(instructs.Count == 0 ||  instructs[0].Length == 0)
 			{
 				instructs.Clear();
 				instructs.Add("<P><b>1. Please submit your " + (ptsEngineSubmitterWizardState.submissiontype.ToLower().Contains("filing") ? "Filing" : "Payment") + "</b></P>");
