@@ -599,15 +599,11 @@ namespace Syvetix.WizardPages
 		private string findSessionFormData()
 		{
 			dynamic dHtmlElements;
-			dynamic dHtmlElement;
-			dynamic dValue;
 
 			dHtmlElements = (System.Collections.ICollection)(ie.Document.body.all);
 
-			foreach (dynamic hEl in dHtmlElements)
+			foreach (dynamic dHtmlElement in dHtmlElements)
 			{
-				dHtmlElement = hEl;
-				
 				switch (dHtmlElement.tagName.ToLower())
 				{
 					case "input":
@@ -617,9 +613,7 @@ namespace Syvetix.WizardPages
 						// none.
 						if (dHtmlElement.id.ToLower() == SessionID.inputName )
 						{
-							
-							dValue = (string)(dHtmlElement.getAttribute("value"));
-							return dValue;							
+							return (string)(dHtmlElement.getAttribute("value"));
 						}
 						break;
 				}
