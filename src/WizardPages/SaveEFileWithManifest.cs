@@ -164,7 +164,7 @@ namespace Syvetix.WizardPages
 				submitterWizardState.OutputDirectory, "BuiltFiles.txt"))
 				.Where(line => line.Contains("ManifestFile"))
 				.Select(line => line.Split('\t'))
-				.Single(line => line[4] == "True")
+				.Single(fields => fields[4] == "True")
 				.First();
 		}
 	}
