@@ -166,7 +166,7 @@ namespace Syvetix.WizardPages
                     string state = this.wizardstate.FilingInfo.JurisdictionAbbr;
                     string taxType = this.wizardstate.FilingInfo.SpecGroup.SubType;
 
-                    ((GSClientSecurityCommon.GSSecureService.GSSecureServiceSoapClient)GSSubmitterUtils.GSService).LogClientIssue("CLIENT_ISSUE_KEY_PLACEHOLDER", GSClientSecurityCommon.GSSecureService.IssueType.CustomIssue, 
+                    GSSubmitterUtils.GSService.LogClientIssue("CLIENT_ISSUE_KEY_PLACEHOLDER", GSClientSecurityCommon.GSSecureService.IssueType.CustomIssue, 
                         state, taxType, String.Format("Need Submission Instructions for the following:\r\n{0} ({1})", state, taxType));
 
                     this.wbHtmlInstructions.Document.Write("<HTML><P>Submit this file to the " + wizardstate.FilingInfo.JurisdictionName + " website.</P></HTML>");

@@ -329,7 +329,7 @@ namespace Syvetix.WizardPages
 			} 
 
 			List<string> instructs = new List<string>();
-			string submitInstructions = ((GSClientSecurityCommon.GSSecureService.GSSecureServiceSoapClient)GSSubmitterUtils.GSService).GetAtlasFilingOrPaymentInstructions(AuthKey,ptsEngineSubmitterWizardState.atlasEFileID,ptsEngineSubmitterWizardState.submissiontype);
+			string submitInstructions = GSSubmitterUtils.GSService.GetAtlasFilingOrPaymentInstructions(AuthKey,ptsEngineSubmitterWizardState.atlasEFileID,ptsEngineSubmitterWizardState.submissiontype);
 		  
 			//pointing out clientIssues with instructions
 			if ( string.IsNullOrEmpty( submitInstructions ) || submitInstructions.Length == 0 ) 
@@ -340,7 +340,7 @@ namespace Syvetix.WizardPages
 				{
 					string msg = string.Format("Missing submission instructions for AtlasID ({0}), SubType ({1}), Jur ({2}), Type ({3})", ptsEngineSubmitterWizardState.atlasEFileID, ptsEngineSubmitterWizardState.submissiontype, ptsEngineSubmitterWizardState.jur,ptsEngineSubmitterWizardState.type);
 
-					((GSClientSecurityCommon.GSSecureService.GSSecureServiceSoapClient)GSSubmitterUtils.GSService).LogClientIssue(AuthKey, GSClientSecurityCommon.GSSecureService.IssueType.MissingSubmissionInstructions, ptsEngineSubmitterWizardState.type, ptsEngineSubmitterWizardState.jur, msg);
+					GSSubmitterUtils.GSService.LogClientIssue(AuthKey, GSClientSecurityCommon.GSSecureService.IssueType.MissingSubmissionInstructions, ptsEngineSubmitterWizardState.type, ptsEngineSubmitterWizardState.jur, msg);
 				}
 				catch(Exception ex)
 				{
@@ -393,7 +393,7 @@ namespace Syvetix.WizardPages
 				string jurAbbr = ptsEngineSubmitterWizardState.FilingInfo.JurisdictionAbbr;
 				string filingOrPayment = ptsEngineSubmitterWizardState.FilingInfo.SpecGroup.SubType;
 
-				((GSClientSecurityCommon.GSSecureService.GSSecureServiceSoapClient)GSSubmitterUtils.GSService).LogClientIssue(AuthKey, GSClientSecurityCommon.GSSecureService.IssueType.MissingSubmissionInstructions, jurAbbr, filingOrPayment,
+				GSSubmitterUtils.GSService.LogClientIssue(AuthKey, GSClientSecurityCommon.GSSecureService.IssueType.MissingSubmissionInstructions, jurAbbr, filingOrPayment,
 													string.Format("Need Submission Instructions for the following:\r\n{0} ({1})", jurAbbr, filingOrPayment));
 				sb.Append(string.Format("<HTML><P>Submit this file to the {0} website.</P></HTML>", ptsEngineSubmitterWizardState.FilingInfo.JurisdictionName));
 			}

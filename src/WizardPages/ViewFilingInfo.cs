@@ -318,7 +318,7 @@ namespace Syvetix.WizardPages
         {
             // Leaving in either direction is blocked for AtlasID 2340 unless the service returns
             // exactly "True". The service is called only when that ID matches.
-            if (submitterWizardState.AtlasEFiling != null && submitterWizardState.AtlasEFiling.AtlasID==2340 && ((GSClientSecurityCommon.GSSecureService.GSSecureServiceSoapClient)new GSClientSecurityCommon.GSSecureService.GSService("")).GetGsServiceHashValue("YOUR_SERVICE_KEY","IrsAccepting1095Returns") != "True")
+            if (submitterWizardState.AtlasEFiling != null && submitterWizardState.AtlasEFiling.AtlasID==2340 && new GSClientSecurityCommon.GSSecureService.GSService("").GetGsServiceHashValue("YOUR_SERVICE_KEY","IrsAccepting1095Returns") != "True")
             {
                 VisualUtils.ShowError(string.Format("{0} is not accepting 1095-C electronic file submissions at this time. The deadline on the 1095-C return is June 30th, 2016. {0} recommends waiting until your employees have had a chance to receive their 1095-C forms, review the information, and report any discrepancies to you for correction before submitting a final return to the government.", GeneralProperties.GlobalThemeInfo.CompanyName), "Submission not accepted at this time");
                 return false;
