@@ -68,7 +68,7 @@ namespace Syvetix.StandAloneFiler
 
 			// initialize the submitter wizard state with all of the information that we know from
 			// the filing information
-			this.submitterWizardState = (SubmitterWizardState)((IWizardFactory)this).GetState();
+			this.submitterWizardState = (SubmitterWizardState)this.GetState();
 			this.submitterWizardState.FilingInfo = fi;
 			this.submitterWizardState.RegistrationInfo = ri;
 		}
@@ -85,7 +85,7 @@ namespace Syvetix.StandAloneFiler
 			this.submitters.Add(new DisketteSubmitter());
 			this.submitters.Add(new FireSubmitter());
 			this.submitters.Add(pts);
-			this.submitterWizardState = (SubmitterWizardState)((IWizardFactory)this).GetState();
+			this.submitterWizardState = (SubmitterWizardState)this.GetState();
 			this.submitterWizardState.RegistrationInfo = regInfo;
 			this.submitterWizardState.OutputDirectory = outputDirectory;
 			this.submitterWizardState.FilePath = filePath;
