@@ -178,7 +178,6 @@ namespace Syvetix.StandAloneFiler
 					MessageBox.Show("Unable to display the next page of the Submission Wizard because a valid PageID was not specified.  The wizard will now exit.","Error Display Next Page",MessageBoxButtons.OK,MessageBoxIcon.Error);
 					return null;
 				}
-				WizardPage wizPage = null;
 				if(this.newSubmitter && (id.Trim().ToUpper() == "INSTRUCTIONSWITHSUBMIT"))
 				{
 					// make sure that we have the ISubmitter before we take its state.
@@ -273,8 +272,7 @@ namespace Syvetix.StandAloneFiler
 						return null;
 				}
 				// now get the next page from the submitter.
-				wizPage = (wizPage != null ? wizPage : this.isub.GetNext(id));
-				return(wizPage);
+				return this.isub.GetNext(id);
 			}
 			catch(Exception ex)
 			{
