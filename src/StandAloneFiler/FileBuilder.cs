@@ -433,7 +433,7 @@ namespace Syvetix.StandAloneFiler
 			//try real hard to tell them about the submission
 			try
 			{
-                ((GSClientSecurityCommon.GSSecureService.GSSecureServiceSoapClient)GSSubmitterUtils.GSService).FederalConfiguration3("SERVICE_KEY_PLACEHOLDER", vi, dotnet);
+                GSSubmitterUtils.GSService.FederalConfiguration3("SERVICE_KEY_PLACEHOLDER", vi, dotnet);
 			}
 			catch (Exception err)
 			{
