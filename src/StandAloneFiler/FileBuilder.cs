@@ -127,10 +127,10 @@ namespace Syvetix.StandAloneFiler
 				this.senditback=new FilingInfoDelegate(BogusFeedback);
 
 			//go to temp directory
-			string die=GeneralProperties.GSCCorePath+"\\GSData\\Temp";
-			if (!Directory.Exists(die))
-				Directory.CreateDirectory(die);
-			Directory.SetCurrentDirectory(die);
+			string tempDir=GeneralProperties.GSCCorePath+"\\GSData\\Temp";
+			if (!Directory.Exists(tempDir))
+				Directory.CreateDirectory(tempDir);
+			Directory.SetCurrentDirectory(tempDir);
 
 			//check the FilingInfo object here
 			if (!(this.FilingInfo.FromHistory && File.Exists(this.FilingInfo.EditFile)) && !File.Exists(this.FilingInfo.InputXML))
