@@ -92,7 +92,7 @@ namespace Syvetix.StandAloneFiler.ICreators.EFP94xSnapshotCreators
                 {
                     // get info classes
                     Form94xEmployerInfo employerInfo = GetEmployerInfo(companyID, companyRow, nine41Row, reportingDate);
-                    Form941Info form941Info = Get94Info(nine41Row, reportingDate);
+                    Form941Info form941Info = Get941Info(nine41Row, reportingDate);
 
                     Form941InfoTwenty20Q234 extra941Info = null;
                     if (nine41Row.HasDataInField(this.extra941Fields))
@@ -162,7 +162,7 @@ namespace Syvetix.StandAloneFiler.ICreators.EFP94xSnapshotCreators
             return employerInfo;
         }
 
-        private Form941Info Get94Info(DataRow nine41Row, DateTime reportingDate)
+        private Form941Info Get941Info(DataRow nine41Row, DateTime reportingDate)
         {
             // A DateTime.MinValue here is sent as null below, so the payload carries no
             // final-wages date.
