@@ -104,12 +104,12 @@ namespace Syvetix.StandAloneFiler.ICreators.EFP94xSnapshotCreators
                     var scheduleBrows = mds.Company941ScheduleB.Select($"CompanyID = '{escapedCompanyID}'");
                     Form941ScheduleBInfo form941ScheduleBInfo = GetScheduleBInfo(scheduleBrows);
 
-                    var scheduleRInfo3 = new List<Form941ScheduleRInfo>();
+                    var scheduleRInfos = new List<Form941ScheduleRInfo>();
                     // Only the company's own ScheduleR rows, by CompanyID, go into its collection.
                     foreach (DataRow ScheduleRrow in mds.Company941ScheduleR.Select($"CompanyID = '{escapedCompanyID}'"))
                     {
                         var formScheduleR = Get941ScheduleRInfo(ScheduleRrow);
-                        scheduleRInfo3.Add(formScheduleR);
+                        scheduleRInfos.Add(formScheduleR);
                     }
 
                     var form941Collection = new Form941CollectionTwenty20Q234
@@ -118,7 +118,7 @@ namespace Syvetix.StandAloneFiler.ICreators.EFP94xSnapshotCreators
                         Data941 = form941Info,
                         Extra941Data = extra941Info,
                         DataScheduleB = form941ScheduleBInfo,
-                        DataScheduleR = scheduleRInfo3
+                        DataScheduleR = scheduleRInfos
                     };
 
                     forms.Add(form941Collection);
