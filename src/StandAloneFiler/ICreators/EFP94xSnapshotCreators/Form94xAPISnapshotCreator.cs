@@ -108,8 +108,7 @@ namespace Syvetix.StandAloneFiler.ICreators.EFP94xSnapshotCreators
                     // Only the company's own ScheduleR rows, by CompanyID, go into its collection.
                     foreach (DataRow ScheduleRrow in mds.Company941ScheduleR.Select($"CompanyID = '{escapedCompanyID}'"))
                     {
-                        var formScheduleR = Get941ScheduleRInfo(ScheduleRrow);
-                        scheduleRInfos.Add(formScheduleR);
+                        scheduleRInfos.Add(Get941ScheduleRInfo(ScheduleRrow));
                     }
 
                     var form941Collection = new Form941CollectionTwenty20Q234
