@@ -19,9 +19,7 @@ namespace Syvetix.StandAloneFiler.WizardPages.MultiCompanySetup.MultiCompanySetu
 
             ReadBusinessNamesFromRegex(matchCollection);
 
-            int count = foundBusinessNames.Count;
-
-            return new MultiCompanySetupReaderResult(controlsToAdd, count);
+            return new MultiCompanySetupReaderResult(controlsToAdd, foundBusinessNames.Count);
         }
     }
 }
