@@ -39,9 +39,9 @@ namespace Syvetix.StandAloneFiler.WizardPages.MultiCompanySetup.MultiCompanySetu
                 else
                 {
                     string originalMatch = bnc.OriginalPassedInMatchString;
-                    string compareStr = InjectNewValueIntoTheOriginalMatchKey(originalMatch, bnc.BNCC);
+                    string replacementStr = InjectNewValueIntoTheOriginalMatchKey(originalMatch, bnc.BNCC);
 
-                    newXML = newXML.Replace(originalMatch, compareStr);
+                    newXML = newXML.Replace(originalMatch, replacementStr);
                 }
             }
 
