@@ -256,14 +256,12 @@ namespace Syvetix.StandAloneFiler
                 // is non-null.
                 if (mfsi.RequiredAdditionalForm1Name != null)
                 {
-                    TransmittalFormInfo fi = new TransmittalFormInfo(mfsi.RequiredAdditionalForm1Name, mfsi.RequiredAdditionalForm1Instructions, mfsi.RequiredAdditionalForm1Link);
-                    transmittals.Add(fi);
+                    transmittals.Add(new TransmittalFormInfo(mfsi.RequiredAdditionalForm1Name, mfsi.RequiredAdditionalForm1Instructions, mfsi.RequiredAdditionalForm1Link));
                 }
 
                 if (mfsi.RequiredAdditionalForm2Name != null)
                 {
-                    TransmittalFormInfo fi = new TransmittalFormInfo(mfsi.RequiredAdditionalForm2Name, mfsi.RequiredAdditionalForm2Instructions, mfsi.RequiredAdditionalForm2Link);
-                    transmittals.Add(fi);
+                    transmittals.Add(new TransmittalFormInfo(mfsi.RequiredAdditionalForm2Name, mfsi.RequiredAdditionalForm2Instructions, mfsi.RequiredAdditionalForm2Link));
                 }
 
                 using (System.IO.StreamWriter stw = new System.IO.StreamWriter(mediaLabelFile))
