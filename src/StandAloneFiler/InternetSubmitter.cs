@@ -335,13 +335,13 @@ namespace Syvetix.StandAloneFiler
 			// parameter values are sent back in a parameter 
 			Byte[] autoSpec = GSSubmitterUtils.GSService.GetSutaAutoSpec( "SERVICE-PASSWORD-PLACEHOLDER", isWiz.FilingInfo.EFileOptions[0].SpecID );
 			string filePath = isWiz.FilingInfo.OutputDirectory + "WebAutomaterScript.xml";
-			FileStream write;
+			FileStream stream;
 
 			try
 			{	
-				write = new FileStream( filePath, FileMode.Create );
-				write.Write( autoSpec, 0, autoSpec.Length );
-				write.Close( );
+				stream = new FileStream( filePath, FileMode.Create );
+				stream.Write( autoSpec, 0, autoSpec.Length );
+				stream.Close( );
 			}
 			catch( Exception ex )
 			{ 
@@ -356,13 +356,13 @@ namespace Syvetix.StandAloneFiler
 			{
 				// obtain parameter XML
 				XmlDocument xDoc = new XmlDocument();
-				write = new FileStream( sParameterXMLPath, FileMode.Open, FileAccess.Read, FileShare.Read );
-				XmlTextReader reader = new XmlTextReader( write );
+				stream = new FileStream( sParameterXMLPath, FileMode.Open, FileAccess.Read, FileShare.Read );
+				XmlTextReader reader = new XmlTextReader( stream );
 				reader.XmlResolver = null;
 				xDoc.Load( reader );
 				XmlNode xn = xDoc.DocumentElement;
 				reader.Close();
-				write.Close();
+				stream.Close();
 
 				// Compare values in parameter XML and those in parmArray. If any are in parameter XML (as they should be) provide them as default
 				if( xn.ChildNodes.Count > 0 )
