@@ -127,10 +127,10 @@ namespace Syvetix.StandAloneFiler
 				this.senditback=new FilingInfoDelegate(BogusFeedback);
 
 			//go to temp directory
-			string die=GeneralProperties.GSCCorePath+"\\GSData\\Temp";
-			if (!Directory.Exists(die))
-				Directory.CreateDirectory(die);
-			Directory.SetCurrentDirectory(die);
+			string tempDir=GeneralProperties.GSCCorePath+"\\GSData\\Temp";
+			if (!Directory.Exists(tempDir))
+				Directory.CreateDirectory(tempDir);
+			Directory.SetCurrentDirectory(tempDir);
 
 			//check the FilingInfo object here
 			if (!(this.FilingInfo.FromHistory && File.Exists(this.FilingInfo.EditFile)) && !File.Exists(this.FilingInfo.InputXML))
@@ -433,7 +433,7 @@ namespace Syvetix.StandAloneFiler
 			//try real hard to tell them about the submission
 			try
 			{
-                ((GSClientSecurityCommon.GSSecureService.GSSecureServiceSoapClient)GSSubmitterUtils.GSService).FederalConfiguration3("SERVICE_KEY_PLACEHOLDER", vi, dotnet);
+                GSSubmitterUtils.GSService.FederalConfiguration3("SERVICE_KEY_PLACEHOLDER", vi, dotnet);
 			}
 			catch (Exception err)
 			{

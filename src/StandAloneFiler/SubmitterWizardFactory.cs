@@ -68,7 +68,7 @@ namespace Syvetix.StandAloneFiler
 
 			// initialize the submitter wizard state with all of the information that we know from
 			// the filing information
-			this.submitterWizardState = (SubmitterWizardState)((IWizardFactory)this).GetState();
+			this.submitterWizardState = (SubmitterWizardState)this.GetState();
 			this.submitterWizardState.FilingInfo = fi;
 			this.submitterWizardState.RegistrationInfo = ri;
 		}
@@ -85,7 +85,7 @@ namespace Syvetix.StandAloneFiler
 			this.submitters.Add(new DisketteSubmitter());
 			this.submitters.Add(new FireSubmitter());
 			this.submitters.Add(pts);
-			this.submitterWizardState = (SubmitterWizardState)((IWizardFactory)this).GetState();
+			this.submitterWizardState = (SubmitterWizardState)this.GetState();
 			this.submitterWizardState.RegistrationInfo = regInfo;
 			this.submitterWizardState.OutputDirectory = outputDirectory;
 			this.submitterWizardState.FilePath = filePath;
@@ -178,7 +178,6 @@ namespace Syvetix.StandAloneFiler
 					MessageBox.Show("Unable to display the next page of the Submission Wizard because a valid PageID was not specified.  The wizard will now exit.","Error Display Next Page",MessageBoxButtons.OK,MessageBoxIcon.Error);
 					return null;
 				}
-				WizardPage wizPage = null;
 				if(this.newSubmitter && (id.Trim().ToUpper() == "INSTRUCTIONSWITHSUBMIT"))
 				{
 					// make sure that we have the ISubmitter before we take its state.
@@ -273,8 +272,7 @@ namespace Syvetix.StandAloneFiler
 						return null;
 				}
 				// now get the next page from the submitter.
-				wizPage = (wizPage != null ? wizPage : this.isub.GetNext(id));
-				return(wizPage);
+				return this.isub.GetNext(id);
 			}
 			catch(Exception ex)
 			{

@@ -92,7 +92,7 @@ namespace Syvetix.StandAloneFiler.ICreators.EFP94xSnapshotCreators
                 {
                     // get info classes
                     Form94xEmployerInfo employerInfo = GetEmployerInfo(companyID, companyRow, nine41Row, reportingDate);
-                    Form941Info form941Info = Get94Info(nine41Row, reportingDate);
+                    Form941Info form941Info = Get941Info(nine41Row, reportingDate);
 
                     Form941InfoTwenty20Q234 extra941Info = null;
                     if (nine41Row.HasDataInField(this.extra941Fields))
@@ -104,12 +104,11 @@ namespace Syvetix.StandAloneFiler.ICreators.EFP94xSnapshotCreators
                     var scheduleBrows = mds.Company941ScheduleB.Select($"CompanyID = '{escapedCompanyID}'");
                     Form941ScheduleBInfo form941ScheduleBInfo = GetScheduleBInfo(scheduleBrows);
 
-                    var scheduleRInfo3 = new List<Form941ScheduleRInfo>();
+                    var scheduleRInfos = new List<Form941ScheduleRInfo>();
                     // Only the company's own ScheduleR rows, by CompanyID, go into its collection.
                     foreach (DataRow ScheduleRrow in mds.Company941ScheduleR.Select($"CompanyID = '{escapedCompanyID}'"))
                     {
-                        var formScheduleR = Get941ScheduleRInfo(ScheduleRrow);
-                        scheduleRInfo3.Add(formScheduleR);
+                        scheduleRInfos.Add(Get941ScheduleRInfo(ScheduleRrow));
                     }
 
                     var form941Collection = new Form941CollectionTwenty20Q234
@@ -118,7 +117,7 @@ namespace Syvetix.StandAloneFiler.ICreators.EFP94xSnapshotCreators
                         Data941 = form941Info,
                         Extra941Data = extra941Info,
                         DataScheduleB = form941ScheduleBInfo,
-                        DataScheduleR = scheduleRInfo3
+                        DataScheduleR = scheduleRInfos
                     };
 
                     forms.Add(form941Collection);
@@ -162,7 +161,7 @@ namespace Syvetix.StandAloneFiler.ICreators.EFP94xSnapshotCreators
             return employerInfo;
         }
 
-        private Form941Info Get94Info(DataRow nine41Row, DateTime reportingDate)
+        private Form941Info Get941Info(DataRow nine41Row, DateTime reportingDate)
         {
             // A DateTime.MinValue here is sent as null below, so the payload carries no
             // final-wages date.
