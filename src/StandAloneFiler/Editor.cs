@@ -1712,14 +1712,14 @@ namespace Syvetix.StandAloneFiler
 
 			CryptoStream s = new CryptoStream(inS, ed, CryptoStreamMode.Write);
 
-			s.Write(b, 0, (int) b.Length);
+			s.Write(b, 0, b.Length);
 			s.Close();
 			inS.Close();
 			des.Clear();
 
 			inS = new FileStream("encrypt.dat", FileMode.Open);
 			b = new byte[inS.Length];
-			inS.Read(b, 0, (int) b.Length);
+			inS.Read(b, 0, b.Length);
 			inS.Close();
 			try
 			{

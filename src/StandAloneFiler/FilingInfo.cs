@@ -921,7 +921,7 @@ namespace Syvetix.StandAloneFiler
 					string company = null;
 					string emp = null;
 					string vendor = null;
-					arr = cline.Split((char)'~');
+					arr = cline.Split('~');
 					foreach (string s in arr)
 					{
 						if (submit == null)
@@ -1015,7 +1015,7 @@ namespace Syvetix.StandAloneFiler
 					// cline null here and throws.
 					cline = sr.ReadLine();
 					// get ArrMessageProps
-					arr = cline.Split((char)'~');
+					arr = cline.Split('~');
 					bool fatal = false;
 					if (arr[0].Trim().ToUpper() == "ERROR")
 					{
