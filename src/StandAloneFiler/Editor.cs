@@ -1198,7 +1198,7 @@ namespace Syvetix.StandAloneFiler
 
 			grid2.BorderStyle = MSFlexGridLib.BorderStyleSettings.flexBorderSingle;
 
-			if ((int) MouseButtons == 0 && Control.ModifierKeys != Keys.Shift)
+			if (MouseButtons == MouseButtons.None && Control.ModifierKeys != Keys.Shift)
 				return;
 
 			grid2.selected.Add(new Point(grid2.Row, grid2.Col));
