@@ -551,7 +551,7 @@ namespace Syvetix.StandAloneFiler
 
 				try
 				{
-                    using (FileStream ffs = fs = new System.IO.FileStream(fname, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                    using (fs = new System.IO.FileStream(fname, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                     {
                         System.Xml.XmlDocument xd = new XmlDocument();
 
@@ -579,7 +579,7 @@ namespace Syvetix.StandAloneFiler
 
 				try
 				{
-                    using (FileStream fss = fs = new System.IO.FileStream(fname, System.IO.FileMode.Open))
+                    using (fs = new System.IO.FileStream(fname, System.IO.FileMode.Open))
                     {
                         fs.Seek(fs.Length - 15, System.IO.SeekOrigin.Begin);
                         byte[] b = new byte[100];
