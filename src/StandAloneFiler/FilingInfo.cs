@@ -635,10 +635,9 @@ namespace Syvetix.StandAloneFiler
 		private string cleanCompanyName(string company)
 		{
 			string ret = string.Empty;
-			string copy = company;
-			for (int idx = 0; idx < copy.Length; ++idx)
+			for (int idx = 0; idx < company.Length; ++idx)
 			{
-				char c = copy[idx];
+				char c = company[idx];
 				if (char.IsLetterOrDigit(c))
 				{
 					ret += c.ToString();

@@ -499,10 +499,9 @@ namespace Syvetix.StandAloneFiler
 		private string cleanCompanyName(string company)
 		{
 			string go = string.Empty;
-			string cc = company;
-			for (int i = 0; i < cc.Length; i++)
+			for (int i = 0; i < company.Length; i++)
 			{
-				char c = cc[i];
+				char c = company[i];
 				if (Char.IsLetterOrDigit(c))
 					go += c.ToString();
 			}

@@ -570,11 +570,10 @@ td { padding: 2px 5px; }
         private string cleanCompanyName(string company)
         {
             string r = string.Empty;
-            string c = company;
             
-            for(int i = 0 ; i < c.Length ; i++)
+            for(int i = 0 ; i < company.Length ; i++)
             {
-                char x = c[i];
+                char x = company[i];
                 if (Char.IsLetterOrDigit(x))
                 {
                     r += x.ToString();
