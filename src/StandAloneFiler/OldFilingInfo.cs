@@ -721,11 +721,11 @@ namespace Syvetix.StandAloneFiler
 			if (!File.Exists(logFile))
 				return;
 
-			Hashtable errors = new Hashtable();
-			ArrayList errorOrder = new ArrayList();
-
 			Hashtable warnings = new Hashtable();
 			ArrayList warningOrder = new ArrayList();
+
+			Hashtable errors = new Hashtable();
+			ArrayList errorOrder = new ArrayList();
 
 			using (StreamReader sr = new StreamReader(logFile))
 			{
@@ -842,13 +842,13 @@ namespace Syvetix.StandAloneFiler
 						}
 					}
 
-					Hashtable ht = errors;
-					ArrayList al = errorOrder;
+					Hashtable ht = warnings;
+					ArrayList al = warningOrder;
 
 					if (typeE)
 					{
-						ht = warnings;
-						al = warningOrder;
+						ht = errors;
+						al = errorOrder;
 					}
 
 					if (!al.Contains(cat))
@@ -868,11 +868,8 @@ namespace Syvetix.StandAloneFiler
 				}
 			}
 
-			// The two tables are named the other way round from their use. Lines typed ERROR were
-			// collected in "warnings" at 766, so swapping them here leaves ERROR lines in Errors
-			// and everything else in Warnings. Change both places together or neither.
-			Warnings = new MessageInfo(errors, errorOrder);
-			Errors = new MessageInfo(warnings, warningOrder);
+			Warnings = new MessageInfo(warnings, warningOrder);
+			Errors = new MessageInfo(errors, errorOrder);
 		}
 	}
 }
