@@ -743,7 +743,7 @@ namespace Syvetix.StandAloneFiler
 					string emp = null;
 					string vendor = null;
 					string subname = null;
-					string jurid = null;
+					string company = null;
 					parts = line.Split('~');
 					foreach (string part in parts)
 					{
@@ -751,8 +751,8 @@ namespace Syvetix.StandAloneFiler
 						// for ParseStack to cut from.
 						if (subname == null && part.ToLower().StartsWith("submitter") && part.IndexOf("[") != -1)
 							subname = "Submitter " + ParseStack(part);
-						else if (jurid == null && part.ToLower().StartsWith("company") && part.IndexOf("[") != -1)
-							jurid = "Company " + ParseStack(part);
+						else if (company == null && part.ToLower().StartsWith("company") && part.IndexOf("[") != -1)
+							company = "Company " + ParseStack(part);
 						else if (emp == null && part.ToLower().StartsWith("employee") && part.IndexOf("[") != -1)
 							emp = "Employee " + ParseStack(part);
 						else if (vendor == null && part.ToLower().StartsWith("vendor") && part.IndexOf("[") != -1) 
@@ -767,9 +767,9 @@ namespace Syvetix.StandAloneFiler
 						cat = emp;
 					else if (vendor != null)
 						cat = vendor;
-					else if (jurid != null)
+					else if (company != null)
 					{
-						cat = jurid;
+						cat = company;
 						msgcheck.Clear();
 					}
 					else if (subname != null)
