@@ -780,7 +780,7 @@ namespace Syvetix.StandAloneFiler
 
 					// Each log entry spans three lines: a header of ~-separated context parts,
 					// then a "type~field~text" line, then an internal message line that is read
-					// and dropped at 784. Every early continue below must also consume that third
+					// and dropped last. Every early continue below must also consume that third
 					// line, or the next header is read out of step.
 					line = sr.ReadLine();
 					parts = line.Split('~');
@@ -831,8 +831,7 @@ namespace Syvetix.StandAloneFiler
 						// Missing and Too Long keys seen on company or submitter entries are
 						// remembered. Employee and vendor entries with the same key are then
 						// skipped, so a value missing at company level is not repeated for each
-						// employee. The set is cleared at each new company or submitter header
-						// (706, 710).
+						// employee. The set is cleared at each new company or submitter header.
 						if (vendor == null && emp == null) // So we don't clear the cransmittal dupes.
 							msgcheck[msgkey] = true;
 						else if (msgcheck.Contains(msgkey))
