@@ -5,7 +5,7 @@ namespace Syvetix.StandAloneFiler
 	using System.IO;
 	using System.Xml;
 	using Syvetix.GSUtils;
-	using GSCClient = GSClientSecurityCommon.GSSecureService.SpecGroupWS;
+	using GSClientSecurityCommon.GSSecureService;
 
 	[Serializable]
 	public class OldFilingInfo
@@ -111,7 +111,7 @@ namespace Syvetix.StandAloneFiler
 		{
 			ContactInfo = new ContactInfo();
 		}
-		public OldFilingInfo(GSCClient group) : this()
+		public OldFilingInfo(SpecGroupWS group) : this()
 		{
 			SpecGroup = new SpecGroup(group);
 		}
