@@ -498,14 +498,14 @@ namespace Syvetix.StandAloneFiler
 		/// </summary>
 		private string cleanCompanyName(string company)
 		{
-			string go = string.Empty;
+			string ret = string.Empty;
 			for (int i = 0; i < company.Length; i++)
 			{
 				char c = company[i];
 				if (Char.IsLetterOrDigit(c))
-					go += c.ToString();
+					ret += c.ToString();
 			}
-			return go;
+			return ret;
 		}
 
 		/// <summary>
@@ -519,7 +519,7 @@ namespace Syvetix.StandAloneFiler
 			string type = s[0].Replace("[", string.Empty).Trim();
 			string number = s[1].Replace("]", string.Empty).Replace(",", string.Empty).Trim();
 
-			string jd = string.Empty;
+			string ret = string.Empty;
 			// If either the type or the number is empty, an empty string is returned and the
 			// caller's label has no identifier.
 			if (type != string.Empty && number != string.Empty)
@@ -540,9 +540,9 @@ namespace Syvetix.StandAloneFiler
 							break;
 					}
 				}
-				jd = "(" + type + ": " + number + ")";
+				ret = "(" + type + ": " + number + ")";
 			}
-			return jd;
+			return ret;
 
 		}
 
