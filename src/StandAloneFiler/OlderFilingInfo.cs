@@ -801,7 +801,7 @@ li { margin-left: -25px; }
             
             using(StreamReader sr = new StreamReader(logFile))
             {
-                string line = null, subject = null, subject2 = null, msg = null, vendor = null;
+                string line = null, subject = null, company = null, emp = null, vendor = null;
                 string[] nv = null;
                 Hashtable passed = new Hashtable();
 
@@ -811,7 +811,7 @@ li { margin-left: -25px; }
                     {
                         continue;
                     }
-                    subject = subject2 = msg = vendor = null;
+                    subject = company = emp = vendor = null;
                     nv = line.Split('~');
                     foreach(string s in nv)
                     {
@@ -819,13 +819,13 @@ li { margin-left: -25px; }
                         {
                             subject = "Submitter " + ParseStack(s);
                         }
-                        else if(subject2 == null && s.ToLower().StartsWith("company") && s.IndexOf("[") != -1)
+                        else if(company == null && s.ToLower().StartsWith("company") && s.IndexOf("[") != -1)
                         {
-                            subject2 = "Company " + ParseStack(s);
+                            company = "Company " + ParseStack(s);
                         }
-                        else if(msg == null && s.ToLower().StartsWith("employee") && s.IndexOf("[") != -1)
+                        else if(emp == null && s.ToLower().StartsWith("employee") && s.IndexOf("[") != -1)
                         {
-                            msg = "Employee " + ParseStack(s);
+                            emp = "Employee " + ParseStack(s);
                         }
                         else if(vendor == null && s.ToLower().StartsWith("vendor") && s.IndexOf("[") != -1)
                         {
@@ -833,9 +833,9 @@ li { margin-left: -25px; }
                         }
                     }
                     string sec = "General";
-                    if(msg != null) sec = msg;
+                    if(emp != null) sec = emp;
                     else if(vendor != null) sec = vendor;
-                    else if(subject2 != null){ sec = subject2; passed.Clear(); }
+                    else if(company != null){ sec = company; passed.Clear(); }
                     else if(subject != null){ sec = subject; passed.Clear(); }
 
                     // Next line contains the meat and potatoes.
@@ -846,11 +846,11 @@ li { margin-left: -25px; }
                     {
                         iserror = true;
                     }
-                    string s2 = null, reference = null;
+                    string message = null, reference = null;
                     string nv1 = nv[2].ToUpper();
                     if(nv1.IndexOf("NO VALUE OR DEFAULT VALUE") != -1)
                     {
-                        s2 = "Missing the " + nv[1].Trim() + ".";
+                        message = "Missing the " + nv[1].Trim() + ".";
                         reference = "Missing " + nv[1].Trim();
                     }
                     else if(nv1.IndexOf("SHORTENED BECAUSE") != -1)
@@ -871,19 +871,19 @@ li { margin-left: -25px; }
                         string len = val.Substring(val.IndexOf("len=") + 4);
                         val = val.Substring(0, val.IndexOf("len="));
 
-                        s2 = "The " + nv[1].Trim() + " was shortened because it was longer than the maximum length.  The maximum length is " + len.ToLower() + ", however, the value is " + val + ".";
+                        message = "The " + nv[1].Trim() + " was shortened because it was longer than the maximum length.  The maximum length is " + len.ToLower() + ", however, the value is " + val + ".";
                         reference = "Too Long " + nv[1].Trim();
                     }
                     else
                     {
-                        s2 = nv[2] + ": " + nv[1] + ".";
+                        message = nv[2] + ": " + nv[1] + ".";
                     }
 
                     if(reference != null)
                     {
                         // Missing or too-long problems first seen at company or submitter level
                         // hide the same problem repeated for each employee or vendor under it.
-                        if (vendor == null && msg == null)
+                        if (vendor == null && emp == null)
                         {
                             passed[reference] = true;
 
@@ -914,9 +914,9 @@ li { margin-left: -25px; }
                     {
                         subarr = new ArrayList();
                     }
-                    if(subarr.Contains(s2) == false)
+                    if(subarr.Contains(message) == false)
                     {
-                        subarr.Add(s2);
+                        subarr.Add(message);
                     }
                     cuht[sec] = subarr;
                     sr.ReadLine();
