@@ -793,11 +793,11 @@ li { margin-left: -25px; }
             {
                 return;
             }
-            Hashtable ht = new Hashtable();
-            ArrayList order = new ArrayList();
+            Hashtable warnings = new Hashtable();
+            ArrayList warningOrder = new ArrayList();
 
-            Hashtable httw = new Hashtable();
-            ArrayList ordtw = new ArrayList();
+            Hashtable errors = new Hashtable();
+            ArrayList errorOrder = new ArrayList();
             
             using(StreamReader sr = new StreamReader(logFile))
             {
@@ -895,14 +895,14 @@ li { margin-left: -25px; }
                         }
                     }
 
-                    Hashtable cuht = ht;
-                    ArrayList cuor = order;
+                    Hashtable cuht = warnings;
+                    ArrayList cuor = warningOrder;
                     // Records whose type is "ERROR" go to Errors and everything else to Warnings;
                     // sections keep first-seen order and repeated message texts are stored once.
                     if(iserror)
                     {
-                        cuht = httw;
-                        cuor = ordtw;
+                        cuht = errors;
+                        cuor = errorOrder;
                     }
                     if( cuor.Contains(sec) == false)
                     {
@@ -923,8 +923,8 @@ li { margin-left: -25px; }
                 }
             }
 
-            this.Warnings = new MessageInfo(ht, order);
-            this.Errors = new MessageInfo(httw, ordtw);
+            this.Warnings = new MessageInfo(warnings, warningOrder);
+            this.Errors = new MessageInfo(errors, errorOrder);
 		}
 
         #endregion
