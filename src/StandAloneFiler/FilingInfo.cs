@@ -1118,16 +1118,16 @@ namespace Syvetix.StandAloneFiler
 			// group apart from state and local ones. The comparison runs other-against-this, so
 			// the order is descending. A null SpecGroup on either side throws. Passing null sorts
 			// this instance after it.
-			string base_ = (JurisdictionAbbr == "US" ? "1" : "") + SpecGroup.Name;
+			string sortKey = (JurisdictionAbbr == "US" ? "1" : "") + SpecGroup.Name;
 			if (obj is FilingInfo)
 			{
 				FilingInfo comparing = (FilingInfo)obj;
 
-				return ((comparing.JurisdictionAbbr == "US" ? "1" : "") + comparing.SpecGroup.Name).CompareTo(base_);
+				return ((comparing.JurisdictionAbbr == "US" ? "1" : "") + comparing.SpecGroup.Name).CompareTo(sortKey);
 			}
 			// A non-FilingInfo argument is compared by its ToString text against this filing's
 			// sort key, again in reverse order.
-			return obj.ToString().CompareTo(base_);
+			return obj.ToString().CompareTo(sortKey);
 		}
     }
 }
