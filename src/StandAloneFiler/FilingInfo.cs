@@ -80,10 +80,10 @@ namespace Syvetix.StandAloneFiler
                 // deserialization of an older object. In that case the folder uses the report date
                 // alone. Otherwise the folder name also carries the current clock time. The result
                 // is cached, so the time is fixed on first read.
-                var isSetByUser = false;
+                var dateOnlyFolder = false;
                 if (this.newOutputDirectory == null)
                 {
-                    isSetByUser = true;
+                    dateOnlyFolder = true;
                 }
 				if ( string.IsNullOrEmpty(newOutputDirectory) )
 				{
@@ -104,7 +104,7 @@ namespace Syvetix.StandAloneFiler
 						companyName = RegistrationInfo.TheirCompanyName.Trim();
 					}
 					companyName = FileUtils.GetFileSafeName(companyName);
-                    if (isSetByUser)
+                    if (dateOnlyFolder)
                     {
 
                         baseDirectory = string.Format("{0}{1}\\{2}\\", baseDirectory, RepDate.ToString("yyyyMMdd"), companyName);
