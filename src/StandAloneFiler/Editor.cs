@@ -979,7 +979,7 @@ namespace Syvetix.StandAloneFiler
 
 				try
 				{
-					Resizegrid2s();
+					ResizeGrids();
 				}
 				catch (Exception evt)
 				{
@@ -1035,7 +1035,7 @@ namespace Syvetix.StandAloneFiler
 			}
 		}
 
-		private void Resizegrid2s()
+		private void ResizeGrids()
 		{
 			try
 			{
