@@ -1615,8 +1615,8 @@ namespace Syvetix.StandAloneFiler
 				// add the end...
 
 				FileStream	xs = new FileStream(filename, System.IO.FileMode.Append);
-				byte[]	nilll = System.Text.Encoding.ASCII.GetBytes("\n" + numemps);
-				xs.Write(nilll, 0, nilll.Length);
+				byte[]	trailer = System.Text.Encoding.ASCII.GetBytes("\n" + numemps);
+				xs.Write(trailer, 0, trailer.Length);
 				xs.Close();
 
 				if (Encrypted)
