@@ -551,7 +551,7 @@ namespace Syvetix.StandAloneFiler
 
 				try
 				{
-                    using (FileStream ffs = fs = new System.IO.FileStream(fname, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                    using (fs = new System.IO.FileStream(fname, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                     {
                         System.Xml.XmlDocument xd = new XmlDocument();
 
@@ -579,7 +579,7 @@ namespace Syvetix.StandAloneFiler
 
 				try
 				{
-                    using (FileStream fss = fs = new System.IO.FileStream(fname, System.IO.FileMode.Open))
+                    using (fs = new System.IO.FileStream(fname, System.IO.FileMode.Open))
                     {
                         fs.Seek(fs.Length - 15, System.IO.SeekOrigin.Begin);
                         byte[] b = new byte[100];
@@ -979,7 +979,7 @@ namespace Syvetix.StandAloneFiler
 
 				try
 				{
-					Resizegrid2s();
+					ResizeGrids();
 				}
 				catch (Exception evt)
 				{
@@ -1035,7 +1035,7 @@ namespace Syvetix.StandAloneFiler
 			}
 		}
 
-		private void Resizegrid2s()
+		private void ResizeGrids()
 		{
 			try
 			{
@@ -1198,7 +1198,7 @@ namespace Syvetix.StandAloneFiler
 
 			grid2.BorderStyle = MSFlexGridLib.BorderStyleSettings.flexBorderSingle;
 
-			if ((int) MouseButtons == 0 && Control.ModifierKeys != Keys.Shift)
+			if (MouseButtons == MouseButtons.None && Control.ModifierKeys != Keys.Shift)
 				return;
 
 			grid2.selected.Add(new Point(grid2.Row, grid2.Col));
@@ -1615,8 +1615,8 @@ namespace Syvetix.StandAloneFiler
 				// add the end...
 
 				FileStream	xs = new FileStream(filename, System.IO.FileMode.Append);
-				byte[]	nilll = System.Text.Encoding.ASCII.GetBytes("\n" + numemps);
-				xs.Write(nilll, 0, nilll.Length);
+				byte[]	trailer = System.Text.Encoding.ASCII.GetBytes("\n" + numemps);
+				xs.Write(trailer, 0, trailer.Length);
 				xs.Close();
 
 				if (Encrypted)
@@ -1712,14 +1712,14 @@ namespace Syvetix.StandAloneFiler
 
 			CryptoStream s = new CryptoStream(inS, ed, CryptoStreamMode.Write);
 
-			s.Write(b, 0, (int) b.Length);
+			s.Write(b, 0, b.Length);
 			s.Close();
 			inS.Close();
 			des.Clear();
 
 			inS = new FileStream("encrypt.dat", FileMode.Open);
 			b = new byte[inS.Length];
-			inS.Read(b, 0, (int) b.Length);
+			inS.Read(b, 0, b.Length);
 			inS.Close();
 			try
 			{

@@ -80,10 +80,10 @@ namespace Syvetix.StandAloneFiler
                 // deserialization of an older object. In that case the folder uses the report date
                 // alone. Otherwise the folder name also carries the current clock time. The result
                 // is cached, so the time is fixed on first read.
-                var isSetByUser = false;
+                var dateOnlyFolder = false;
                 if (this.newOutputDirectory == null)
                 {
-                    isSetByUser = true;
+                    dateOnlyFolder = true;
                 }
 				if ( string.IsNullOrEmpty(newOutputDirectory) )
 				{
@@ -104,7 +104,7 @@ namespace Syvetix.StandAloneFiler
 						companyName = RegistrationInfo.TheirCompanyName.Trim();
 					}
 					companyName = FileUtils.GetFileSafeName(companyName);
-                    if (isSetByUser)
+                    if (dateOnlyFolder)
                     {
 
                         baseDirectory = string.Format("{0}{1}\\{2}\\", baseDirectory, RepDate.ToString("yyyyMMdd"), companyName);
@@ -635,10 +635,9 @@ namespace Syvetix.StandAloneFiler
 		private string cleanCompanyName(string company)
 		{
 			string ret = string.Empty;
-			string copy = company;
-			for (int idx = 0; idx < copy.Length; ++idx)
+			for (int idx = 0; idx < company.Length; ++idx)
 			{
-				char c = copy[idx];
+				char c = company[idx];
 				if (char.IsLetterOrDigit(c))
 				{
 					ret += c.ToString();
@@ -921,7 +920,7 @@ namespace Syvetix.StandAloneFiler
 					string company = null;
 					string emp = null;
 					string vendor = null;
-					arr = cline.Split((char)'~');
+					arr = cline.Split('~');
 					foreach (string s in arr)
 					{
 						if (submit == null)
@@ -1015,7 +1014,7 @@ namespace Syvetix.StandAloneFiler
 					// cline null here and throws.
 					cline = sr.ReadLine();
 					// get ArrMessageProps
-					arr = cline.Split((char)'~');
+					arr = cline.Split('~');
 					bool fatal = false;
 					if (arr[0].Trim().ToUpper() == "ERROR")
 					{
@@ -1119,16 +1118,16 @@ namespace Syvetix.StandAloneFiler
 			// group apart from state and local ones. The comparison runs other-against-this, so
 			// the order is descending. A null SpecGroup on either side throws. Passing null sorts
 			// this instance after it.
-			string base_ = (JurisdictionAbbr == "US" ? "1" : "") + SpecGroup.Name;
+			string sortKey = (JurisdictionAbbr == "US" ? "1" : "") + SpecGroup.Name;
 			if (obj is FilingInfo)
 			{
 				FilingInfo comparing = (FilingInfo)obj;
 
-				return ((comparing.JurisdictionAbbr == "US" ? "1" : "") + comparing.SpecGroup.Name).CompareTo(base_);
+				return ((comparing.JurisdictionAbbr == "US" ? "1" : "") + comparing.SpecGroup.Name).CompareTo(sortKey);
 			}
 			// A non-FilingInfo argument is compared by its ToString text against this filing's
 			// sort key, again in reverse order.
-			return obj.ToString().CompareTo(base_);
+			return obj.ToString().CompareTo(sortKey);
 		}
     }
 }

@@ -5,7 +5,7 @@ namespace Syvetix.StandAloneFiler
 	using System.IO;
 	using System.Xml;
 	using Syvetix.GSUtils;
-	using GSCClient = GSClientSecurityCommon.GSSecureService.SpecGroupWS;
+	using GSClientSecurityCommon.GSSecureService;
 
 	[Serializable]
 	public class OldFilingInfo
@@ -111,7 +111,7 @@ namespace Syvetix.StandAloneFiler
 		{
 			ContactInfo = new ContactInfo();
 		}
-		public OldFilingInfo(GSCClient group) : this()
+		public OldFilingInfo(SpecGroupWS group) : this()
 		{
 			SpecGroup = new SpecGroup(group);
 		}
@@ -498,15 +498,14 @@ namespace Syvetix.StandAloneFiler
 		/// </summary>
 		private string cleanCompanyName(string company)
 		{
-			string go = string.Empty;
-			string cc = company;
-			for (int i = 0; i < cc.Length; i++)
+			string ret = string.Empty;
+			for (int i = 0; i < company.Length; i++)
 			{
-				char c = cc[i];
+				char c = company[i];
 				if (Char.IsLetterOrDigit(c))
-					go += c.ToString();
+					ret += c.ToString();
 			}
-			return go;
+			return ret;
 		}
 
 		/// <summary>
@@ -520,7 +519,7 @@ namespace Syvetix.StandAloneFiler
 			string type = s[0].Replace("[", string.Empty).Trim();
 			string number = s[1].Replace("]", string.Empty).Replace(",", string.Empty).Trim();
 
-			string jd = string.Empty;
+			string ret = string.Empty;
 			// If either the type or the number is empty, an empty string is returned and the
 			// caller's label has no identifier.
 			if (type != string.Empty && number != string.Empty)
@@ -541,9 +540,9 @@ namespace Syvetix.StandAloneFiler
 							break;
 					}
 				}
-				jd = "(" + type + ": " + number + ")";
+				ret = "(" + type + ": " + number + ")";
 			}
-			return jd;
+			return ret;
 
 		}
 
@@ -722,11 +721,11 @@ namespace Syvetix.StandAloneFiler
 			if (!File.Exists(logFile))
 				return;
 
-			Hashtable errors = new Hashtable();
-			ArrayList errorOrder = new ArrayList();
-
 			Hashtable warnings = new Hashtable();
 			ArrayList warningOrder = new ArrayList();
+
+			Hashtable errors = new Hashtable();
+			ArrayList errorOrder = new ArrayList();
 
 			using (StreamReader sr = new StreamReader(logFile))
 			{
@@ -744,7 +743,7 @@ namespace Syvetix.StandAloneFiler
 					string emp = null;
 					string vendor = null;
 					string subname = null;
-					string jurid = null;
+					string company = null;
 					parts = line.Split('~');
 					foreach (string part in parts)
 					{
@@ -752,8 +751,8 @@ namespace Syvetix.StandAloneFiler
 						// for ParseStack to cut from.
 						if (subname == null && part.ToLower().StartsWith("submitter") && part.IndexOf("[") != -1)
 							subname = "Submitter " + ParseStack(part);
-						else if (jurid == null && part.ToLower().StartsWith("company") && part.IndexOf("[") != -1)
-							jurid = "Company " + ParseStack(part);
+						else if (company == null && part.ToLower().StartsWith("company") && part.IndexOf("[") != -1)
+							company = "Company " + ParseStack(part);
 						else if (emp == null && part.ToLower().StartsWith("employee") && part.IndexOf("[") != -1)
 							emp = "Employee " + ParseStack(part);
 						else if (vendor == null && part.ToLower().StartsWith("vendor") && part.IndexOf("[") != -1) 
@@ -768,9 +767,9 @@ namespace Syvetix.StandAloneFiler
 						cat = emp;
 					else if (vendor != null)
 						cat = vendor;
-					else if (jurid != null)
+					else if (company != null)
 					{
-						cat = jurid;
+						cat = company;
 						msgcheck.Clear();
 					}
 					else if (subname != null)
@@ -781,7 +780,7 @@ namespace Syvetix.StandAloneFiler
 
 					// Each log entry spans three lines: a header of ~-separated context parts,
 					// then a "type~field~text" line, then an internal message line that is read
-					// and dropped at 784. Every early continue below must also consume that third
+					// and dropped last. Every early continue below must also consume that third
 					// line, or the next header is read out of step.
 					line = sr.ReadLine();
 					parts = line.Split('~');
@@ -832,8 +831,7 @@ namespace Syvetix.StandAloneFiler
 						// Missing and Too Long keys seen on company or submitter entries are
 						// remembered. Employee and vendor entries with the same key are then
 						// skipped, so a value missing at company level is not repeated for each
-						// employee. The set is cleared at each new company or submitter header
-						// (706, 710).
+						// employee. The set is cleared at each new company or submitter header.
 						if (vendor == null && emp == null) // So we don't clear the cransmittal dupes.
 							msgcheck[msgkey] = true;
 						else if (msgcheck.Contains(msgkey))
@@ -843,13 +841,13 @@ namespace Syvetix.StandAloneFiler
 						}
 					}
 
-					Hashtable ht = errors;
-					ArrayList al = errorOrder;
+					Hashtable ht = warnings;
+					ArrayList al = warningOrder;
 
 					if (typeE)
 					{
-						ht = warnings;
-						al = warningOrder;
+						ht = errors;
+						al = errorOrder;
 					}
 
 					if (!al.Contains(cat))
@@ -869,11 +867,8 @@ namespace Syvetix.StandAloneFiler
 				}
 			}
 
-			// The two tables are named the other way round from their use. Lines typed ERROR were
-			// collected in "warnings" at 766, so swapping them here leaves ERROR lines in Errors
-			// and everything else in Warnings. Change both places together or neither.
-			Warnings = new MessageInfo(errors, errorOrder);
-			Errors = new MessageInfo(warnings, warningOrder);
+			Warnings = new MessageInfo(warnings, warningOrder);
+			Errors = new MessageInfo(errors, errorOrder);
 		}
 	}
 }
